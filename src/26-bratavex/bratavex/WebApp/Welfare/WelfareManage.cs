@@ -20,7 +20,7 @@ namespace RegisterManager.Welfare
         {
             string sql = "delete from Register_Welfare where id=@id";
             ParameterList param = new ParameterList();
-            param.Append("id", id);
+            param.addParameter("@id", id);
             return DataSource.Execute(sql, param);
         }
 
