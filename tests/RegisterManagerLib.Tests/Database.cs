@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using COSystemLib;
+using COSystemLib.Base;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RegisterManagerLib.Tests
+{
+    /// <summary>
+    /// 每个测试从新数据库开始：db/ 下的脚本经 SQL Server 替身执行一次得到模板，之后每次复制模板文件。
+    /// 库的 DataSource 经测试项目 App.config 指向 |DataDirectory|registermanager-test.db。
+    /// </summary>
+    public abstract class DatabaseTest
+    {
+        private static string template;
+        protected static readonly string Directory = Path.Combine(Path.GetTempPath(), "registermanager-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+
+        protected DatabaseTest()
+        {
+            if (template == null)
+            {
+                System.IO.Directory.CreateDirectory(Directory);
+                AppDomain.CurrentDomain.SetData("DataDirectory", Directory + Path.DirectorySeparatorChar);
+                string path = Path.Combine(Directory, "template.db");
+                Run(path, Scripts());
+                template = path;
+            }
+            File.Copy(template, Path.Combine(Directory, "registermanager-test.db"), true);
+        }
+
+        /// <summary>db/ 下的全部 .sql，按路径排序（表、数据、函数、存储过程）</summary>
+        public static IEnumerable<string> Scripts()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!System.IO.Directory.Exists(Path.Combine(dir, "db"))) dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            return System.IO.Directory.GetFiles(Path.Combine(dir, "db"), "*.sql", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal);
+        }
+
+        private static void Run(string database, IEnumerable<string> files)
+        {
+            DbProviderFactory factory = DbProviderFactories.GetFactory("SqlServerStandIn");
+            using (DbConnection cn = factory.CreateConnection())
+            {
+                cn.ConnectionString = "Data Source=" + database;
+                cn.Open();
+                foreach (string file in files)
+                    using (DbCommand cmd = cn.CreateCommand())
+                    {
+                        cmd.CommandText = File.ReadAllText(file);
+                        try { cmd.ExecuteNonQuery(); }
+                        catch (DbException ex) { throw new InvalidOperationException(file + ": " + ex.Message, ex); }
+                    }
+            }
+        }
+
+        /// <summary>测试自己的数据：执行一段 T-SQL，失败即报错</summary>
+        protected static void Sql(string sql)
+        {
+            ReturnCode rc = DataSource.Execute(sql, null);
+            Assert.True(rc.Code == 100, rc.Summary);
+        }
+
+        protected static System.Data.DataTable Rows(string sql)
+        {
+            var dt = new System.Data.DataTable();
+            ReturnCode rc = DataSource.Query(sql, null, dt);
+            Assert.True(rc.Code == 100, rc.Summary);
+            return dt;
+        }
+    }
+}
