@@ -31,6 +31,7 @@ namespace RegisterManagerLib.Tests
                 template = path;
             }
             File.Copy(template, Path.Combine(Directory, "registermanager-test.db"), true);
+            System.Web.HttpContext.Current = null;
         }
 
         /// <summary>db/ 下的全部 .sql，按路径排序（表、数据、函数、存储过程）</summary>
@@ -63,6 +64,17 @@ namespace RegisterManagerLib.Tests
         {
             ReturnCode rc = DataSource.Execute(sql, null);
             Assert.True(rc.Code == 100, rc.Summary);
+        }
+
+        /// <summary>像网页一样设置 HttpContext.Current：请求与会话（如 UserID、WEBUserID）</summary>
+        protected static void WebSession(params object[] keysAndValues)
+        {
+            var context = new System.Web.HttpContext(new System.Web.HttpRequest("default.aspx", "http://localhost/default.aspx", ""), new System.Web.HttpResponse(new StringWriter()));
+            var session = new System.Web.SessionState.HttpSessionStateContainer("test", new System.Web.SessionState.SessionStateItemCollection(),
+                new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            for (int i = 0; i + 1 < keysAndValues.Length; i += 2) context.Session[(string)keysAndValues[i]] = keysAndValues[i + 1];
+            System.Web.HttpContext.Current = context;
         }
 
         protected static System.Data.DataTable Rows(string sql)
