@@ -164,7 +164,7 @@ namespace SqlServerStandIn
                     if (s.Into != null) throw new NotSupportedException("SELECT INTO");
                     var spec = s.QueryExpression as QuerySpecification;
                     if (spec != null && spec.SelectElements.Any(e => e is SelectSetVariable)) Assign(spec, scope);
-                    else { var t = new Translator(this); outcome.Results.Add(Query(t.Query(s.QueryExpression), t, scope)); }
+                    else { var t = new Translator(this); outcome.Results.Add(Query(t.With(s.WithCtesAndXmlNamespaces) + t.Query(s.QueryExpression), t, scope)); }
                     break;
                 case InsertStatement i: { var t = new Translator(this); NonQuery(t.Insert(i.InsertSpecification), t, scope); break; }
                 case UpdateStatement u: { var t = new Translator(this); NonQuery(t.Update(u.UpdateSpecification), t, scope); break; }

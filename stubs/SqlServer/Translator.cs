@@ -227,6 +227,13 @@ namespace SqlServerStandIn
             }
         }
 
+        public string With(WithCtesAndXmlNamespaces w)
+        {
+            if (w == null) return "";
+            return "WITH " + string.Join(", ", w.CommonTableExpressions.Select(c => Quote(c.ExpressionName.Value)
+                + (c.Columns.Count > 0 ? "(" + string.Join(", ", c.Columns.Select(x => Quote(x.Value))) + ")" : "") + " AS (" + Query(c.QueryExpression) + ")")) + " ";
+        }
+
         private string Member(QueryExpression q)
         {
             return q is QueryParenthesisExpression || q.OrderByClause != null ? "SELECT * FROM (" + Query(q is QueryParenthesisExpression p ? p.QueryExpression : q) + ")" : Query(q);
