@@ -11,14 +11,14 @@ namespace RegisterManagerLib.Tests
         [Fact]
         public void WebMenu_lists_shown_menus_in_order_and_the_sons_of_a_menu()
         {
-            Sql(@"insert into Web_Menu(MenuID,MenuName,FatherMenuID,IsShow,OrderID,IsLeaf) values('10','首页','0',1,'1',0)
-                  insert into Web_Menu(MenuID,MenuName,FatherMenuID,IsShow,OrderID,IsLeaf) values('1002','培训','10',1,'2',1)
-                  insert into Web_Menu(MenuID,MenuName,FatherMenuID,IsShow,OrderID,IsLeaf) values('1001','会员','10',1,'2',1)
-                  insert into Web_Menu(MenuID,MenuName,FatherMenuID,IsShow,OrderID,IsLeaf) values('1003','隐藏','10',0,'0',1)");
-            DataTable all = new WebMenu().query("");
-            Assert.Equal(new[] { "10", "1001", "1002" }, Ids(all));
-            DataTable sons = new WebMenu().querySonMenuId("10");
-            Assert.Equal(new[] { "1001", "1002" }, Ids(sons));
+            Sql(@"insert into Web_Menu(MenuID,MenuName,FatherMenuID,IsShow,OrderID,IsLeaf) values('90','会员中心','0',1,'1',0)
+                  insert into Web_Menu(MenuID,MenuName,FatherMenuID,IsShow,OrderID,IsLeaf) values('9010','培训','90',1,'2',1)
+                  insert into Web_Menu(MenuID,MenuName,FatherMenuID,IsShow,OrderID,IsLeaf) values('902','会员','90',1,'2',1)
+                  insert into Web_Menu(MenuID,MenuName,FatherMenuID,IsShow,OrderID,IsLeaf) values('903','隐藏','90',0,'0',1)");
+            DataTable all = new WebMenu().query(" and b.MenuID like '90%'");
+            Assert.Equal(new[] { "90", "902", "9010" }, Ids(all));
+            DataTable sons = new WebMenu().querySonMenuId("90");
+            Assert.Equal(new[] { "902", "9010" }, Ids(sons));
             Assert.Equal("会员", sons.Rows[0]["MenuName"]);
             Assert.Empty(new WebMenu().querySonMenuId("1' or '1'='1").Rows);
         }
