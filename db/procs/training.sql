@@ -516,7 +516,7 @@ END
 GO
 
 -- 给期数学员发短信：所选学员的手机号和 @Phones 中的号码（逗号分隔，重复的只发一次）
--- 记入短信日志并放入发送队列 CRM_MessageSend。返回发送条数；-9010 内容为空，-9011 没有手机号码
+-- 记入短信日志并放入发送队列 CRM_MessageSend。返回发送条数；-9010 内容为空，-9011 没有手机号码，-9012 出错
 CREATE PROCEDURE dbo.Register_TrainingTermStudent_SendMsg
     @ErrMsg nvarchar(500) = '' OUTPUT,
     @TermStudentIDs nvarchar(4000) = '',
@@ -536,6 +536,7 @@ BEGIN
     SET @now = GETDATE()
     SET @Phones = REPLACE(REPLACE(ISNULL(@Phones, ''), N'，', ','), ';', ',')
     SELECT @first = ISNULL(MAX(ID), 0) FROM Register_TrainingTermStudentMsg
+    BEGIN TRY
     BEGIN TRAN
     INSERT INTO Register_TrainingTermStudentMsg(TermStudentID, TermID, MemberID, Phone, Msg, UserID, SendDate)
     SELECT A.ID, A.TermID, A.MemberID, LTRIM(RTRIM(B.Mobile)), @Msg, @UserID, @now
@@ -557,6 +558,12 @@ BEGIN
     INSERT INTO CRM_MessageSend(MessageID, Destination, MessageContent, SendTime)
     SELECT ID, Phone, Msg, SendDate FROM Register_TrainingTermStudentMsg WHERE ID > @first
     COMMIT TRAN
+    END TRY
+    BEGIN CATCH
+        IF @@TRANCOUNT > 0 ROLLBACK TRAN
+        SET @ErrMsg = N'短信发送失败：' + ERROR_MESSAGE()
+        RETURN -9012
+    END CATCH
     RETURN @n
 END
 GO
