@@ -1,7 +1,4 @@
 -- 代码读取的查找数据
--- 会员：评选活动保存时会员编号为 0 的备用帐号
-INSERT INTO dbo.Register_Member(RegisterID, MemberName, PassWord, IsMember) VALUES ('上物协临时帐号', '上物协临时帐号', '', 0)
-GO
 -- 门户菜单（MenuID 可转为 bigint，FatherMenuID 构成树，IsShow=1 显示）
 INSERT INTO dbo.Web_Menu(MenuID, MenuName, FatherMenuID, URL, Layer, IsLeaf, IsShow, OrderID) VALUES ('10', '首页', '0', 'default.aspx', '1', 1, 1, '1')
 INSERT INTO dbo.Web_Menu(MenuID, MenuName, FatherMenuID, URL, Layer, IsLeaf, IsShow, OrderID) VALUES ('20', '培训报名', '0', '', '1', 0, 1, '2')
