@@ -1332,11 +1332,12 @@ CREATE TABLE dbo.[Register_MemberExamScore] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [ExamDate] datetime NULL,
     [ExamID] bigint NULL,
+    [ExamKind] nvarchar(2) NULL,
     [ExamName] nvarchar(200) NULL,
     [ExamScore] decimal(18,2) NULL,
     [MemberID] bigint NULL,
     [Remark] nvarchar(500) NULL,
-    [ScoreName] decimal(18,2) NULL,
+    [ScoreName] nvarchar(50) NULL,
     [TermStudentID] bigint NULL,
     [TrainingClassID] bigint NULL,
     [UserID] bigint NULL
@@ -1557,14 +1558,27 @@ CREATE TABLE dbo.[Register_ReviewRatePayList] (
 GO
 CREATE TABLE dbo.[Register_StudentAttendance] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [CreateDate] datetime NULL,
+    [CreateUserID] bigint NULL,
     [MemberClassPermitID] bigint NULL,
+    [Remark] nvarchar(500) NULL,
     [SignInStatus] int NULL,
+    [SignInTime] datetime NULL,
+    [StudyDate] datetime NULL,
     [StudyDatePart] int NULL
 )
 GO
 CREATE TABLE dbo.[Register_StudentAttendance2] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [SignInStatus] int NULL
+    [CreateDate] datetime NULL,
+    [CreateUserID] bigint NULL,
+    [Remark] nvarchar(500) NULL,
+    [SignInStatus] int NULL,
+    [SignInTime] datetime NULL,
+    [SignOffTime] datetime NULL,
+    [StudyDate] datetime NULL,
+    [StudyDatePart] int NULL,
+    [TermStudentID] bigint NULL
 )
 GO
 CREATE TABLE dbo.[Register_TeacherCourse] (
