@@ -96,11 +96,11 @@ CREATE PROCEDURE dbo.Register_Training_CreateCertificateNo
     @createDate nvarchar(20) = ''
 AS
 BEGIN
-    DECLARE @prefix nvarchar(100), @len int, @ids nvarchar(4000)
+    DECLARE @prefix nvarchar(100), @len int, @list nvarchar(4000)
     SELECT @prefix = ISNULL(CertificatePrefix, ''), @len = ISNULL(Certificatelength, 0) FROM Register_TrainingCategory WHERE ID = @cateID
     SET @prefix = ISNULL(@prefix, '')
     SET @len = ISNULL(@len, 0)
-    SET @ids = ',' + REPLACE(ISNULL(@cerIds, ''), ' ', '') + ','
+    SET @list = ',' + REPLACE(ISNULL(@cerIds, ''), ' ', '') + ','
 
     UPDATE A SET CertificateID = @prefix + CASE WHEN @len > LEN(CAST(@startCerNo + N.rn - 1 AS nvarchar(20)))
                 THEN RIGHT('00000000000000000000' + CAST(@startCerNo + N.rn - 1 AS nvarchar(20)), @len)
@@ -109,7 +109,7 @@ BEGIN
     FROM Register_MemberCertificate A
         INNER JOIN (SELECT A2.ID, ROW_NUMBER() OVER (ORDER BY B2.StudentNO, A2.ID) rn
                     FROM Register_MemberCertificate A2 INNER JOIN Register_TrainingTermStudent B2 ON A2.TermStudentID = B2.ID
-                    WHERE CHARINDEX(',' + CAST(A2.ID AS nvarchar(20)) + ',', @ids) > 0 AND ISNULL(A2.IsCanPrint, 0) = 0) N ON N.ID = A.ID
+                    WHERE CHARINDEX(',' + CAST(A2.ID AS nvarchar(20)) + ',', @list) > 0 AND ISNULL(A2.IsCanPrint, 0) = 0) N ON N.ID = A.ID
     RETURN 1
 END
 GO
@@ -162,13 +162,13 @@ CREATE PROCEDURE dbo.Register_Training_UpdateCertificateDate
     @cerIds nvarchar(max)
 AS
 BEGIN
-    DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(ISNULL(@cerIds, ''), ' ', '') + ','
+    DECLARE @list nvarchar(max)
+    SET @list = ',' + REPLACE(ISNULL(@cerIds, ''), ' ', '') + ','
     UPDATE A SET CertificateDate = ISNULL(A.TermDateEnd, C.TermEndDate)
     FROM Register_MemberCertificate A
         INNER JOIN Register_TrainingTermStudent B ON A.TermStudentID = B.ID
         INNER JOIN Register_TrainingTerm C ON B.TermID = C.ID
-    WHERE CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @ids) > 0 AND ISNULL(A.IsCanPrint, 0) = 0
+    WHERE CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @list) > 0 AND ISNULL(A.IsCanPrint, 0) = 0
     RETURN 1
 END
 GO
@@ -198,12 +198,12 @@ CREATE PROCEDURE dbo.Register_MemberCertificate_ShowOnWeb
     @IsWebShow smallint = 1
 AS
 BEGIN
-    DECLARE @ids nvarchar(max), @nos nvarchar(max)
-    SET @ids = ',' + REPLACE(ISNULL(@IDs, ''), ' ', '') + ','
+    DECLARE @list nvarchar(max), @nos nvarchar(max)
+    SET @list = ',' + REPLACE(ISNULL(@IDs, ''), ' ', '') + ','
     IF @IsWebShow = 1
     BEGIN
         SET @nos = STUFF((SELECT ',' + B.StudentNO FROM Register_MemberCertificate A INNER JOIN Register_TrainingTermStudent B ON A.TermStudentID = B.ID
-                          WHERE B.TermID = @TermID AND (@ids = ',,' OR CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @ids) > 0)
+                          WHERE B.TermID = @TermID AND (@list = ',,' OR CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @list) > 0)
                             AND ISNULL(A.IsCanPrint, 0) <> 1
                           ORDER BY B.StudentNO FOR XML PATH('')), 1, 1, '')
         IF ISNULL(@nos, '') <> ''
@@ -214,7 +214,7 @@ BEGIN
     END
     UPDATE A SET IsWebShow = @IsWebShow
     FROM Register_MemberCertificate A INNER JOIN Register_TrainingTermStudent B ON A.TermStudentID = B.ID
-    WHERE B.TermID = @TermID AND (@ids = ',,' OR CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @ids) > 0)
+    WHERE B.TermID = @TermID AND (@list = ',,' OR CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @list) > 0)
     RETURN 1
 END
 GO
@@ -227,12 +227,12 @@ CREATE PROCEDURE dbo.Register_MemberCertificate_CanPrint
     @IsCanPrint smallint = 1
 AS
 BEGIN
-    DECLARE @ids nvarchar(max), @nos nvarchar(max)
-    SET @ids = ',' + REPLACE(ISNULL(@IDs, ''), ' ', '') + ','
+    DECLARE @list nvarchar(max), @nos nvarchar(max)
+    SET @list = ',' + REPLACE(ISNULL(@IDs, ''), ' ', '') + ','
     IF @IsCanPrint = 1
     BEGIN
         SET @nos = STUFF((SELECT ',' + B.StudentNO FROM Register_MemberCertificate A INNER JOIN Register_TrainingTermStudent B ON A.TermStudentID = B.ID
-                          WHERE B.TermID = @TermID AND (@ids = ',,' OR CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @ids) > 0)
+                          WHERE B.TermID = @TermID AND (@list = ',,' OR CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @list) > 0)
                             AND (ISNULL(A.CertificateID, '') = '' OR A.CertificateDate IS NULL)
                           ORDER BY B.StudentNO FOR XML PATH('')), 1, 1, '')
         IF ISNULL(@nos, '') <> ''
@@ -243,7 +243,7 @@ BEGIN
     END
     UPDATE A SET IsCanPrint = @IsCanPrint
     FROM Register_MemberCertificate A INNER JOIN Register_TrainingTermStudent B ON A.TermStudentID = B.ID
-    WHERE B.TermID = @TermID AND (@ids = ',,' OR CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @ids) > 0)
+    WHERE B.TermID = @TermID AND (@list = ',,' OR CHARINDEX(',' + CAST(A.ID AS nvarchar(20)) + ',', @list) > 0)
     RETURN 1
 END
 GO

@@ -456,7 +456,8 @@ namespace SqlServerStandIn
                 {
                     var values = rs.Rows.Select(x => x[i]).Where(x => x != null).ToList();
                     rs.SqlTypes[i] = values.Count == 0 ? "nvarchar" : values.All(x => x is long) ? (values.All(x => (long)x >= int.MinValue && (long)x <= int.MaxValue) ? "int" : "bigint")
-                        : values.All(x => x is long || x is double) ? "decimal" : "nvarchar";
+                        : values.All(x => x is long || x is double) ? "decimal"
+                        : values.All(x => x is string && DateTime.TryParseExact((string)x, Types.DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime _)) ? "datetime" : "nvarchar";
                 }
                 rs.Types[i] = Types.ClrType(rs.SqlTypes[i]);
                 foreach (var row in rs.Rows) row[i] = Types.ToClr(rs.Types[i], row[i]);
