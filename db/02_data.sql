@@ -7,3 +7,7 @@ INSERT INTO dbo.Web_Menu(MenuID, MenuName, FatherMenuID, URL, Layer, IsLeaf, IsS
 INSERT INTO dbo.Web_Menu(MenuID, MenuName, FatherMenuID, URL, Layer, IsLeaf, IsShow, OrderID) VALUES ('40', '评优活动', '0', '', '1', 0, 1, '4')
 INSERT INTO dbo.Web_Menu(MenuID, MenuName, FatherMenuID, URL, Layer, IsLeaf, IsShow, OrderID) VALUES ('4001', '先进社区评选', '40', 'Activity/AdvancedCommunity.aspx', '2', 1, 1, '4')
 GO
+-- 证书、考试成绩、考勤与听课证（certificates）
+-- 编码规则 10602501：听课证学员编号（MemberClassPermit.InsertMore），年份 + 5 位流水号，每年从 1 起
+INSERT INTO System_CodeRule (RuleID, Prefix, DateFormat, SerialLength, CurrentSerial, SerialDate) VALUES ('10602501', '', 'yyyy', 5, 0, '')
+GO
