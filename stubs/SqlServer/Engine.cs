@@ -392,6 +392,7 @@ namespace SqlServerStandIn
                     case "__rowcount": value = (long)rowCount; break;
                     case "__trancount": value = (long)tranCount; break;
                     case "__error": value = 0L; break;
+                    case "__getdate": value = DateTime.Now.ToString(Types.DateFormat); break;
                     default: value = Lookup(scope, name).Value; break;
                 }
                 cmd.Parameters.Add(new SqliteParameter("@" + name, value ?? DBNull.Value));

@@ -86,7 +86,7 @@ namespace SqlServerStandIn
                 case ScalarSubquery s: return Subquery(s.QueryExpression);
                 case LeftFunctionCall l: return "substr(" + Expr(l.Parameters[0]) + ", 1, " + Expr(l.Parameters[1]) + ")";
                 case RightFunctionCall r: return "tsql_right(" + Expr(r.Parameters[0]) + ", " + Expr(r.Parameters[1]) + ")";
-                case ParameterlessCall p when p.ParameterlessCallType == ParameterlessCallType.CurrentTimestamp: return "tsql_getdate()";
+                case ParameterlessCall p when p.ParameterlessCallType == ParameterlessCallType.CurrentTimestamp: return Var("@__getdate");
                 case FunctionCall f: return Function(f);
                 default: throw new NotSupportedException("T-SQL expression " + e.GetType().Name);
             }
@@ -127,7 +127,7 @@ namespace SqlServerStandIn
             switch (name)
             {
                 case "isnull": return "ifnull(" + A(0) + ", " + A(1) + ")";
-                case "getdate": case "sysdatetime": return "tsql_getdate()";
+                case "getdate": case "sysdatetime": return Var("@__getdate"); // once per statement, as in SQL Server
                 case "scope_identity": return "last_insert_rowid()";
                 case "len": return "tsql_len(" + A(0) + ")";
                 case "datalength": return "length(" + A(0) + ")";
@@ -417,7 +417,7 @@ namespace SqlServerStandIn
                 string sql = Quote(col.ColumnIdentifier.Value) + " " + decl;
                 if (Types.Kind(baseName) == "text") sql += " COLLATE NOCASE";
                 if (col.Constraints.OfType<NullableConstraintDefinition>().Any(n => !n.Nullable)) sql += " NOT NULL";
-                if (col.DefaultConstraint != null) sql += " DEFAULT (" + Expr(col.DefaultConstraint.Expression) + ")";
+                if (col.DefaultConstraint != null) sql += " DEFAULT (" + Expr(col.DefaultConstraint.Expression).Replace("@__getdate", "tsql_getdate()") + ")";
                 cols.Add(sql);
             }
             return "CREATE TABLE " + Quote(Table(c.SchemaObjectName)) + " (" + string.Join(", ", cols) + ")";
