@@ -1746,6 +1746,9 @@ CREATE TABLE dbo.[Register_TrainingGroup] (
 GO
 CREATE TABLE dbo.[Register_TrainingNotice] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [NoticeContent] nvarchar(max) NULL,
+    [NoticeDate] datetime NULL,
+    [NoticeTitle] nvarchar(200) NULL,
     [NoticeType] int NULL,
     [TrainingClassRoomId] bigint NULL
 )

@@ -76,7 +76,7 @@ namespace RegisterManagerLib.Training
         {
             ReturnCode rc = new ReturnCode();
             ParameterList Param = new ParameterList();
-            Param.addParameter("@IDs", SqlDbType.BigInt, 8, ids);
+            Param.addParameter("@IDs", SqlDbType.NVarChar, 1000, ids);
             return DataSource.RunProc("Register_TrainingGroup_Delete", Param);
         }
         /// <summary>
