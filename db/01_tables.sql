@@ -19,13 +19,27 @@ CREATE TABLE dbo.[Activity_PlanArrangement] (
 GO
 CREATE TABLE dbo.[CreditAward] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [MainID] bigint NULL
+    [MainID] bigint NULL,
+    [AwardName] nvarchar(200) NULL,
+    [AwardLevel] nvarchar(50) NULL,
+    [AwardDate] datetime NULL,
+    [AwardFile] nvarchar(200) NULL,
+    [Score1] decimal(18,2) NULL,
+    [Score2] decimal(18,2) NULL,
+    [Score3] decimal(18,2) NULL
 )
 GO
 CREATE TABLE dbo.[CreditBadCredit] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [MainID] bigint NULL,
-    [Status] int NULL
+    [Status] int NULL,
+    [BadContent] nvarchar(500) NULL,
+    [BadDepartment] nvarchar(200) NULL,
+    [BadDate] datetime NULL,
+    [BadFile] nvarchar(200) NULL,
+    [Score1] decimal(18,2) NULL,
+    [Score2] decimal(18,2) NULL,
+    [Score3] decimal(18,2) NULL
 )
 GO
 CREATE TABLE dbo.[CreditBasicInfo] (
@@ -278,6 +292,7 @@ CREATE TABLE dbo.[CreditPreReporting] (
     [AuditRemark] nvarchar(500) NULL,
     [AuditStatus] int NULL,
     [AuditUserID] nvarchar(200) NULL,
+    [AuditDate] datetime NULL,
     [BusinessLicense] nvarchar(100) NULL,
     [CompanyName] nvarchar(200) NULL,
     [Contacts] nvarchar(200) NULL,
@@ -438,7 +453,14 @@ CREATE TABLE dbo.[CreditStatementOfOperations] (
 GO
 CREATE TABLE dbo.[CreditWork] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [MainID] bigint NULL
+    [MainID] bigint NULL,
+    [WorkName] nvarchar(200) NULL,
+    [WorkLevel] nvarchar(50) NULL,
+    [WorkDate] datetime NULL,
+    [WorkFile] nvarchar(200) NULL,
+    [Score1] decimal(18,2) NULL,
+    [Score2] decimal(18,2) NULL,
+    [Score3] decimal(18,2) NULL
 )
 GO
 CREATE TABLE dbo.[CRM_InvestAnswer] (
@@ -949,11 +971,13 @@ GO
 CREATE TABLE dbo.[Register_Credit_EmployeeInfo] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [EmployeeType] int NULL,
+    [EmployeeName] nvarchar(50) NULL,
     [WebResourceActivityID] bigint NULL
 )
 GO
 CREATE TABLE dbo.[Register_Credit_ServiceProject] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [ProjectName] nvarchar(200) NULL,
     [WebResourceActivityID] bigint NULL
 )
 GO

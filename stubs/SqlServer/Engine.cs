@@ -478,11 +478,14 @@ namespace SqlServerStandIn
                     {
                         string decl = Convert.ToString(r["type"]);
                         bool identity = Convert.ToInt64(r["pk"]) == 1 && decl.Equals("INTEGER", StringComparison.OrdinalIgnoreCase);
+                        string type = identity ? "bigint" : decl.StartsWith("t_", StringComparison.OrdinalIgnoreCase) ? decl.Substring(2).Replace("_real", "") : decl;
+                        // CREATE TABLE keeps no length for (n)varchar(max): such a column is (max), not the 30 characters of CONVERT(nvarchar, …)
+                        if (type.EndsWith("char", StringComparison.OrdinalIgnoreCase)) type += "(max)";
                         list.Add(new ColumnInfo
                         {
                             Name = Convert.ToString(r["name"]),
                             Identity = identity,
-                            SqlType = identity ? "bigint" : decl.StartsWith("t_", StringComparison.OrdinalIgnoreCase) ? decl.Substring(2).Replace("_real", "") : decl
+                            SqlType = type
                         });
                     }
             }
