@@ -1028,7 +1028,12 @@ CREATE TABLE dbo.[Register_Feedback] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [Isreply] int NULL,
     [MemberID] bigint NULL,
-    [ReplyUserID] bigint NULL
+    [ReplyUserID] bigint NULL,
+    [Title] nvarchar(200) NULL,
+    [Content] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [ReplyContent] nvarchar(max) NULL,
+    [ReplyDate] datetime NULL
 )
 GO
 CREATE TABLE dbo.[Register_IntegrityActivity] (
@@ -1414,7 +1419,8 @@ CREATE TABLE dbo.[Register_MemberRegisterPayment] (
     [SquareType] int NULL,
     [SubjectCode] varchar(20) NULL,
     [TrainingClassID] varchar(50) NULL,
-    [UserID] bigint NULL
+    [UserID] bigint NULL,
+    [RedID] bigint NULL
 )
 GO
 CREATE TABLE dbo.[Register_MemberRegisterTrainingClass] (
@@ -1692,7 +1698,6 @@ CREATE TABLE dbo.[Register_TrainingClass] (
     [HotelMealsPrice] decimal(18,2) NULL,
     [HotelPrice] decimal(18,2) NULL,
     [HotelPrice2] decimal(18,2) NULL,
-    [IsShowHotel] int NULL,
     [LunchPrice] decimal(18,2) NULL,
     [MealsCount] int NULL,
     [OrderID] nvarchar(50) NULL,

@@ -11,3 +11,18 @@ GO
 -- 编码规则 10602501：听课证学员编号（MemberClassPermit.InsertMore），年份 + 5 位流水号，每年从 1 起
 INSERT INTO System_CodeRule (RuleID, Prefix, DateFormat, SerialLength, CurrentSerial, SerialDate) VALUES ('10602501', '', 'yyyy', 5, 0, '')
 GO
+-- 培训班报名（MemberRegister、ClassSystemUser）
+-- 报名编号规则（MemberRegister.Register：前缀&日期&流水号，去掉 & 即报名编号，如 BM202605010001）
+INSERT INTO dbo.System_CodeRule(RuleID, Prefix, DateFormat, SerialLength, CurrentSerial, SerialDate) VALUES ('10601501', 'BM', 'yyyyMMdd', 4, 0, '')
+-- 是否按后台用户分配可管理的培训班（ClassSystemUser.IsShowConfig，ParamValue=1 为是）
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES ('90104010', '1', '按后台用户分配培训班', '0', '1')
+-- 报名表与档案卡（MenuID 1060；发布信息的打印设置 Register_ReportPrintMap 按报表名选用，{列名} 为打印数据的列）
+INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES ('1060', '企业报名表',
+'<div class="report company"><h3>{Title}企业报名表</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>报名单位</td><td>{MemberName}</td></tr><tr><td>培训班</td><td>{TrainingClassNames}</td><td>人数</td><td>{StudentAmount}</td></tr><tr><td>联系人</td><td>{ContactName} {ContactMobile}</td><td>应缴费用</td><td>{ShouldBalance}</td></tr><tr><td>发票抬头</td><td colspan="3">{BillHead}</td></tr></table></div>')
+INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES ('1060', '个人报名表',
+'<div class="report personal"><h3>个人报名表</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>培训班</td><td>{TrainingClassName}</td></tr><tr><td>姓名</td><td>{MemberName}</td><td>性别</td><td>{Sex}</td></tr><tr><td>身份证号</td><td>{CardID}</td><td>手机</td><td>{Mobile}</td></tr><tr><td>工作单位</td><td colspan="3">{WorkCompany}</td></tr></table></div>')
+INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES ('1060', '学员档案卡',
+'<div class="report filecard"><h3>学员档案卡</h3><table border="1"><tr><td>学号</td><td>{StudentNo}</td><td>培训班</td><td>{TrainingClassName}</td></tr><tr><td>姓名</td><td>{MemberName}</td><td>性别</td><td>{Sex}</td></tr><tr><td>身份证号</td><td>{CardID}</td><td>工作单位</td><td>{WorkCompany}</td></tr></table></div>')
+INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES ('1060', '2013年承接查验与设施设备学员档案卡',
+'<div class="report filecard"><h3>承接查验与设施设备学员档案卡</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>培训班</td><td>{TrainingClassName}</td></tr><tr><td>姓名</td><td>{MemberName}</td><td>性别</td><td>{Sex}</td></tr><tr><td>身份证号</td><td>{CardID}</td><td>工作单位</td><td>{WorkCompany}</td></tr></table></div>')
+GO

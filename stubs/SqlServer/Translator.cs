@@ -243,6 +243,16 @@ namespace SqlServerStandIn
         public string Specification(QuerySpecification s, IList<string> elements)
         {
             var xml = s.ForClause as XmlForClause;
+            if (xml != null && xml.Options.Any(o => o.OptionKind == XmlForClauseOptions.Auto))
+            {
+                // FOR XML AUTO: one element per row, named after the first column's table (alias), with the columns as attributes
+                var cols = s.SelectElements.Cast<SelectScalarExpression>().ToList();
+                var rows = new StringBuilder("SELECT " + string.Join(", ", cols.Select((c, i) => Expr(c.Expression) + " AS v" + i)));
+                Rest(s, rows);
+                string attrs = string.Concat(cols.Select((c, i) => " || ifnull(' " + (c.ColumnName != null ? c.ColumnName.Value : ((ColumnReferenceExpression)c.Expression).MultiPartIdentifier.Identifiers.Last().Value)
+                    + "=\"' || replace(replace(replace(replace(v" + i + ", '&', '&amp;'), '<', '&lt;'), '>', '&gt;'), '\"', '&quot;') || '\"', '')"));
+                return "SELECT group_concat('<" + AutoElement(s, cols[0].Expression) + "'" + attrs + " || '/>', '') FROM (" + rows + ")";
+            }
             if (xml != null)
             {
                 // FOR XML PATH(''): the rows' single value concatenated
@@ -256,6 +266,16 @@ namespace SqlServerStandIn
             sb.Append(string.Join(", ", elements ?? s.SelectElements.Select(Element).ToList()));
             Rest(s, sb);
             return sb.ToString();
+        }
+
+        /// <summary>FOR XML AUTO's element name: the alias (or name) of the table the column comes from.</summary>
+        private string AutoElement(QuerySpecification s, ScalarExpression first)
+        {
+            var tables = s.FromClause == null ? new List<NamedTableReference>() : Named(s.FromClause.TableReferences).ToList();
+            var ids = first is ColumnReferenceExpression c ? c.MultiPartIdentifier.Identifiers.Select(i => i.Value).ToList() : new List<string>();
+            if (ids.Count > 1) return ids[ids.Count - 2];
+            var t = tables.FirstOrDefault(n => ids.Count == 1 && engine.Columns(Table(n.SchemaObject)).Any(x => x.Name.Equals(ids[0], StringComparison.OrdinalIgnoreCase))) ?? tables.FirstOrDefault();
+            return t == null ? "row" : t.Alias != null ? t.Alias.Value : Table(t.SchemaObject);
         }
 
         private void Rest(QuerySpecification s, StringBuilder sb)

@@ -295,7 +295,7 @@ e.ParamValueName ReceiveReceiptWayName ,H.AgencyName
                 while (enu.MoveNext())
                 {
 
-                    list.addParameter(PublicFuction.CStrToSqlStr(enu.Key.ToString()).Replace(" ", ""), SqlDbType.VarChar, 0, PublicFuction.CStrToSqlStr(enu.Value.ToString()).Replace(" ", ""));
+                    list.addParameter(PublicFuction.CStrToSqlStr(enu.Key.ToString()).Replace(" ", ""), SqlDbType.VarChar, 0, enu.Value.ToString());
                 }
                 returnCode = DataSource.RunProc("Register_TrainingClassRegister", list, dt);
                 list.clareParameters();
