@@ -192,9 +192,12 @@ namespace RegisterManagerLib.Tests
         [Fact]
         public void TermReport_lists_the_reports_of_a_term_and_the_default_reports_of_a_category()
         {
-            Sql(@"insert into System_ReportDefinition(ReportName,FineReportURL,TrainingReportKind) values('签到表','sign.cpt',2),('成绩单','score.cpt',1),('通讯录','book.cpt',3)
-                  insert into Register_TrainingTermReport(TermID,ReportID,PhoneFront) values(1,1,'021'),(1,2,NULL),(2,3,NULL)
-                  insert into Register_TrainingCategoryReport(CategoryID,ReportID) values(1,1),(1,3),(2,2)");
+            Sql(@"declare @sign bigint, @score bigint, @book bigint
+                  insert into System_ReportDefinition(ReportName,FineReportURL,TrainingReportKind) values('签到表','sign.cpt',2) set @sign = SCOPE_IDENTITY()
+                  insert into System_ReportDefinition(ReportName,FineReportURL,TrainingReportKind) values('成绩单','score.cpt',1) set @score = SCOPE_IDENTITY()
+                  insert into System_ReportDefinition(ReportName,FineReportURL,TrainingReportKind) values('通讯录','book.cpt',3) set @book = SCOPE_IDENTITY()
+                  insert into Register_TrainingTermReport(TermID,ReportID,PhoneFront) values(1,@sign,'021'),(1,@score,NULL),(2,@book,NULL)
+                  insert into Register_TrainingCategoryReport(CategoryID,ReportID) values(1,@sign),(1,@book),(2,@score)");
             int total;
             DataTable reports = new TermReport().GetByQuery(10, 0, " and A.TermID = 1", "", out total);
             Assert.Equal(2, total);
