@@ -303,7 +303,7 @@ namespace RegisterManager.CompanyMember
                         string strsql ="";
                         ParameterList statusParameterList = new ParameterList();
                         statusParameterList.addParameter("@RecommenID", PublicFuction.CNullToStr(ID));
-                        statusParameterList.addParameter("@MemberID", PublicFuction.CNullToStr(ht["MemberId"]));
+                        statusParameterList.addParameter("@MemberID", PublicFuction.CNullToStr(ht["MemberID"]));
                         if (ht["MemberType"].ToString() == "5")
                         {
                             strsql = "update Register_CompanyMember_Status set CouncilID=@RecommenID" +

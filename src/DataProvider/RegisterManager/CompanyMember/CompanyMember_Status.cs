@@ -677,7 +677,7 @@ namespace RegisterManager.CompanyMember
             }
             if (dr["MemberDate"].ToString() != "")
             {
-                entity.CheckerDate = DateTime.Parse(dr["MemberDate"].ToString());
+                entity.MemberDate = DateTime.Parse(dr["MemberDate"].ToString());
             }
             entity.MemberNo = dr["MemberNo"].ToString();
 
