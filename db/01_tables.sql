@@ -543,17 +543,23 @@ CREATE TABLE dbo.Register_AdvancedCommunity (
 GO
 CREATE TABLE dbo.[Register_AdvancedGarden] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [WebResourceActivityID] bigint NULL
+    [WebResourceActivityID] bigint NULL,
+    [GardenName] nvarchar(200) NULL,
+    [Address] nvarchar(500) NULL
 )
 GO
 CREATE TABLE dbo.[Register_AdvancedManager] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [WebResourceActivityID] bigint NULL
+    [WebResourceActivityID] bigint NULL,
+    [ManagerName] nvarchar(50) NULL,
+    [ProjectName] nvarchar(200) NULL
 )
 GO
 CREATE TABLE dbo.[Register_AdvancedServicer] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [WebResourceActivityID] bigint NULL
+    [WebResourceActivityID] bigint NULL,
+    [ProjectName] nvarchar(200) NULL,
+    [Address] nvarchar(500) NULL
 )
 GO
 CREATE TABLE dbo.[Register_Agency] (
@@ -1038,7 +1044,9 @@ CREATE TABLE dbo.[Register_Feedback] (
 GO
 CREATE TABLE dbo.[Register_IntegrityActivity] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [WebResourceActivityID] bigint NULL
+    [WebResourceActivityID] bigint NULL,
+    [CompanyName] nvarchar(200) NULL,
+    [OrginizationCode] nvarchar(50) NULL
 )
 GO
 CREATE TABLE dbo.[Register_IntegrityHonor] (
@@ -1909,7 +1917,8 @@ CREATE TABLE dbo.[Register_WebResourceActivity_StarRating_Comprehensive] (
     [MemberID] bigint NULL,
     [ResourceID] bigint NULL,
     [StarRatingID] bigint NULL,
-    [Status] int NULL
+    [Status] int NULL,
+    [CompanyName] nvarchar(200) NULL
 )
 GO
 CREATE TABLE dbo.[Register_WebResourceActivity_StarRating_NonResidential] (
@@ -1918,7 +1927,8 @@ CREATE TABLE dbo.[Register_WebResourceActivity_StarRating_NonResidential] (
     [ReportingFile] nvarchar(200) NULL,
     [ResourceID] bigint NULL,
     [StarRatingID] bigint NULL,
-    [Status] int NULL
+    [Status] int NULL,
+    [ProjectName] nvarchar(200) NULL
 )
 GO
 CREATE TABLE dbo.[Register_WebResourceActivity_StarRating_Residential] (
@@ -1927,7 +1937,8 @@ CREATE TABLE dbo.[Register_WebResourceActivity_StarRating_Residential] (
     [ReportingFile] nvarchar(200) NULL,
     [ResourceID] bigint NULL,
     [StarRatingID] bigint NULL,
-    [Status] int NULL
+    [Status] int NULL,
+    [ProjectName] nvarchar(200) NULL
 )
 GO
 CREATE TABLE dbo.[Register_WebResourcePractitionersInfo] (

@@ -428,6 +428,19 @@ namespace SqlServerStandIn
             }
         }
 
+        /// <summary>xml.nodes(path): the selected elements as a JSON array for json_each, each marked as the context node of its row.</summary>
+        [SqliteFunction(Name = "tsql_xml_nodes", Arguments = 2, FuncType = FunctionType.Scalar)]
+        private class FnXmlNodes : SqliteFunction
+        {
+            public override object Invoke(object[] a)
+            {
+                if (Null(a[0]) || Str(a[0]).Trim() == "") return "[]";
+                var nodes = ((System.Collections.IEnumerable)XDocument.Parse(Str(a[0])).XPathEvaluate(Str(a[1]))).OfType<XElement>();
+                return "[" + string.Join(",", nodes.Select(e => "\"" + ("<?tsql-node?>" + e.ToString(SaveOptions.DisableFormatting))
+                    .Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t") + "\"")) + "]";
+            }
+        }
+
         /// <summary>xml.query('count(...)') / sum(data(...)) / value(...): an XPath over the stored text.</summary>
         [SqliteFunction(Name = "tsql_xml", Arguments = 2, FuncType = FunctionType.Scalar)]
         private class FnXml : SqliteFunction
@@ -437,7 +450,9 @@ namespace SqlServerStandIn
                 if (Null(a[0]) || Str(a[0]).Trim() == "") return null;
                 string path = Regex.Replace(Str(a[1]), @"data\(([^)]*)\)", "$1");
                 path = Regex.Replace(path, @"\)\[1\]$", ")");
-                object r = XDocument.Parse(Str(a[0])).XPathEvaluate(path.StartsWith("(") ? path.Substring(1, path.LastIndexOf(')') - 1) : path);
+                XDocument doc = XDocument.Parse(Str(a[0]));
+                XNode context = doc.FirstNode is XProcessingInstruction pi && pi.Target == "tsql-node" ? (XNode)doc.Root : doc;  // a row of nodes()
+                object r = context.XPathEvaluate(path.StartsWith("(") ? path.Substring(1, path.LastIndexOf(')') - 1) : path);
                 if (r is double) return (double)r;
                 var first = ((System.Collections.IEnumerable)r).Cast<XObject>().FirstOrDefault();
                 return first is XElement ? ((XElement)first).Value : first is XAttribute ? ((XAttribute)first).Value : null;

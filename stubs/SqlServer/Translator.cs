@@ -325,6 +325,9 @@ namespace SqlServerStandIn
                     return "(SELECT *, " + string.Join(", ", s.SelectElements.Cast<SelectScalarExpression>().Select(x => Expr(x.Expression) + " AS " + Quote(x.ColumnName.Value)))
                         + " FROM " + TableRef(u.FirstTableReference) + ")" + Alias(d.Alias);
                 case JoinParenthesisTableReference p: return "(" + TableRef(p.Join) + ")";
+                case VariableMethodCallTableReference v when v.MethodName.Value.Equals("nodes", StringComparison.OrdinalIgnoreCase):
+                    // @x.nodes('path') T(c): one row per selected element; T.c.value()/query() read it (tsql_xml)
+                    return "(SELECT value AS " + Quote(v.Columns[0].Value) + " FROM json_each(tsql_xml_nodes(" + Var(v.Variable.Name) + ", " + Expr(v.Parameters[0]) + ")))" + Alias(v.Alias);
                 case SchemaObjectFunctionTableReference f when Table(f.SchemaObject).Equals("f_splitstr", StringComparison.OrdinalIgnoreCase):
                     return "(SELECT value AS F1 FROM json_each(tsql_split_json(" + Expr(f.Parameters[0]) + ", " + Expr(f.Parameters[1]) + ")))" + Alias(f.Alias);
                 default: throw new NotSupportedException("T-SQL table reference " + t.GetType().Name);

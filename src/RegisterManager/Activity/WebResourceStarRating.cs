@@ -395,7 +395,7 @@ namespace RegisterManager.Activity
                                      end;", tableName);
                 _parameterList.addParameter("@ResidentialHonorList1Str", PublicFuction.CNullToStr(ht["ResidentialHonorList1Str"]).Trim());
                 _parameterList.addParameter("@ResidentialHonorList2Str", PublicFuction.CNullToStr(ht["ResidentialHonorList2Str"]).Trim());
-                builder.Append(@";select SCOPE_IDENTITY(),@StarRatingID;commit tran ;end try begin catch
+                builder.Append(@";select @ResidentialID,@StarRatingID;commit tran ;end try begin catch
                    rollback tran
                     declare @mess nvarchar(200)
                    set @mess = error_message();
@@ -480,6 +480,7 @@ namespace RegisterManager.Activity
             }
             DataSet _ds = new DataSet();
             ReturnCode _rc = DataSource.Query(builder.ToString(), _parameterList, _ds);
+            if (boo && _ds.Tables.Count > 0 && _ds.Tables[0].Rows.Count > 0) id = PublicFuction.CNullToStr(_ds.Tables[0].Rows[0][0]);
             return _rc;
         }
         //3A时的保存
@@ -664,6 +665,7 @@ namespace RegisterManager.Activity
             }
             DataSet _ds = new DataSet();
             ReturnCode _rc = DataSource.Query(builder.ToString(), _parameterList, _ds);
+            if (boo && _ds.Tables.Count > 0 && _ds.Tables[0].Rows.Count > 0) id = PublicFuction.CNullToStr(_ds.Tables[0].Rows[0][1]);
             return _rc;
         }
         public ReturnCode SubSRB(string resourceID, string type, string fileID, string memberID)

@@ -152,6 +152,7 @@ namespace RegisterManager.Activity
 
             DataTable dtTable = new DataTable();
             ReturnCode result = DataSource.RunProc("Register_ThemeActivitySave", paraList, dtTable);
+            if (dtTable.Rows.Count > 0) id = PublicFuction.CNullToInt64(dtTable.Rows[0][0]);
 
             return result;
         }
