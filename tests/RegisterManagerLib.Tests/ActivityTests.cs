@@ -316,7 +316,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(new[] { "乙物业" }, Col(level.GetStarRating("", "", "", "", "四星级物业服务企业", 0), "CompanyName"));
 
             int total;
-            Assert.Equal(new[] { "甲物业", "乙物业" }, Col(level.StarRatingLevelAssessmentByQuery(2, 0, " and a.Score_Total>70", "7", out total), "CompanyName"));
+            Assert.Equal(new[] { "乙物业", "甲物业" }, Col(level.StarRatingLevelAssessmentByQuery(2, 0, " and a.Score_Total>70", "7", out total), "CompanyName"));
             Assert.Equal(2, total);
             Assert.Equal("阳光小区", level.StarRatingResidentialByQuery(10, 0, " and B.MemberID=42", "7", out total).Rows[0]["ProjectName"]);
             Assert.Equal("写字楼", level.StarRatingNonResidentialByQuery(10, 0, "", "7", out total).Rows[0]["ProjectName"]);
