@@ -26,3 +26,14 @@ INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUE
 INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES ('1060', '2013年承接查验与设施设备学员档案卡',
 '<div class="report filecard"><h3>承接查验与设施设备学员档案卡</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>培训班</td><td>{TrainingClassName}</td></tr><tr><td>姓名</td><td>{MemberName}</td><td>性别</td><td>{Sex}</td></tr><tr><td>身份证号</td><td>{CardID}</td><td>工作单位</td><td>{WorkCompany}</td></tr></table></div>')
 GO
+-- 企业会员（company）：会员类型名称 105513（ParamValueID 为 Register_CompanyMember_Status.MemberType，名称同 CompanyMember_Status.GetMemberTypeName）
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '1', '1', '非会员单位', 1, '1')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '2', '2', '会员单位', 1, '2')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '3', '3', '副会长单位', 1, '3')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '4', '4', '副秘书长单位', 1, '4')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '5', '5', '理事单位', 1, '5')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '6', '6', '常务理事单位', 1, '6')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '7', '7', '监事会监事单位', 1, '7')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '8', '8', '监事会主席单位', 1, '8')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '9', '9', '会长单位', 1, '9')
+GO
