@@ -211,7 +211,7 @@ namespace RegisterManagerLib.Tests
             Ok(residential.SRRSave(ht, ref rid, "42", 0, 1));
             ht["ProjectName"] = "P2"; ht["ResidentialHonorList2Str"] = "H3§province§2022";
             Ok(residential.SRRSave(ht, ref rid, "42", 1, 1));   // 第二次保存是修改
-            Assert.Equal(rid + "|P2", Row("select ID,ProjectName from Register_WebResourceActivity_StarRating_Residential") + (Count("Register_WebResourceActivity_StarRating_Residential") == 1 ? "" : "!"));
+            Assert.Equal(new[] { rid + "|P2" }, Rows("select ID,ProjectName from Register_WebResourceActivity_StarRating_Residential").Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1]));
             Assert.Equal("P2", residential.GetInfoByTypeID(rid, "1").Rows[0]["ProjectName"]);
             Assert.Equal(new[] { "H1", "H2" }, Col(residential.GetStarRating_ResidentialHonor("9", "42", 1), "HonorName"));
             Assert.Equal("province", residential.GetStarRating_ResidentialHonorByResidentialID(rid, 2).Rows[0]["HonorLevel"]);
