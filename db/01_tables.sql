@@ -1190,7 +1190,10 @@ CREATE TABLE dbo.[Register_Meeting_MemberRegisterPayment] (
     [Remark] varchar(500) NULL,
     [SquareType] int NULL,
     [SubjectCode] varchar(20) NULL,
-    [UserID] bigint NULL
+    [UserID] bigint NULL,
+    [IsCancel] int NULL,
+    [CancelUserID] bigint NULL,
+    [CancelDate] datetime NULL
 )
 GO
 CREATE TABLE dbo.[Register_Meeting_MemberRegisterTrainingClass] (

@@ -37,3 +37,9 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '8', '8', '监事会主席单位', 1, '8')
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, ParamFlag, OrderID) VALUES ('105513', '9', '9', '会长单位', 1, '9')
 GO
+-- 会议（meeting）：请示单/报名表的报表定义（Meeting_MemberRegister.GetPrintContent2 按 MenuID 1070 与 Register_ReportPrintMap 的报表名查找）
+-- 单位报名表用 Register_Meeting_MemberRegisterPrint 的表1（报名），个人报名表用表2（每个参会人员一份）
+INSERT INTO System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES
+('1070', '会议报名表（单位）', '<div class="report"><h2>{Title}</h2><h3>报名表（单位）</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>报名日期</td><td>{RegisterDate}</td></tr><tr><td>报名单位</td><td colspan="3">{MemberName}</td></tr><tr><td>联系人</td><td>{ContactName}</td><td>联系电话</td><td>{ContactPhone}</td></tr><tr><td>会议</td><td>{TrainingClassName}</td><td>时间地点</td><td>{StudyDate} {StudyPlace}</td></tr><tr><td>参会人数</td><td>{Amount}</td><td>应缴金额</td><td>{ShouldBalance}</td></tr><tr><td>参会人员</td><td colspan="3">{StudentNames}</td></tr></table></div>'),
+('1070', '会议报名表（个人）', '<div class="report"><h2>{Title}</h2><h3>报名表（个人）</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>序号</td><td>{RowNo}</td></tr><tr><td>姓名</td><td>{MemberName}</td><td>性别</td><td>{Sex}</td></tr><tr><td>手机</td><td>{Mobile}</td><td>工作单位</td><td>{WorkCompany}</td></tr><tr><td>会议</td><td colspan="3">{TrainingClassName}</td></tr><tr><td>报名单位</td><td colspan="3">{CompanyName}</td></tr></table></div>')
+GO

@@ -1,0 +1,104 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Linq;
+using COSystemLib.Base;
+using Xunit;
+
+namespace RegisterManagerLib.Tests
+{
+    /// <summary>会议：报名、审核、签到、住宿、发票、打印、缴费、会议场次与参会人员</summary>
+    public class MeetingTests : DatabaseTest
+    {
+        private static readonly Meeting_MemberRegister M = new Meeting_MemberRegister();
+
+        /// <summary>会议 WEB_Resource 1（ResourceID 700）：场次 1 主会场（300 元，房价 400）、2 分会场（200 元）、3 已停止；
+        /// 会员 1 甲物业公司（单位），2 张三，3 李四，4 王五</summary>
+        private static void Meeting()
+        {
+            Sql(@"insert into WEB_Resource(ResourceID,Title,DepartmentID) values(700,'2026年物业管理年会',3)
+                  insert into Register_Meeting_TrainingClass(ResourceID,TrainingClassName,OrderID,Price,HotelPrice,Status,RegisterBeginDate,RegisterEndDate,StudyDate,StudyDateEnd,StudyPlace,TrainingBeginDate,TrainingEndDate)
+                  values(1,'主会场','1',300,400,0,'2020-01-01','2099-12-31',dateadd(dd,-1,getdate()),dateadd(dd,1,getdate()),'国际会议中心','2026-05-01','2026-05-03'),
+                        (1,'分会场','2',200,0,0,'2020-01-01','2099-12-31',dateadd(dd,-1,getdate()),dateadd(dd,1,getdate()),'二号厅','2026-05-01','2026-05-02'),
+                        (1,'闭幕式','3',100,0,1,'2020-01-01','2099-12-31',null,null,'','2026-05-03','2026-05-03')
+                  insert into Register_Member(MemberName,MemberType,FatherMemberID,Mobile) values('甲物业公司',1,0,'02100000000')
+                  insert into Register_Member(MemberName,MemberType,FatherMemberID,Mobile,Sex,WorkCompany) values('张三',2,1,'13800000001','男','甲物业公司'),
+                        ('李四',2,1,'13800000002','女','甲物业公司'),('王五',2,0,'13800000003','男','乙公司')");
+        }
+
+        private static ReturnCode Register(string kind, out DataTable dt, params string[] keysAndValues)
+        {
+            var ht = new Hashtable();
+            for (int i = 0; i + 1 < keysAndValues.Length; i += 2) ht[keysAndValues[i]] = keysAndValues[i + 1];
+            switch (kind)
+            {
+                case "Zzs": return M.ZzsRegister(ht, out dt);
+                case "ZzsCheck": return M.ZzsCheckRegister(ht, out dt);
+                case "m": return M.mRegister(ht, out dt);
+                default: return M.Register(ht, out dt);
+            }
+        }
+
+        private static long Register(params string[] keysAndValues)
+        {
+            DataTable dt;
+            ReturnCode rc = Register("", out dt, keysAndValues);
+            Assert.True(rc.Code > 0, rc.Code + " " + rc.Summary);
+            return rc.Code;
+        }
+
+        private static object One(string sql) { return Rows(sql).Rows[0][0]; }
+
+        [Fact]
+        public void Register_saves_a_pending_registration_with_its_attendees_fees_and_number()
+        {
+            Meeting();
+            DataTable dt;
+            ReturnCode rc = Register("", out dt, "MemberID", "1", "TrainingClassID", "1", "StudentID", "2,3", "MainLinkName", "王经理", "MainLinkPhone", "021-5555",
+                "IsHotel", "2", "InDate", "2026-05-01", "OutDate", "2026-05-03");
+            Assert.True(rc.Code > 0);
+            Assert.Equal(rc.Code, Convert.ToInt64(dt.Rows[0]["ID"]));
+            Assert.StartsWith("HY" + DateTime.Now.ToString("yyyyMMdd"), (string)dt.Rows[0]["RegisterID"]);
+            DataRow r = Rows("select * from Register_Meeting_MemberRegister").Rows[0];
+            Assert.Equal(1, Convert.ToInt32(r["Status"]));
+            Assert.Equal("王经理", r["ContactName"]);
+            Assert.Equal(600m + 2 * 2 * 400m / 2, Convert.ToDecimal(r["ShouldBalance"])); // 会务费 2×300，标间合住 2 晚 × 400 / 2 每人
+            DataTable students = M.QueryByMemberRegisterID(rc.Code.ToString());
+            Assert.Equal(new[] { "张三", "李四" }, students.Rows.Cast<DataRow>().Select(x => (string)x["MemberName"]));
+            Assert.Equal(2, Convert.ToInt32(One("select Amount from Register_Meeting_MemberRegisterTrainingClass")));
+
+            // 没有场次则报该会议全部正常场次；本人参会
+            long two = Register("MemberID", "4", "ResourceID", "1");
+            Assert.Equal(new[] { 1L, 2L }, Rows("select TrainingClassID from Register_Meeting_MemberRegisterTrainingClass where MemberRegisterID=" + two + " order by 1").Rows.Cast<DataRow>().Select(x => Convert.ToInt64(x[0])));
+            Assert.Equal(500m, Convert.ToDecimal(One("select ShouldBalance from Register_Meeting_MemberRegister where ID=" + two)));
+
+            // 规则：报名人、会议、停止报名、重复报名、参会人员
+            Assert.Equal(-1, Register("", out dt, "MemberID", "99", "TrainingClassID", "1").Code);
+            Assert.Equal(-2, Register("", out dt, "MemberID", "1", "TrainingClassID", "9").Code);
+            Assert.Equal("会议不存在", dt.Rows[0]["ErrMsg"]);
+            Assert.Equal(-3, Register("", out dt, "MemberID", "1", "TrainingClassID", "3").Code);
+            Assert.Equal(-4, Register("", out dt, "MemberID", "1", "TrainingClassID", "1", "StudentID", "4").Code);
+            Assert.Equal(-5, Register("", out dt, "MemberID", "1", "TrainingClassID", "2", "StudentID", "2,77").Code);
+            Assert.Equal(2L, Convert.ToInt64(One("select count(*) from Register_Meeting_MemberRegister")));
+        }
+
+        [Fact]
+        public void Zzs_registrations_are_pending_or_approved_and_mobile_registration_finds_or_creates_the_member()
+        {
+            Meeting();
+            DataTable dt;
+            long pending = Register("Zzs", out dt, "MemberID", "2", "TrainingClassID", "1").Code;
+            long approved = Register("ZzsCheck", out dt, "MemberID", "3", "TrainingClassID", "1").Code;
+            long known = Register("m", out dt, "MemberName", "王五", "Mobile", "13800000003", "TrainingClassID", "2", "WeChatID", "wx-5").Code;
+            long created = Register("m", out dt, "MemberName", "赵六", "Mobile", "13900000006", "TrainingClassID", "2", "Sex", "男").Code;
+            DataTable all = Rows("select a.ID,a.Status,a.Remark,a.MemberID,b.MemberName,b.WeChatID from Register_Meeting_MemberRegister a join Register_Member b on b.ID=a.MemberID order by a.ID");
+            Assert.Equal(new[] { pending, approved, known, created }, all.Rows.Cast<DataRow>().Select(x => Convert.ToInt64(x["ID"])));
+            Assert.Equal(new[] { 1, 2, 2, 2 }, all.Rows.Cast<DataRow>().Select(x => Convert.ToInt32(x["Status"])));
+            Assert.Equal("微信报名直接通过", all.Rows[3]["Remark"]);
+            Assert.Equal(4L, Convert.ToInt64(all.Rows[2]["MemberID"]));
+            Assert.Equal("wx-5", all.Rows[2]["WeChatID"]);
+            Assert.Equal("赵六", all.Rows[3]["MemberName"]);
+            Assert.Equal("13900000006", M.FindMemberInfo("13900000006").Rows[0]["Mobile"]);
+        }
+    }
+}
