@@ -259,16 +259,19 @@ BEGIN
     WHERE a.ID = @MemberRegisterID
     ORDER BY c.ID
 
-    SELECT TOP 1 a.ID, a.RegisterID, CONVERT(varchar(10), a.RegisterDate, 120) RegisterDate, b.MemberName, ISNULL(a.ContactName, '') ContactName,
-           ISNULL(a.ContactPhone, '') ContactPhone, e.Title, d.TrainingClassName, CONVERT(varchar(10), d.StudyDate, 120) StudyDate,
-           ISNULL(d.StudyPlace, '') StudyPlace,
+    -- 表1 与表2 列相同：报名的列 + 一个人的列（表1 为报名人本人，表2 为每个参会人员）
+    SELECT TOP 1 a.ID, a.RegisterID, CONVERT(varchar(10), a.RegisterDate, 120) RegisterDate,
+           CASE WHEN b.MemberType = 1 THEN b.MemberName ELSE ISNULL(b.WorkCompany, '') END CompanyName,
+           ISNULL(a.ContactName, '') ContactName, ISNULL(a.ContactPhone, '') ContactPhone, e.Title, d.TrainingClassName,
+           CONVERT(varchar(10), d.StudyDate, 120) StudyDate, ISNULL(d.StudyPlace, '') StudyPlace,
            (SELECT COUNT(*) FROM Register_Meeting_TrainingClassStudent s JOIN Register_Meeting_MemberRegisterTrainingClass g ON g.ID = s.MemberRegisterTrainingClassID
             WHERE g.MemberRegisterID = a.ID) Amount,
            ISNULL(a.ShouldBalance, 0) ShouldBalance,
            STUFF((SELECT ',' + m.MemberName FROM Register_Meeting_TrainingClassStudent s
                       JOIN Register_Meeting_MemberRegisterTrainingClass g ON g.ID = s.MemberRegisterTrainingClassID
                       JOIN Register_Member m ON m.ID = s.MemberID
-                  WHERE g.MemberRegisterID = a.ID ORDER BY s.ID FOR XML PATH('')), 1, 1, '') StudentNames
+                  WHERE g.MemberRegisterID = a.ID ORDER BY s.ID FOR XML PATH('')), 1, 1, '') StudentNames,
+           1 RowNo, b.MemberName, ISNULL(b.Sex, '') Sex, ISNULL(b.Mobile, '') Mobile, ISNULL(b.WorkCompany, '') WorkCompany
     FROM Register_Meeting_MemberRegister a
         LEFT JOIN Register_Member b ON b.ID = a.MemberID
         LEFT JOIN Register_Meeting_MemberRegisterTrainingClass c ON c.MemberRegisterID = a.ID
@@ -277,8 +280,13 @@ BEGIN
     WHERE a.ID = @MemberRegisterID
     ORDER BY c.ID
 
-    SELECT ROW_NUMBER() OVER (ORDER BY s.ID) RowNo, a.RegisterID, e.Title, d.TrainingClassName, x.MemberName CompanyName,
-           m.MemberName, ISNULL(m.Sex, '') Sex, ISNULL(m.Mobile, '') Mobile, ISNULL(m.WorkCompany, '') WorkCompany
+    SELECT a.ID, a.RegisterID, CONVERT(varchar(10), a.RegisterDate, 120) RegisterDate,
+           CASE WHEN x.MemberType = 1 THEN x.MemberName ELSE ISNULL(m.WorkCompany, '') END CompanyName,
+           ISNULL(a.ContactName, '') ContactName, ISNULL(a.ContactPhone, '') ContactPhone, e.Title, d.TrainingClassName,
+           CONVERT(varchar(10), d.StudyDate, 120) StudyDate, ISNULL(d.StudyPlace, '') StudyPlace, c.Amount, ISNULL(a.ShouldBalance, 0) ShouldBalance,
+           STUFF((SELECT ',' + n.MemberName FROM Register_Meeting_TrainingClassStudent t JOIN Register_Member n ON n.ID = t.MemberID
+                  WHERE t.MemberRegisterTrainingClassID = c.ID ORDER BY t.ID FOR XML PATH('')), 1, 1, '') StudentNames,
+           ROW_NUMBER() OVER (ORDER BY s.ID) RowNo, m.MemberName, ISNULL(m.Sex, '') Sex, ISNULL(m.Mobile, '') Mobile, ISNULL(m.WorkCompany, '') WorkCompany
     FROM Register_Meeting_TrainingClassStudent s
         JOIN Register_Meeting_MemberRegisterTrainingClass c ON c.ID = s.MemberRegisterTrainingClassID
         JOIN Register_Meeting_MemberRegister a ON a.ID = c.MemberRegisterID

@@ -100,5 +100,110 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("赵六", all.Rows[3]["MemberName"]);
             Assert.Equal("13900000006", M.FindMemberInfo("13900000006").Rows[0]["Mobile"]);
         }
+
+        private static long[] Ids(string sql) { return Rows(sql).Rows.Cast<DataRow>().Select(x => Convert.ToInt64(x[0])).ToArray(); }
+
+        [Fact]
+        public void Audit_sets_status_fees_and_number_and_deletes_remove_a_registration_with_its_rows()
+        {
+            Meeting();
+            long id = Register("MemberID", "1", "TrainingClassID", "1,2", "StudentID", "2,3");
+            long[] g = Ids("select ID from Register_Meeting_MemberRegisterTrainingClass order by ID");
+            string fees = g[0] + "∝250∝400∝0∝50§" + g[1] + "∝200∝0∝0∝0§";
+            Assert.Equal(100, M.AuditMemberRegister(id.ToString(), "2", "同意", "请按时参会", "HY-001", "1", "1", "2", "2026-05-01", "2026-05-03", 3, "1", 0, 1, fees).Code);
+            DataRow r = Rows("select * from Register_Meeting_MemberRegister").Rows[0];
+            Assert.Equal(new object[] { 2, "HY-001", 900m, 2, "同意" }, new object[] { Convert.ToInt32(r["Status"]), r["RegisterID"], Convert.ToDecimal(r["ShouldBalance"]), Convert.ToInt32(r["IsHotel"]), r["Remark"] });
+            Assert.Equal(700m, Convert.ToDecimal(One("select ShouldBalance from Register_Meeting_MemberRegisterTrainingClass where ID=" + g[0])));
+            Assert.Equal(0, M.ExistRegisterID(id.ToString(), "HY-001"));
+            Assert.Equal(1, M.ExistRegisterID("0", "HY-001"));
+            Assert.Equal(100, M.AuditMemberRegisterNew("13700000000", "王经理", id.ToString(), "3", "", "", "HY-001", "1", "1", "0", "2026-05-01", "2026-05-03", 3, "1", 0, 1, "").Code);
+            Assert.Equal("王经理", One("select ContactName from Register_Meeting_MemberRegister"));
+
+            // 删除一个场次：重算报名的应缴
+            Assert.Equal(100, M.DeleteRegisterTrainingClass(g[1].ToString()).Code);
+            Assert.Equal(700m, Convert.ToDecimal(One("select ShouldBalance from Register_Meeting_MemberRegister")));
+            Assert.Equal(2L, Convert.ToInt64(One("select count(*) from Register_Meeting_TrainingClassStudent")));
+
+            // 内部删除只删自己的报名（Session WEBUserID）
+            Sql("insert into Register_Meeting_HotelList(MemberRegisterID,HotelID,HotelDate,StandRoom) values(" + id + ",1,'20260501',1)");
+            WebSession("WEBUserID", "4", "IsLocal", "1");
+            Assert.True(Meeting_MemberRegister.IsLocal);
+            Assert.False(M.IsMyTrainingClass(id));
+            M.Del(id);
+            Assert.Equal(1L, Convert.ToInt64(One("select count(*) from Register_Meeting_MemberRegister")));
+            WebSession("WEBUserID", "1");
+            Assert.True(M.IsMyTrainingClass(id));
+            Assert.Equal(100, M.Del(id).Code);
+            Assert.Equal(0L, Convert.ToInt64(One("select (select count(*) from Register_Meeting_MemberRegister)+(select count(*) from Register_Meeting_MemberRegisterTrainingClass)+(select count(*) from Register_Meeting_TrainingClassStudent)+(select count(*) from Register_Meeting_HotelList)")));
+            long other = Register("MemberID", "4", "TrainingClassID", "2");
+            Assert.Equal(100, M.Delete(other).Code);
+            Assert.Empty(Rows("select * from Register_Meeting_MemberRegister").Rows);
+        }
+
+        [Fact]
+        public void Registration_lists_and_queries_show_registrations_their_classes_and_attendees()
+        {
+            Meeting();
+            long r0 = Register("MemberID", "4", "TrainingClassID", "1,2");
+            long r1 = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2,3");
+            Sql("update Register_Meeting_MemberRegister set Status=2 where ID=" + r1);
+            DataTable q = M.Query(" and a.ID=" + r1);
+            Assert.Single(q.Rows);
+            Assert.Equal(new object[] { "甲物业公司", "主会场", 2, 0 }, new object[] { q.Rows[0]["MemberName"], q.Rows[0]["TrainingClassName"], Convert.ToInt32(q.Rows[0]["stuNum"]), Convert.ToInt32(q.Rows[0]["stuSignNum"]) });
+            Assert.Equal(2, M.Query(" and f.ResourceID=1 and g.TrainingClassID=1").Rows.Count);
+            Assert.Equal(2, Convert.ToInt32(M.QuerySign(" and a.ID=" + r1).Rows[0]["stuNum"]));
+            Assert.Equal(2, M.WeChatQuery("", " and f.ID=2 or a.ID=" + r1).Rows.Count);
+            DataTable wx = M.WeChatQuery(" and k.MemberID=3", "");
+            Assert.Equal(r1, Convert.ToInt64(wx.Rows.Cast<DataRow>().Single()["ID"]));
+            DataTable classes = M.QueryTrainingClass(" and a.MemberRegisterID=" + r1);
+            Assert.Equal("张三", classes.Rows.Cast<DataRow>().Single()["MemberName"]);
+            Assert.Equal(new[] { "张三", "李四" }, M.GetStudentList(" and c.ID in (" + r0 + "," + r1 + ")").Rows.Cast<DataRow>().Select(x => Name(x["MemberID"])));
+            DataTable info = M.GetStuInfo(" and a.ID=" + r1);
+            Assert.Equal(new[] { "张三", "李四" }, info.Rows.Cast<DataRow>().Select(x => (string)x["MemberName"]));
+            Assert.Equal(300m, Convert.ToDecimal(info.Rows[0]["Price"]));
+            DataTable members = M.GetRegisterMember("", DateTime.Today.ToString("yyyy-MM-dd"), DateTime.Today.ToString("yyyy-MM-dd"), "1", "2", "", "", "", "");
+            Assert.Equal(new[] { "张三", "李四" }, members.Rows.Cast<DataRow>().Select(x => (string)x["MemberName"]));
+            Assert.Equal("单位报名", members.Rows[0]["MemberTypeName"]);
+            Assert.Equal(3, M.GetRegisterMember("", "", "", "1", "", "", "", "", "").Rows.Count);
+            DataTable mine = M.GetMemberRigister(r0);
+            Assert.Equal(new[] { 1L, 2L }, mine.Rows.Cast<DataRow>().Select(x => Convert.ToInt64(x["TrainingClassID"])).OrderBy(x => x));
+            Assert.Equal("2026年物业管理年会", mine.Rows[0]["Title"]);
+            Assert.Equal("2026年物业管理年会", M.GetTrainingInfo(" and a.ID=1", "").Rows[0]["Title"]);
+            Assert.Equal(3, M.TrainingClassQuery(" and ResourceID=1").Rows.Count);
+            Assert.Equal(2, M.HotelFeeUnionQuery(" and a.Status=0").Rows.Count);
+            Assert.Equal(1, M.GetHasRegister("1", "0", "1"));
+            Assert.Equal(0, M.GetHasRegister("1", r1.ToString(), "1"));
+        }
+
+        private static string Name(object memberId) { return (string)One("select MemberName from Register_Member where ID=" + memberId); }
+
+        [Fact]
+        public void Member_helpers_find_create_and_update_members_for_a_registration()
+        {
+            Meeting();
+            Sql("insert into Register_CompanyMember_Status(MemberID,MemberType) values(1,2) insert into Register_CompanyMember(MemberID,StatusID) values(1,1)");
+            Assert.Equal(2, Convert.ToInt32(M.CompanyMemberQuery(" and a.MemberID=1").Rows[0]["MemberType"]));
+            int company = M.GetRegistMemberID("丙公司", "");
+            Assert.True(company > 4);
+            Assert.Equal(company, M.GetRegistMemberID("丙公司", ""));
+            Assert.Equal(3, M.GetMemberID(" and Mobile='13800000002'"));
+            Assert.Equal(0, M.GetMemberID(" and Mobile='0'"));
+            Assert.Equal("0", M.CheckMoble("张三", "13800000001"));
+            Assert.Equal("1", M.CheckMoble("张五", "13800000001"));
+            Assert.Equal(1, Convert.ToInt32(M.FindMemberInfo("13800000001").Rows[0]["RadName"]));
+            Assert.Equal(2, M.GetMemberInfo(" and FatherMemberID=1").Rows.Count);
+            var pl = new ParameterList();
+            pl.addParameter("@ContactName", "王经理");
+            pl.addParameter("@ContactMobile", "13700000000");
+            pl.addParameter("@MemberID", 1L);
+            Assert.Equal(100, M.SetCompanyInfo(pl).Code);
+            Assert.Equal("王经理|13700000000", One("select ContactName+'|'+ContactMobile from Register_Member where ID=1"));
+            long r = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2");
+            long g = Ids("select ID from Register_Meeting_MemberRegisterTrainingClass")[0];
+            Assert.Equal(100, M.InfoSend("1", "0", "1", g.ToString()).Code);
+            Assert.Equal("1|0|1", One("select convert(varchar(1),IsCertificate)+'|'+convert(varchar(1),IsMeetingMaterial)+'|'+convert(varchar(1),IsSouvenir) from Register_Meeting_MemberRegisterTrainingClass"));
+            Sql("insert into Register_Resource_MeetTopMember(ResourceID,MemberName,Mobile) values(1,'会长','13600000000'),(2,'其他','1')");
+            Assert.Equal("会长", M.GetMeetTopMember(" and ResourceID=1").Rows.Cast<DataRow>().Single()["MemberName"]);
+        }
     }
 }

@@ -844,8 +844,8 @@ namespace RegisterManagerLib
             string strSQL = @" select a.IsMeal,b.IsHotel,b.IsSign,b.QRCodeImageName,d.Price,d.HotelPrice,d.HotelMealsPrice,d.lunchPrice,DATEDIFF(DD,TrainingBeginDate,TrainingEndDate) DaySum
                              ,e.MemberName,e.Sex,e.Mobile,e.WorkCompany,e.JobTitle,a.InDate,a.OutDate,e.ID
                              from Register_Meeting_MemberRegister a
-                             left join Register_Meeting_TrainingClassStudent b on a.ID=b.MemberRegisterTrainingClassID
-                             left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=b.MemberRegisterTrainingClassID
+                             left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=a.ID
+                             left join Register_Meeting_TrainingClassStudent b on b.MemberRegisterTrainingClassID=c.ID
                              left join Register_Meeting_TrainingClass d on d.ID=c.TrainingClassID
                              left join Register_Member e on e.ID=b.MemberID
                             where 1=1 " + Conditon;
@@ -1356,7 +1356,7 @@ namespace RegisterManagerLib
             try
             {
                 string strSQL = " Declare @MemberRegisterID bigint \n " +
-                          " select @MemberRegisterID= MemberRegisterID from Register_MemberRegisterTrainingClass where  ID =" + MemberRegisterTrainingClassID + "\n" +
+                          " select @MemberRegisterID= MemberRegisterID from Register_Meeting_MemberRegisterTrainingClass where  ID =" + MemberRegisterTrainingClassID + "\n" +
                           "delete from  Register_Meeting_TrainingClassStudent where MemberRegisterTrainingClassID =" + MemberRegisterTrainingClassID + "\n" +
                           "delete from Register_Meeting_MemberRegisterTrainingClass where ID =" + MemberRegisterTrainingClassID + "\n" +
                           "update Register_Meeting_MemberRegister set ShouldBalance = (select sum(ShouldBalance) from Register_Meeting_MemberRegisterTrainingClass where  MemberRegisterID =@MemberRegisterID) where ID =@MemberRegisterID";
