@@ -205,5 +205,96 @@ namespace RegisterManagerLib.Tests
             Sql("insert into Register_Resource_MeetTopMember(ResourceID,MemberName,Mobile) values(1,'会长','13600000000'),(2,'其他','1')");
             Assert.Equal("会长", M.GetMeetTopMember(" and ResourceID=1").Rows.Cast<DataRow>().Single()["MemberName"]);
         }
+
+        private static string Flags(string column) { return string.Join(",", Rows("select isnull(" + column + ",0) from Register_Meeting_TrainingClassStudent order by ID").Rows.Cast<DataRow>().Select(x => x[0].ToString())); }
+
+        [Fact]
+        public void Check_in_signs_receives_and_cancels_attendees_singly_in_batches_and_by_key_code()
+        {
+            Meeting();
+            long r1 = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2,3");
+            long r2 = Register("MemberID", "4", "TrainingClassID", "1");
+            long[] g = Ids("select ID from Register_Meeting_MemberRegisterTrainingClass order by ID");
+            long[] s = Ids("select ID from Register_Meeting_TrainingClassStudent order by ID");
+            Sql("update Register_Meeting_MemberRegister set Status=2");
+            Assert.Equal(100, M.Sign(s[0].ToString()).Code);
+            Assert.Equal("1,0,0", Flags("IsSign"));
+            Assert.Equal(1L, Convert.ToInt64(One("select count(*) from Register_Meeting_TrainingClassStudent where SignDate is not null")));
+            M.UnSign(s[0].ToString());
+            Assert.Equal("0,0,0", Flags("IsSign"));
+            M.SignAction(s[1].ToString(), "data:image/png;base64,AAA");
+            Assert.Equal("data:image/png;base64,AAA", One("select SignImg from Register_Meeting_TrainingClassStudent where ID=" + s[1]));
+            M.BatchSign(g[0] + "," + g[1]);
+            Assert.Equal("1,1,1", Flags("IsSign"));
+            M.BatchUnSign(g[1].ToString());
+            Assert.Equal("1,1,0", Flags("IsSign"));
+            M.BatchNewUnSign(s[0] + "," + s[1]);
+            M.BatchNewSign(s[2].ToString());
+            Assert.Equal("0,0,1", Flags("IsSign"));
+            string no = (string)One("select RegisterID from Register_Meeting_MemberRegister where ID=" + r1);
+            Assert.Equal(100, M.KeyCodeSign(" and a.RegisterID='" + no + "' and e.MemberID=3").Code);
+            Assert.Equal("0,1,1", Flags("IsSign"));
+            M.Rece(s[0].ToString()); M.BatchRece(s[1] + "," + s[2]); M.UnRece(s[2].ToString());
+            Assert.Equal("1,1,0", Flags("IsRece"));
+            M.BatchUnRece(s[0].ToString());
+            Assert.Equal("0,1,0", Flags("IsRece"));
+            M.CancelAction(s[0].ToString()); M.CancelAction(s[1].ToString()); M.UnCancelAction(s[1].ToString());
+            Assert.Equal("1,0,0", Flags("IsCancel"));
+
+            // 签到名单与汇总
+            DataTable list = M.NewSignList(" and a.ID=" + r1);
+            Assert.Equal(new[] { "李四", "张三" }, list.Rows.Cast<DataRow>().Select(x => (string)x["Name"]));
+            Assert.Equal("2026年物业管理年会", list.Rows[0]["Title"]);
+            DataTable entrance = M.QueryEntranSign(" and f.ID=1");
+            Assert.Equal(3, entrance.Rows.Count);
+            Assert.Equal("李四", entrance.Rows[0]["MemberName"]);
+            DataRow sum = M.QueryEntranSignSum(" and g.TrainingClassID=1").Rows[0];
+            Assert.Equal(new[] { 3, 2, 1, 2, 1 }, new[] { "SignSum", "SignOn", "SignOff", "CancelOn", "CancelOff" }.Select(c => Convert.ToInt32(sum[c])));
+            DataTable reg = M.GetRegister(" and f.ID=1 and a.IsSign=1");
+            Assert.Equal(new[] { "李四", "王五" }.OrderBy(x => x), reg.Rows.Cast<DataRow>().Select(x => (string)x["MemberName"]).OrderBy(x => x));
+            Assert.Equal(new[] { 3, 2 }, new[] { "stuNum", "signNum" }.Select(c => Convert.ToInt32(reg.Rows[0][c])));
+            DataRow byClass = M.GetRegisterBytID(" and a.ID=1").Rows[0];
+            Assert.Equal(new[] { 3, 2 }, new[] { "stuNum", "signNum" }.Select(c => Convert.ToInt32(byClass[c])));
+            Assert.Equal(2, M.GetQrMemInfo(" and s4.ID=" + r1).Rows.Count);
+            Assert.Equal(One("select RegisterID from Register_Meeting_MemberRegister where ID=" + r2), M.GetQrMemInfo(" and s3.Mobile='13800000003'").Rows[0]["RegisterID"]);
+
+            // 绑定微信：同一微信号只绑一人
+            M.ChangeMember("wx-1", " and ID=2");
+            M.ChangeMember("wx-1", " and ID=3");
+            Assert.Equal("3", string.Join(",", Ids("select ID from Register_Member where WeChatID='wx-1'")));
+
+            // 物料签收
+            Sql("insert into Register_Resource_MeetPrompt(OrderID,IsReceive) values('2',0),('1',0)");
+            Assert.Equal(new[] { 2L, 1L }, M.GetMeetPrompt("").Rows.Cast<DataRow>().Select(x => Convert.ToInt64(x["ID"])));
+            M.Prompt("1"); M.Prompt("2"); M.UnPrompt("2");
+            Assert.Equal("1,0", string.Join(",", Ids("select IsReceive from Register_Resource_MeetPrompt order by ID")));
+        }
+
+        [Fact]
+        public void Check_in_by_name_and_mobile_finds_the_attendee_of_the_session()
+        {
+            Meeting();
+            long r0 = Register("MemberID", "4", "TrainingClassID", "1,2");                  // 报名 ID 与报名场次 ID 从此不同
+            long r1 = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2,3");
+            Sql("update Register_Meeting_TrainingClassStudent set QRCodeImageName='qr'+convert(varchar(10),ID)+'.png'");
+            string no = (string)One("select RegisterID from Register_Meeting_MemberRegister where ID=" + r1);
+            Assert.Equal(1, M.PhoneSignSum(0, 1, "张三", "13800000001"));
+            Assert.Equal(1, M.PhoneSignSum(3, 1, "张三", "13800000001"));
+            Assert.Equal(0, M.PhoneSignSum(0, 2, "张三", "13800000001"));
+            Assert.Equal(100, M.PhoneSign(1, "张三", "13800000001").Code);
+            Assert.Equal("0,0,1,0", Flags("IsSign")); // 只签到张三（王五两个场次在前）
+            Assert.Equal(1, M.PhoneSignSum(1, 1, "张三", "13800000001"));
+            Assert.Equal(1, M.PhoneSignSum(2, 1, "张三", "13800000001"));
+            Assert.Equal(0, M.PhoneSignSum(3, 1, "张三", "13800000001"));
+            Assert.Equal("2#" + no, M.PhoneSignStr(1, "张三", "13800000001"));
+            Assert.Equal("#", M.PhoneSignStr(2, "张三", "13800000001"));
+            Assert.Equal(100, M.PhoneSign("李四", "13800000002", 1).Code);
+            Assert.Equal(2, M.PhoneSignSum(" and d.ID=1 and a.IsSign=1"));
+            DataRow img = M.PhoneSignImg("王五", "13800000003", 2).Rows.Cast<DataRow>().Single();
+            long s = Ids("select a.ID from Register_Meeting_TrainingClassStudent a join Register_Meeting_MemberRegisterTrainingClass c on c.ID=a.MemberRegisterTrainingClassID where c.TrainingClassID=2")[0];
+            Assert.Equal(new object[] { One("select RegisterID from Register_Meeting_MemberRegister where ID=" + r0), s, "qr" + s + ".png" }, new object[] { img["RegisterID"], Convert.ToInt64(img["TrainingStuID"]), img["QRCodeImageName"] });
+            Assert.Equal(100, M.ChangeMember("wx-2", "张三", "13800000001", 1, "").Code);
+            Assert.Equal("wx-2", One("select WeChatID from Register_Member where ID=2"));
+        }
     }
 }

@@ -554,7 +554,7 @@ namespace RegisterManagerLib
             string strSQL = @"select count(a.ID)
                                 from  Register_Meeting_TrainingClassStudent a 
                                 left join Register_Member b on  a.MemberID = b.ID
-                                left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=a.MemberRegisterTrainingClassID
+                                left join Register_Meeting_MemberRegisterTrainingClass c on c.ID=a.MemberRegisterTrainingClassID
                                 left join Register_Meeting_TrainingClass d on d.ID=c.TrainingClassID
                                 where 1=1 and d.ID=@resourceId and b.MemberName=@MemberName and b.Mobile=@Mobile " + stype;
 
@@ -582,7 +582,7 @@ namespace RegisterManagerLib
             string strSQL = @"update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=GETDATE()
                                 from  Register_Meeting_TrainingClassStudent a 
                                 left join Register_Member b on  a.MemberID = b.ID
-                                left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=a.MemberRegisterTrainingClassID
+                                left join Register_Meeting_MemberRegisterTrainingClass c on c.ID=a.MemberRegisterTrainingClassID
                                 left join Register_Meeting_TrainingClass d on d.ID=c.TrainingClassID
                                 where (a.IsSign='0' or a.IsSign IS NULL) and d.ID=@resourceId and b.MemberName=@MemberName and b.Mobile=@Mobile ";
 
@@ -606,7 +606,7 @@ namespace RegisterManagerLib
             string strSQL = @"select a.*,CONVERT(varchar(20),a.MemberID)+'#'+CONVERT(varchar(20),e.RegisterID) PhoneSignStr
                                 from  Register_Meeting_TrainingClassStudent a 
                                 left join Register_Member b on  a.MemberID = b.ID
-                                left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=a.MemberRegisterTrainingClassID
+                                left join Register_Meeting_MemberRegisterTrainingClass c on c.ID=a.MemberRegisterTrainingClassID
                                 left join Register_Meeting_TrainingClass d on d.ID=c.TrainingClassID
                                 left join Register_Meeting_MemberRegister e on e.ID=c.MemberRegisterID
                                 where  d.ID=@resourceId and b.MemberName=@MemberName and b.Mobile=@Mobile ";
@@ -628,7 +628,7 @@ namespace RegisterManagerLib
             string strSQL = @"select count(a.ID)
                                 from  Register_Meeting_TrainingClassStudent a 
                                 left join Register_Member b on  a.MemberID = b.ID
-                                left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=a.MemberRegisterTrainingClassID
+                                left join Register_Meeting_MemberRegisterTrainingClass c on c.ID=a.MemberRegisterTrainingClassID
                                 left join Register_Meeting_TrainingClass d on d.ID=c.TrainingClassID
                                 where 1=1 " + Conditon;
             DataTable dt = new DataTable();
@@ -653,7 +653,7 @@ namespace RegisterManagerLib
             string strSQL = @"update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=GETDATE()
                                 from  Register_Meeting_TrainingClassStudent a 
                                 left join Register_Member b on  a.MemberID = b.ID
-                                left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=a.MemberRegisterTrainingClassID
+                                left join Register_Meeting_MemberRegisterTrainingClass c on c.ID=a.MemberRegisterTrainingClassID
                                 left join Register_Meeting_TrainingClass d on d.ID=c.TrainingClassID
                                 where (a.IsSign='0' or a.IsSign IS NULL) and d.ID=" + TCID + " and b.MemberName=@MemberName and b.Mobile=@Mobile ";
 
@@ -674,7 +674,7 @@ namespace RegisterManagerLib
             string strSQL = @"select  e.RegisterID,a.ID TrainingStuID,a.QRCodeImageName
                                 from  Register_Meeting_TrainingClassStudent a 
                                 left join Register_Member b on  a.MemberID = b.ID
-                                left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=a.MemberRegisterTrainingClassID
+                                left join Register_Meeting_MemberRegisterTrainingClass c on c.ID=a.MemberRegisterTrainingClassID
                                 left join Register_Meeting_MemberRegister e on e.ID=c.MemberRegisterID
                                 left join Register_Meeting_TrainingClass d on d.ID=c.TrainingClassID
                                 where  d.ID=" + TCID + " and b.MemberName=@MemberName and b.Mobile=@Mobile ";
@@ -781,7 +781,7 @@ namespace RegisterManagerLib
             string strSQL = "update Register_Member set WeChatID='' where WeChatID=@WXID ;" +
                             "update Register_Member set WeChatID=@WXID from Register_Member b \r\n" +
                             "left join Register_Meeting_TrainingClassStudent a on a.MemberID=b.ID\r\n" +
-                            "left join Register_Meeting_MemberRegisterTrainingClass c on c.MemberRegisterID=a.MemberRegisterTrainingClassID\r\n" +
+                            "left join Register_Meeting_MemberRegisterTrainingClass c on c.ID=a.MemberRegisterTrainingClassID\r\n" +
                             "left join Register_Meeting_MemberRegister e on e.ID=c.MemberRegisterID\r\n" +
                             "left join Register_Meeting_TrainingClass d on d.ID=c.TrainingClassID\r\n" +
                             "where  d.ID=" + TCID + " and b.MemberName=@MemberName and b.Mobile=@Mobile  ";
