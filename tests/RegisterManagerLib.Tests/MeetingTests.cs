@@ -296,5 +296,191 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(100, M.ChangeMember("wx-2", "张三", "13800000001", 1, "").Code);
             Assert.Equal("wx-2", One("select WeChatID from Register_Member where ID=2"));
         }
+
+        [Fact]
+        public void Hotels_rooms_and_venues_of_a_meeting_are_allotted_counted_and_listed()
+        {
+            Meeting();
+            long r1 = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2,3");
+            long r2 = Register("MemberID", "4", "TrainingClassID", "1");
+            Sql(@"update Register_Meeting_MemberRegister set Status=2
+                  insert into Register_Resource_MeetPlaces(HotelName,StandRoomSum,SingRoomSum,TrainingClassID,OrderID) values('锦江饭店',10,5,1,'1'),('和平饭店',8,4,1,'2')");
+            M.UpRoomSum("锦江饭店", 2, 1, 1, " and ID=" + r1);
+            M.UpRoomSum("锦江饭店", 1, 0, " and ID=" + r2);
+            Assert.Equal("锦江饭店|2|1|1", One("select HotelName+'|'+convert(varchar(5),StandRoomSum)+'|'+convert(varchar(5),SingRoomSum)+'|'+convert(varchar(5),MeetPlaceID) from Register_Meeting_MemberRegister where ID=" + r1));
+            Assert.Equal(3, M.GetRoomSum("StandRoomSum", "1", "锦江饭店", ""));
+            Assert.Equal(2, M.GetRoomSum("StandRoomSum", "1", 1, ""));
+            Assert.Equal(1, M.GetDateRoomSum("SingRoomSum", "1", "锦江饭店", ""));
+            Assert.Equal(2, Convert.ToInt32(M.GetMeetHotel("1", "").Rows[0]["StandRoomSup"]));
+            Assert.Equal(DBNull.Value, M.GetMeetHotel("1", r1.ToString()).Rows[0]["StandRoomSup"]);
+            DataTable sup = M.GetSupMeetHotel("1", "");
+            Assert.Equal(new[] { 8, 8 }, sup.Rows.Cast<DataRow>().OrderBy(x => Convert.ToInt64(x["MeetPlaceID"])).Select(x => Convert.ToInt32(x["StandRoomSup"])));
+            Assert.Equal("主会场", M.GetMemberHotel("1", 1).Rows[0]["TrainingClassName"]);
+            DataSet page = M.SeachMeetPlacesList(1, 1, " and a.TrainingClassID=1");
+            Assert.Equal("锦江饭店", page.Tables[0].Rows.Cast<DataRow>().Single()["HotelName"]);
+            Assert.Equal(2, Convert.ToInt32(page.Tables[1].Rows[0][0]));
+            Assert.Equal(100, M.DelMeetPlaces("2").Code);
+            Assert.Equal(new[] { 1L }, Ids("select ID from Register_Resource_MeetPlaces"));
+
+            // 按日期的住宿（酒店、日期、房间数）与各报名的住宿记录
+            long s1 = Ids("select min(ID) from Register_Meeting_TrainingClassStudent")[0];
+            Sql(@"insert into Register_Resource_MeetDatePlaces(TrainingClassID,HotelID,HotelName,HotelDate,StandRoomSum,SingRoomSum,ViewState,OrderID) values
+                  (1,11,'锦江饭店','20260501',5,2,1,'1'),(1,11,'锦江饭店','20260502',5,2,1,'2'),(1,12,'和平饭店','20260501',3,1,1,'3')
+                  insert into Register_Meeting_HotelList(MemberRegisterID,HotelID,HotelDate,StandRoom,SingRoom,TrainingClassStudentID) values
+                  (" + r1 + ",11,'20260501',1,0," + s1 + "),(" + r1 + ",11,'20260502',1,0," + s1 + ")");
+            Assert.Equal(new[] { "20260501", "20260502", "20260501" }, M.GetMeetDatePlaces(" and TrainingClassID=1").Rows.Cast<DataRow>().Select(x => (string)x["HotelDate"]));
+            Assert.Equal(3, M.GetMeetPlaces(" and TrainingClassID=1").Rows.Count);
+            Assert.Equal(2, M.GetMeetDPlaces(" and TrainingClassID=1").Rows.Count);
+            DataSet overview = M.GetMeetDatePlaceNew(" and TrainingClassID=1");
+            Assert.Equal(new[] { 2, 3 }, new[] { overview.Tables[0].Rows.Count, overview.Tables[1].Rows.Count });
+            DataTable used = M.GetHotelList(" and a.TrainingClassID=1", " and b.MemberRegisterID=" + r1);
+            Assert.Equal(new object[] { 1, 1, DBNull.Value }, used.Rows.Cast<DataRow>().Select(x => x["StandRoom"] is DBNull ? x["StandRoom"] : (object)Convert.ToInt32(x["StandRoom"])).ToArray());
+            Assert.Equal(2, M.GetMHotelList(" and MemberRegisterID=" + r1).Rows.Count);
+            DataRow member = M.GetRegisterMember("", "", "", "1", "", "", "", "", "").Rows[0];
+            Assert.Equal(new object[] { "2026-05-01", "2026-05-02", "20260501,20260502" }, new[] { member["InDate"], member["OutDate"], member["HotelList"] });
+        }
+
+        [Fact]
+        public void Invoice_titles_of_a_registration_are_saved_queried_and_updated()
+        {
+            Meeting();
+            long r = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2,3");
+            long g = Ids("select ID from Register_Meeting_MemberRegisterTrainingClass")[0];
+            var st = new Meeting_TrainingClassStudent();
+            Assert.Equal(100, st.SaveInvoices(g.ToString(), "RegisterID∝" + r + "§BillCompanyName∝甲物业公司§billmoney∝400§kind∝1§BillType∝1№RegisterID∝" + r + "§BillCompanyName∝乙公司§billmoney∝200§kind∝1§BillType∝0").Code);
+            DataTable inv = M.QueryInvoiceByRegID(r, 1);
+            Assert.Equal(new[] { "甲物业公司", "乙公司" }, inv.Rows.Cast<DataRow>().Select(x => (string)x["BillCompanyName"]));
+            Assert.Equal(2L, Convert.ToInt64(One("select count(*) from Register_Meeting_TrainingClassStudent")));
+            Assert.Equal(2, Convert.ToInt32(One("select Amount from Register_Meeting_MemberRegisterTrainingClass")));
+            Assert.Equal(600m, Convert.ToDecimal(M.Query(" and a.ID=" + r).Rows[0]["billmoney"]));
+            Assert.Empty(M.QueryInvoiceByRegID(r, 2).Rows);
+            var pl = new ParameterList();
+            pl.addParameter("BillCompanyName", "乙有限公司");
+            pl.addParameter("BillBank", "工行 001");
+            pl.addParameter("ID", inv.Rows[1]["ID"]);
+            Assert.Equal(100, M.AddOrUpdInvoiceByID(pl).Code);
+            Assert.Equal("乙有限公司|工行 001", One("select BillCompanyName+'|'+BillBank from Register_Invoice where ID=" + inv.Rows[1]["ID"]));
+            Assert.Equal("甲物业公司", One("select BillCompanyName from Register_Invoice where ID=" + inv.Rows[0]["ID"]));
+        }
+
+        [Fact]
+        public void Print_settings_are_kept_per_meeting_and_print_the_company_and_personal_forms()
+        {
+            Meeting();
+            Assert.Equal(100, M.UpdateReportPrint(700, 1, "会议报名表（单位）", "会议报名表（个人）", 1, 0, 0, "请携带身份证", "1,3", 3, "", "", 1, 0, 0, 0, 1, 1, "", "0", "1", "0", "1", "1", "50", "", "").Code);
+            Assert.Equal(100, M.UpdateReportPrint(700, 1, "会议报名表（单位）", "会议报名表（个人）", 1, 0, 0, "请携带身份证", "1,3", 3, "", "", 1, 0, 0, 0, 1, 1, "", "0", "1", "0", "1", "1", "60", "", "").Code);
+            Assert.Equal(60, Convert.ToInt32(M.GetReportPrint(700).Rows.Cast<DataRow>().Single()["RegPeopleNum"]));
+            Assert.Equal(1, Convert.ToInt32(One("select IsRadioTrainingClass from WEB_Resource")));
+            Assert.Equal("2026年物业管理年会", M.GetReportPrintMap(" and b.ID=1").Rows[0]["Title"]);
+            Assert.Equal("会议报名表（个人）", M.GetRegister_ReportPrintMap("1").Rows[0]["PersonalReportName"]);
+
+            long company = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2,3", "MainLinkName", "王经理");
+            DataSet ds = M.MemberRegisterPrint(company);
+            Assert.Equal(new[] { 1, 1, 2 }, ds.Tables.Cast<DataTable>().Select(t => t.Rows.Count));
+            Assert.Equal("张三,李四", ds.Tables[1].Rows[0]["StudentNames"]);
+            string html = M.GetPrintContent2(company.ToString());
+            Assert.Equal(1, Count(html, "报名表（单位）"));
+            Assert.Equal(2, Count(html, "报名表（个人）"));
+            Assert.Contains("报名单位</td><td colspan=\"3\">甲物业公司</td>", html);
+            Assert.Contains(">张三,李四</td>", html);
+            Assert.Contains("<td>李四</td><td>性别</td><td>女</td>", html);
+            Assert.DoesNotContain("{", html);
+
+            long person = Register("MemberID", "4", "TrainingClassID", "2");
+            html = M.GetPrintContent2(person.ToString());
+            Assert.Equal(new[] { 0, 1 }, new[] { Count(html, "报名表（单位）"), Count(html, "报名表（个人）") });
+            Assert.Contains("<td>王五</td><td>性别</td><td>男</td>", html);
+            Sql("update Register_ReportPrintMap set PrintPaged=0");
+            Assert.Equal(new[] { 2, 0 }, new[] { "报名表（单位）", "报名表（个人）" }.Select(x => Count(M.GetPrintContent2(company.ToString()), x)));
+            Assert.Equal("", M.GetPrintContent2("999"));
+        }
+
+        private static int Count(string text, string part) { return (text.Length - text.Replace(part, "").Length) / part.Length; }
+
+        [Fact]
+        public void Payments_collect_with_discount_mark_the_registration_paid_and_are_reversed_and_collected_again()
+        {
+            Meeting();
+            WebSession("UserID", "9");
+            Sql("insert into System_Users(UserID,UserName) values(9,'收费员')");
+            long r = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2,3");
+            var pay = new Meeting_MemberRegisterPayment();
+            Func<string> state = () => (string)One("select convert(varchar(5),a.Status)+'|'+convert(varchar(20),convert(int,g.ActuralBalance))+'|'+convert(varchar(20),convert(int,a.DiscountBalance)) from Register_Meeting_MemberRegister a join Register_Meeting_MemberRegisterTrainingClass g on g.MemberRegisterID=a.ID");
+            Assert.Equal("-9012#报名尚未审核，不能缴费", pay.Pay(r.ToString(), "1", "100", "0", "1", "B-0", "2026-04-01", "", ""));
+            Sql("update Register_Meeting_MemberRegister set Status=2");
+            string first = pay.Pay(r.ToString(), "1", "300", "100", "0", "1", "B-001", "2026-04-01", "首付", "O-1");
+            Assert.Matches(@"^\d+#$", first);
+            Assert.Equal("2|300|100", state());
+            Assert.Equal("-9014#缴费金额超过应缴金额", pay.Pay(r.ToString(), "1", "300", "0", "1", "B-002", "2026-04-02", "", ""));
+            Assert.Equal("-9013#缴费金额必须大于0", pay.Pay(r.ToString(), "1", "0", "0", "1", "B-002", "2026-04-02", "", ""));
+            Assert.Equal("-9011#报名记录不存在", pay.Pay("999", "1", "10", "0", "1", "B-002", "2026-04-02", "", ""));
+            string second = pay.Pay(r.ToString(), "1", "200", "0", "1", "B-002", "2026-04-02", "", "");
+            Assert.Equal("3|500|100", state());
+            DataTable list = pay.Query(" and a.MemberRegisterTrainingClassID=" + r + " order by a.ID");
+            Assert.Equal(new[] { "B-001", "B-002" }, list.Rows.Cast<DataRow>().Select(x => (string)x["BillNo"]));
+            Assert.Equal(new object[] { "甲物业公司", "收费员", One("select RegisterID from Register_Meeting_MemberRegister"), 9L },
+                new[] { list.Rows[0]["MemberName"], list.Rows[0]["UserName"], list.Rows[0]["RegisterID"], Convert.ToInt64(list.Rows[0]["UserID"]) });
+
+            string id2 = second.Split('#')[0];
+            Assert.Equal("1#", pay.Cancel(id2));
+            Assert.Equal("2|300|100", state());
+            Assert.Equal("-2#", pay.Cancel(id2));
+            Assert.Equal("-1#", pay.Cancel("999"));
+            Assert.Equal("-2#", pay.RePay(first.Split('#')[0]));
+            Assert.Matches(@"^\d+#$", pay.RePay(id2));
+            Assert.Equal("3|500|100", state());
+            Assert.Equal("-4#", pay.RePay(id2));
+            Assert.Equal(3L, Convert.ToInt64(One("select count(*) from Register_Meeting_MemberRegisterPayment")));
+        }
+
+        [Fact]
+        public void Meeting_sessions_are_listed_for_a_member_saved_in_bulk_and_deleted_with_the_meeting()
+        {
+            Meeting();
+            long r = Register("MemberID", "2", "TrainingClassID", "1");
+            var tc = new Meeting_TrainingClass();
+            DataTable mine = tc.GetByResourceID(1, 2, " and A.TrainingClassName<>@闭幕式@");
+            Assert.Equal(new[] { "主会场", "分会场" }, mine.Rows.Cast<DataRow>().Select(x => (string)x["TrainingClassName"]));
+            Assert.Equal(new[] { r, 0L }, mine.Rows.Cast<DataRow>().Select(x => Convert.ToInt64(x["MemberRegisterID"])));
+            Assert.Equal(new[] { 1, 0 }, mine.Rows.Cast<DataRow>().Select(x => Convert.ToInt32(x["RegisterAmount"])));
+            Assert.Equal(new[] { 0L, 0L, 0L }, tc.GetByResourceID(1, 3, "").Rows.Cast<DataRow>().Select(x => Convert.ToInt64(x["MemberRegisterID"])));
+            DataTable all = tc.Query(" and A.ResourceID=1");
+            Assert.Equal(new object[] { "主会场", 1, 1, "正常" }, new[] { all.Rows[0]["TrainingClassName"], Convert.ToInt32(all.Rows[0]["RegisterAmount"]), Convert.ToInt32(all.Rows[0]["studentamount"]), all.Rows[0]["StatusExpress"] });
+            Assert.Equal("停止", all.Rows[2]["StatusExpress"]);
+            Assert.Equal(3, tc.mQuery(" and a.ResourceID=1").Rows.Count);
+            Assert.Equal(100, tc.InsertUpdateMore("ResourceID∝1§TrainingClassName∝晚宴§Price∝50§Status∝0№ID∝2§TrainingClassName∝分会场B").Code);
+            Assert.Equal("主会场,分会场B,闭幕式,晚宴", string.Join(",", Rows("select TrainingClassName from Register_Meeting_TrainingClass order by ID").Rows.Cast<DataRow>().Select(x => x[0])));
+            Assert.Equal("100#", tc.DeleteMore("3,4"));
+            Sql("insert into Register_Resource_MeetPlaces(HotelName,StandRoomSum,SingRoomSum,TrainingClassID) values('锦江饭店',10,5,1),('和平饭店',8,4,2)");
+            Assert.Equal(2, tc.GetMeetHotel("1").Rows.Count);
+            Assert.Equal("和平饭店", tc.GetMeetHotel("1", "2").Rows.Cast<DataRow>().Single()["HotelName"]);
+            Sql("update WEB_Resource set FileID='F1' insert into System_File(FileID,FileName) values('F1','议程.pdf') insert into Register_ReportPrintMap(ResourceID,PrintPaged) values(700,1)");
+            Assert.Equal("100#", tc.DeleteResourceAndTraining("1"));
+            Assert.Equal(0L, Convert.ToInt64(One("select (select count(*) from Register_Meeting_TrainingClass)+(select count(*) from WEB_Resource)+(select count(*) from System_File)+(select count(*) from Register_ReportPrintMap)")));
+        }
+
+        [Fact]
+        public void Attendees_of_a_registration_are_listed_saved_in_bulk_and_deleted()
+        {
+            Meeting();
+            long r = Register("MemberID", "1", "TrainingClassID", "1", "StudentID", "2");
+            string g = Ids("select ID from Register_Meeting_MemberRegisterTrainingClass")[0].ToString();
+            var st = new Meeting_TrainingClassStudent();
+            Assert.Equal("张三", st.Query(" and d.ID=" + r).Rows.Cast<DataRow>().Single()["memberName"]);
+            Assert.Equal(100, st.SaveStudents(g, "MemberName∝钱七§Mobile∝13900000007§FatherMemberID∝1№MemberName∝孙八§Mobile∝13900000008№ID∝2§Mobile∝13811111111").Code);
+            Assert.Equal(new[] { "张三", "钱七", "孙八" }, st.Query(" and c.ID=" + g + " order by a.ID").Rows.Cast<DataRow>().Select(x => (string)x["memberName"]));
+            Assert.Equal("13811111111", One("select Mobile from Register_Member where ID=2"));
+            Assert.Equal(3, Convert.ToInt32(One("select Amount from Register_Meeting_MemberRegisterTrainingClass")));
+            long qian = Ids("select ID from Register_Member where MemberName='钱七'")[0];
+            Assert.Equal(100, st.Delete(qian.ToString(), g).Code);
+            Assert.Equal(2, Convert.ToInt32(One("select Amount from Register_Meeting_MemberRegisterTrainingClass")));
+            long zhang = Ids("select ID from Register_Meeting_TrainingClassStudent where MemberID=2")[0];
+            Sql("insert into Register_Meeting_HotelList(MemberRegisterID,HotelID,HotelDate,StandRoom,TrainingClassStudentID) values(" + r + ",1,'20260501',1," + zhang + ")");
+            Assert.Equal(1, st.Delete(zhang).Code);
+            Assert.Equal(new[] { "孙八" }, M.QueryByMemberRegisterID(r.ToString()).Rows.Cast<DataRow>().Select(x => (string)x["MemberName"]));
+            Assert.Equal(1, Convert.ToInt32(One("select Amount from Register_Meeting_MemberRegisterTrainingClass")));
+            Assert.Empty(Rows("select * from Register_Meeting_HotelList").Rows);
+            Assert.Equal(-1, st.Delete(zhang).Code);
+        }
     }
 }

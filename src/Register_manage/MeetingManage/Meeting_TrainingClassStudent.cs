@@ -152,10 +152,10 @@ where 1=1 ";
             }
             if (!string.IsNullOrEmpty(sqlFields))
             {
-                return "insert into " + dbTableName + " (" + sqlFields + ") values(" + sqlFieldValues + @")  
+                return "insert into " + dbTableName + " (" + sqlFields + ") values(" + sqlFieldValues + ")  \n" + (dbTableName != "Register_Member" ? "" : @"
 insert into Register_Meeting_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values( " + MemberRegisterTrainingClassID + @",SCOPE_IDENTITY()) 
 
- update Register_Meeting_MemberRegisterTrainingClass set Amount = (select count(*) from Register_Meeting_TrainingClassStudent where MemberRegisterTrainingClassID=" + MemberRegisterTrainingClassID + @")  where ID=" + MemberRegisterTrainingClassID;
+ update Register_Meeting_MemberRegisterTrainingClass set Amount = (select count(*) from Register_Meeting_TrainingClassStudent where MemberRegisterTrainingClassID=" + MemberRegisterTrainingClassID + @")  where ID=" + MemberRegisterTrainingClassID);
             }
             else { return ""; }
 
