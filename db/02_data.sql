@@ -43,3 +43,29 @@ INSERT INTO System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES
 ('1070', '会议报名表（单位）', '<div class="report"><h2>{Title}</h2><h3>报名表（单位）</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>报名日期</td><td>{RegisterDate}</td></tr><tr><td>报名单位</td><td colspan="3">{CompanyName}</td></tr><tr><td>联系人</td><td>{ContactName}</td><td>联系电话</td><td>{ContactPhone}</td></tr><tr><td>会议</td><td>{TrainingClassName}</td><td>时间地点</td><td>{StudyDate} {StudyPlace}</td></tr><tr><td>参会人数</td><td>{Amount}</td><td>应缴金额</td><td>{ShouldBalance}</td></tr><tr><td>参会人员</td><td colspan="3">{StudentNames}</td></tr></table></div>'),
 ('1070', '会议报名表（个人）', '<div class="report"><h2>{Title}</h2><h3>报名表（个人）</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>序号</td><td>{RowNo}</td></tr><tr><td>姓名</td><td>{MemberName}</td><td>性别</td><td>{Sex}</td></tr><tr><td>手机</td><td>{Mobile}</td><td>工作单位</td><td>{WorkCompany}</td></tr><tr><td>会议</td><td colspan="3">{TrainingClassName}</td></tr><tr><td>报名单位</td><td colspan="3">{CompanyName}</td></tr></table></div>')
 GO
+-- 公共查找数据（名称列由各查询按 ParamTypeID/ParamValueID 连接读取）
+-- 学历
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES
+ ('5', '1', '高中', '1', '1'), ('5', '2', '大专', '2', '2'), ('5', '3', '本科', '3', '3'), ('5', '4', '研究生', '4', '4')
+-- 专业（0 = 见 OtherMajor）
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES
+ ('10400562', '1', '物业管理', '1', '1'), ('10400562', '2', '工程管理', '2', '2')
+-- 资质等级
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES
+ ('10400568', '1', '一级', '1', '1'), ('10400568', '2', '二级', '2', '2'), ('10400568', '3', '三级', '3', '3')
+-- 报名单状态（2、3 为已审核，3 为已缴费）
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES
+ ('10400569', '1', '未审核', '1', '1'), ('10400569', '2', '已审核', '2', '2'), ('10400569', '3', '已缴费', '3', '3'), ('10400569', '5', '已作废', '5', '5')
+-- 领书方式、领发票方式
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES
+ ('10601501', '1', '现场领取', '1', '1'), ('10601501', '2', '邮寄', '2', '2'),
+ ('10601502', '1', '现场领取', '1', '1'), ('10601502', '2', '邮寄', '2', '2')
+-- 职称（会议报名另一套）
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES
+ ('107020', '1', '初级', '1', '1'), ('107020', '2', '中级', '2', '2'), ('107020', '3', '高级', '3', '3')
+-- 缴费方式
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES
+ ('30350002', '1', '现金', '1', '1'), ('30350002', '2', '转账', '2', '2'), ('30350002', '3', '刷卡', '3', '3')
+-- 信用评价审核人角色（按角色名中的“审核人”识别）
+INSERT INTO dbo.System_Roles(RoleID, RoleName) VALUES (100, '信用评价审核人')
+GO
