@@ -69,6 +69,10 @@ namespace RegisterManagerLib.Tests
         /// <summary>像网页一样设置 HttpContext.Current：请求与会话（如 UserID、WEBUserID）</summary>
         protected static void WebSession(params object[] keysAndValues)
         {
+            // Mono 的 System.Web 只在“宿主”应用里读取应用目录的 Web.config（连接串、邮件设置）
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
             var context = new System.Web.HttpContext(new System.Web.HttpRequest("default.aspx", "http://localhost/default.aspx", ""), new System.Web.HttpResponse(new StringWriter()));
             var session = new System.Web.SessionState.HttpSessionStateContainer("test", new System.Web.SessionState.SessionStateItemCollection(),
                 new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
