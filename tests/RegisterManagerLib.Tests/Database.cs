@@ -73,12 +73,19 @@ namespace RegisterManagerLib.Tests
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
             AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-            var context = new System.Web.HttpContext(new System.Web.HttpRequest("default.aspx", "http://localhost/default.aspx", ""), new System.Web.HttpResponse(new StringWriter()));
+            var context = new System.Web.HttpContext(new Request());
             var session = new System.Web.SessionState.HttpSessionStateContainer("test", new System.Web.SessionState.SessionStateItemCollection(),
                 new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(context, session);
             for (int i = 0; i + 1 < keysAndValues.Length; i += 2) context.Session[(string)keysAndValues[i]] = keysAndValues[i + 1];
             System.Web.HttpContext.Current = context;
+        }
+
+        /// <summary>http://localhost/default.aspx，来自 127.0.0.1（REMOTE_ADDR 等服务器变量由工作请求给出）</summary>
+        private sealed class Request : System.Web.Hosting.SimpleWorkerRequest
+        {
+            public Request() : base("default.aspx", "", new StringWriter()) { }
+            public override string GetServerName() { return "localhost"; }
         }
 
         protected static System.Data.DataTable Rows(string sql)
