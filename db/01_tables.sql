@@ -1074,7 +1074,7 @@ CREATE TABLE dbo.[Register_MaterialOrderBook] (
     [CreateDate] datetime NULL,
     [DiscountPrice] decimal(18,2) NULL,
     [EMail] nvarchar(50) NULL,
-    [ExpressID] bigint NULL,
+    [ExpressID] varchar(200) NULL,
     [IsBill] int NULL,
     [MaterialOrderID] bigint NULL,
     [MaterialType] int NULL,
@@ -1694,6 +1694,7 @@ CREATE TABLE dbo.[Register_TrainingClassRoom] (
 GO
 CREATE TABLE dbo.[Register_TrainingClassStudent] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [IsHotel] tinyint NULL,
     [IsTaxRegist] int NULL,
     [MealsStr] nvarchar(500) NULL,
     [MemberID] bigint NULL,

@@ -86,7 +86,7 @@ namespace SqlServerStandIn
             if (s == null) return false;
             s = s.Trim();
             if (s.Length == 8 && s.All(char.IsDigit)) return DateTime.TryParseExact(s, "yyyyMMdd", Inv, DateTimeStyles.None, out d);
-            return DateLike.IsMatch(s) && DateTime.TryParse(s.Replace('.', '-').Replace('/', '-'), Inv, DateTimeStyles.None, out d);
+            return DateLike.IsMatch(s) && (DateTime.TryParseExact(s, DateFormat, Inv, DateTimeStyles.None, out d) || DateTime.TryParse(s.Replace('.', '-').Replace('/', '-'), Inv, DateTimeStyles.None, out d));
         }
 
         public static string Number(double d)

@@ -121,7 +121,7 @@ namespace SqlServerStandIn
             string name = f.FunctionName.Value.ToLowerInvariant();
             var args = f.Parameters;
             Func<int, string> A = i => Expr(args[i]);
-            Func<int, string> Unit = i => Lit(((ColumnReferenceExpression)args[i]).MultiPartIdentifier.Identifiers.Last().Value);
+            Func<int, string> Unit = i => Lit(args[i] is IdentifierLiteral u ? u.Value : ((ColumnReferenceExpression)args[i]).MultiPartIdentifier.Identifiers.Last().Value);
             if (f.CallTarget is MultiPartIdentifierCallTarget target && (name == "query" || name == "value"))
                 return "tsql_xml(" + string.Join(".", target.MultiPartIdentifier.Identifiers.Select(i => Quote(i.Value))) + ", " + A(0) + ")";
             switch (name)
