@@ -413,7 +413,7 @@ namespace SqlServerStandIn
                 if (col.IdentityOptions != null) { cols.Add(Quote(col.ColumnIdentifier.Value) + " INTEGER PRIMARY KEY AUTOINCREMENT"); continue; }
                 int? p1, p2;
                 string baseName = Types.BaseName(type, out p1, out p2);
-                string decl = "t_" + baseName + (Types.Kind(baseName) == "decimal" ? "_real" : "") + (type.Contains("(") && !type.Contains("max") ? type.Substring(type.IndexOf('(')) : "");
+                string decl = "t_" + baseName + (Types.Kind(baseName) == "decimal" ? "_real" : "") + (type.Contains("(") ? (type.Contains("max") ? "(2147483647)" : type.Substring(type.IndexOf('('))) : "");
                 string sql = Quote(col.ColumnIdentifier.Value) + " " + decl;
                 if (Types.Kind(baseName) == "text") sql += " COLLATE NOCASE";
                 if (col.Constraints.OfType<NullableConstraintDefinition>().Any(n => !n.Nullable)) sql += " NOT NULL";

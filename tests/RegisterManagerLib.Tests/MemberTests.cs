@@ -202,5 +202,166 @@ namespace RegisterManagerLib.Tests
             Sql("insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','9','1')");
             Assert.Equal(0, m.GetRegType());
         }
+        private const string Ok = "{\"code\":200,\"msg\":\"操作成功！\"}";
+
+        private static string[] Col(DataTable dt, string column) { return dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[column])).ToArray(); }
+
+        [Fact]
+        public void MemberPracticing_registers_a_practitioner_with_lists_reads_deletes_and_audits()
+        {
+            WebSession("UserID", 9L);
+            var p = new MemberPracticing();
+            Assert.Equal(Ok, p.AddPracticing("2", "P01", "pr01", "王工", "pw", "王工程师", "高级工程师", "13900000000"));
+            Assert.Equal(Ok, p.AddPracticing("2", "P02", "pr02", "李工", "pw", "李工程师", "工程师", "13900000001"));
+            Assert.Equal(9L, Rows("select CreateUserID from Register_Practicing where ID=1").Rows[0][0]);
+            Assert.Equal(Ok, p.AddPracticingAll("F1", "P01", "王工程师", "甲物业", "男", "正高", "7", "1",
+                "[{\"TrainDate\":\"2025-05-01\",\"TrainName\":\"消防培训\",\"TrainCompanyName\":\"协会\"},{\"TrainDate\":\"2025-06-01\",\"TrainName\":\"安全培训\",\"TrainCompanyName\":\"协会\"}]",
+                "[{\"ContestDate\":\"2025-07-01\",\"ContestName\":\"技能赛\",\"ContestCompanyName\":\"协会\"}]", "[]", "[{\"BadNewsDate\":\"2025-08-01\",\"BadNewsRemark\":\"投诉\"}]"));
+            DataSet one = p.GetPracticingById("1");
+            Assert.Equal("甲物业", one.Tables[0].Rows[0]["CompanyName"]);
+            Assert.Equal("正高", one.Tables[0].Rows[0]["PostTitle"]);
+            Assert.Equal(new[] { "安全培训", "消防培训" }, Col(one.Tables[1], "TrainName"));
+            Assert.Single(one.Tables[2].Rows);
+            Assert.Empty(one.Tables[3].Rows);
+            Assert.Equal("投诉", one.Tables[4].Rows[0]["BadNewsRemark"]);
+            Assert.Equal(new[] { "李工程师", "王工程师" }, Col(p.GetPracticingByCondition("").Tables[0], "Name"));
+            Assert.Equal(new[] { "王工程师" }, Col(p.GetPracticingByCondition("CompanyName_甲§Mobile_13900000000").Tables[0], "Name"));
+            Assert.Equal(Ok, p.DeletePract("1,2", "Train"));
+            Assert.Empty(p.GetPracticingById("1").Tables[1].Rows);
+
+            Assert.Equal(100, p.InsertTemp(new Hashtable { { "PractID", "1" }, { "InfoType", "3" }, { "InfoDate", "2025-09-01" }, { "InfoName", "优秀员工" }, { "InfoCompanyName", "协会" } }));
+            Assert.Equal("优秀员工", p.GetPracticingAuditById(1).Rows[0]["InfoName"]);
+            Assert.Single(p.GetPracticingById("1").Tables[5].Rows);
+            Assert.Equal(Ok, p.AddAudit("1", "1", "3", "2025-09-01", "优秀员工", "市协会", "1", "通过", "1"));
+            Assert.Equal("市协会", p.GetPracticingById("1").Tables[3].Rows[0]["HonorCompanyName"]);
+            Assert.Empty(p.GetPracticingById("1").Tables[5].Rows);
+        }
+
+        [Fact]
+        public void Study_Centre_saves_pages_reads_and_deletes_items()
+        {
+            var c = new Study_Centre();
+            foreach (var t in new[] { "物业法规", "消防知识", "电梯管理" })
+                Assert.Equal(100, c.SaveStudyCenter(new Hashtable { { "Title", t }, { "MemberType", "1" }, { "ValidDays", "30" } }).Code);
+            Assert.Equal(100, c.SaveStudyCenter(new Hashtable { { "ID", "2" }, { "Title", "消防知识2026" }, { "ValidDays", "60" } }).Code);
+            Assert.Equal(60, Convert.ToInt32(c.GetStudyCenterById("2").Rows[0]["ValidDays"]));
+            int total;
+            Assert.Equal(new[] { "消防知识2026" }, Col(c.GetByQuery(2, 0, " and A.ValidDays=60", "", out total), "Title"));
+            Assert.Equal(new[] { "物业法规" }, Col(c.GetByQuery(2, 1, "", "", out total), "Title"));
+            Assert.Equal(3, total);
+            Assert.Equal(100, c.Del("1").Code);
+            Assert.Empty(c.GetStudyCenterById("1").Rows);
+            Assert.Null(c.GetStudyCenterById("x"));
+        }
+
+        [Fact]
+        public void MaterialOrder_campaigns_order_books_review_and_catalogue()
+        {
+            Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile) values('a','甲','139')
+                  insert into Register_member_MaterialInfo(MaterialName,Price) values('物业月刊',12)
+                  insert into Register_member_MaterialInfo(MaterialName,Price) values('年鉴',80)");
+            Assert.Equal(new[] { "年鉴" }, Col(new RegisterManagerLib.CompanyMember.MemberMaterialInfo().GetMaterialInfo(" and a.Price>50"), "MaterialName"));
+            var o = new MaterialOrder();
+            Assert.Equal(100, o.SaveMaterialOrder(new Hashtable { { "MaterialTitle", "2026征订" }, { "MaterialName", "物业月刊" }, { "UnitPrice", "12" }, { "PostType", "1" }, { "CreateDate", "2026-01-01" } }).Code);
+            Assert.Equal(100, o.SaveMaterialOrder(new Hashtable { { "MaterialTitle", "2027征订" }, { "MaterialName", "年鉴" }, { "CreateDate", "2027-01-01" } }).Code);
+            Assert.Equal(100, o.SaveMaterialOrder(new Hashtable { { "ID", "2" }, { "Remark", "限会员" } }).Code);
+            int total;
+            Assert.Equal(new[] { "年鉴", "物业月刊" }, Col(o.GetByQuery(5, 0, "", "", out total), "MaterialName"));
+            string book = "<Root><Items><MailPrice>5</MailPrice><EachPrice>12</EachPrice></Items><Items><MailPrice>5</MailPrice><EachPrice>24</EachPrice></Items></Root>";
+            var b1 = new Hashtable { { "MaterialOrderID", "1" }, { "MemberID", "1" }, { "BookList", book }, { "PayPrice", "46" }, { "CreateDate", "2026-01-02" } };
+            var b2 = new Hashtable { { "MaterialOrderID", "1" }, { "MemberID", "1" }, { "CompanyName", "甲公司" }, { "CreateDate", "2026-01-03" } };
+            Assert.Equal(100, o.SaveMaterialOrderBook(b1).Code);
+            Assert.Equal(100, o.SaveMaterialOrderBook(b2).Code);
+            string month = DateTime.Now.ToString("yyyyMM");
+            Assert.Equal(new[] { month + "000001", month + "000002" }, Col(o.GetMaterialOrderBooks("1", "1"), "TradeNo").OrderBy(x => x));
+            Assert.Equal(2L, Convert.ToInt64(b2["ID"]));
+            Assert.Equal(new[] { "2", "0" }, Col(o.GetMaterials("1"), "BookNum"));
+            DataTable books = o.GetOrderBookByQuery(1, 0, " and A.ID=1", "", out total);
+            Assert.Equal(2, total);
+            Assert.Equal("订阅", books.Rows[0]["MaterialTypeName"]);
+            DataRow info = o.GetMaterialOrderBookInfo("1").Rows[0];
+            Assert.Equal("10", Convert.ToString(info["MailPrice"]));
+            Assert.Equal("36", Convert.ToString(info["EachPrice"]));
+            Assert.Equal(2, o.GetMaxBookSum(""));
+
+            Assert.Equal(100, o.SetThrou("1", "6", "折扣", "2026-01-05", "审核员", "", book, "46", "2"));
+            Assert.Equal(100, o.PayMaterialOrderBook("1", "40", "6", "3", "2026-01-06", "已到账"));
+            Assert.Equal(100, o.SetCancel("2", "0", "不符", "2026-01-05", "审核员", "", "", "0", "0"));
+            Assert.Equal(new[] { "1", "3" }, Col(o.GetMaterialInfo(" and C.ID=1"), "PayStatus").OrderBy(x => x));
+            Assert.Equal("已完成", o.GetPayStatusName(o.GetMaterialOrderBookByID("1").Rows[0]["PayStatus"]));
+            Assert.Equal(100, o.DelBook("2").Code);
+            Assert.Single(o.GetMaterialOrderBooks("1", "").Rows);
+        }
+
+        [Fact]
+        public void MaterialOrder_online_payment_member_services_and_zzs_dispatch()
+        {
+            Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile,WorkCompany) values('a','甲','139','甲公司')
+                  insert into Register_MaterialOrder(MaterialName,PostType,CreateDate,LimitDate) values('旧刊',2,'2019-01-01','2019-12-31')
+                  insert into Register_MaterialOrder(MaterialName,PostType,CreateDate,LimitDate) values('物业月刊',2,'2020-01-01','2999-12-31')
+                  insert into Register_MaterialOrderBook(MaterialOrderID,MemberID,PayPrice,DiscountPrice,PayStatus,CompanyName) values(1,1,50,5,2,'甲')");
+            var o = new MaterialOrder();
+            Assert.Equal(100, o.UpMTradeNo(1, "T1").Code);
+            Assert.Equal(100, o.AddTradePay(0, "T1", "", "月刊", 1).Code);
+            Assert.Equal(100, o.AddTradePay(1, "T1", "WX9", "月刊", 1).Code);
+            Assert.Equal(100, o.UpMaterialPhone(1, 1, "T1").Code);
+            DataRow paid = o.GetMaterialOrderBook("1").Rows[0];
+            Assert.Equal("WX9", paid["TransactionNo"]);
+            Assert.Equal(45m, paid["ActuralPrice"]);
+            Assert.Single(o.GetMaterialBookInfo(" and P.Status=1").Rows);
+
+            Assert.True(o.SetService(1, 1));
+            Assert.True(o.SetService(2, 1));
+            Assert.Equal("甲公司", Rows("select CompanyName from Register_MaterialOrderBook where MaterialOrderID=2").Rows[0][0]);
+            Assert.Single(Rows("select * from Register_CompanyMember_Status where MemberID=1 and status=1").Rows);
+            o.SetService(1, 1);
+            Assert.Equal(2, Rows("select * from Register_MaterialOrderBook").Rows.Count);
+
+            foreach (var mark in new[] { "A1", "A2" })
+            {
+                var pl = new ParameterList();
+                foreach (var k in new[] { "MemberID", "OrderBookID", "ExpressType", "ExpressState", "SendName", "AcceptName", "AcceptMobile", "AcceptAddress", "MailCode", "MailType", "ExpressMark", "Title", "CreateName", "Content" })
+                    pl.addParameter("@" + k, k == "ExpressMark" ? mark : k == "ExpressState" ? "1" : k.EndsWith("ID") || k.EndsWith("Type") ? "1" : "x");
+                Assert.Equal(100, o.AddExpressRZzs(pl).Code);
+            }
+            Assert.Equal(100, new ExpressRecord().SaveExpressRecordZzs(new Hashtable { { "ID", "2" }, { "MailCode", "SF2" }, { "SendDate", "" } }).Code);
+            Assert.Equal(new[] { "SF2", "x" }, Col(new ExpressRecord().GetExRecordDetailZzs("1"), "MailCode").OrderBy(x => x));
+            int total;
+            Assert.Equal(new[] { "A2" }, Col(o.GetExpressRecordZzsInfo(1, 1, "", "", out total), "ExpressMark"));
+            Assert.Equal(2, Convert.ToInt32(o.GetMaterialOrderBookByID("1").Rows[0]["ExpSum"]));
+            Assert.Equal(100, o.DelExpressRecordZzs("1").Code);
+            Assert.Equal(100, o.CancelExpressRecordZzs("'2'").Code);
+            o.GetExpressRecordZzsInfo(5, 0, "", "", out total);
+            Assert.Equal(1, total);
+            Assert.Equal("甲", o.GetExpressRecordZzsInfo("2").Rows[0]["CompanyName"]);
+        }
+
+        [Fact]
+        public void ExpressRecord_saves_lists_links_order_books_and_deletes()
+        {
+            Sql(@"insert into Register_MaterialOrder(MaterialName,PostType) values('物业月刊',2)
+                  insert into Register_MaterialOrderBook(MaterialOrderID,MemberID,ExpressID) values(1,5,'1,2')");
+            var e = new ExpressRecord();
+            var h1 = new Hashtable { { "MemberID", "5" }, { "RecordType", "1" }, { "FromId", "1" }, { "ExpressNo", "SF1" }, { "ExpressDate", "2026-02-01" } };
+            Assert.Equal(100, e.Save(h1).Code);
+            Assert.Equal(100, e.Save(new Hashtable { { "MemberID", "5" }, { "RecordType", "2" }, { "ExpressNo", "SF2" }, { "ExpressDate", "2026-03-01" } }).Code);
+            Assert.Equal(1L, Convert.ToInt64(h1["ID"]));
+            h1["ExpressCompany"] = "顺丰";
+            Assert.Equal(100, e.Save(h1).Code);
+            Assert.Equal(new[] { "SF2", "SF1" }, Col(e.GetExpressRecords("5"), "ExpressNo"));
+            Assert.Equal("顺丰", e.GetExpressRecordByFrom("1", "1").Rows[0]["ExpressCompany"]);
+            Assert.Equal("2", e.GetExpressIDs("2"));
+            Assert.Equal("1,2", e.GetExpressIDs("Register_MaterialOrderBook", "ExpressID"));
+            int total;
+            Assert.Equal(new[] { "SF1" }, Col(e.GetOrderExpressRecords(1, 1, "", "", out total), "ExpressNo"));
+            Assert.Equal(2, total);
+            DataTable linked = e.GetOrderBookRecordByQuery(5, 0, "", "A.ID", out total);
+            Assert.Equal(new[] { "SF1", "SF2" }, Col(linked, "ExpressNo"));
+            Assert.Equal(2, Convert.ToInt32(linked.Rows[1]["PostType"]));
+            Assert.Equal(2, e.GetERDPostType("2"));
+            Assert.Equal(2, e.GetExpressRecordDetails("1,2").Rows.Count);
+            Assert.Equal(100, e.Del("1").Code);
+            Assert.Equal(new[] { "SF2" }, Col(e.GetExpressRecordDetail("1,2"), "ExpressNo"));
+        }
     }
 }
