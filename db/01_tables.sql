@@ -892,6 +892,7 @@ CREATE TABLE dbo.[Register_CompanyProject] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [City] nvarchar(100) NULL,
     [developId] int NULL,
+    [ProjectName] nvarchar(200) NULL,
     [RewardInfo] nvarchar(50) NULL,
     [SonProperty] nvarchar(max) NULL
 )
@@ -1552,6 +1553,10 @@ CREATE TABLE dbo.[Register_ReviewRank] (
 GO
 CREATE TABLE dbo.[Register_ReviewRatePayList] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Amount] decimal(18,2) NULL,
+    [PayDate] datetime NULL,
+    [PayItem] nvarchar(100) NULL,
+    [Remark] nvarchar(500) NULL,
     [ReviewRegistID] bigint NULL
 )
 GO
@@ -1892,10 +1897,10 @@ CREATE TABLE dbo.[Register_WebResourcePractitionersInfo] (
     [CheckerUserID] bigint NULL,
     [CompanyInfoFile] nvarchar(200) NULL,
     [ContactNumber] nvarchar(100) NULL,
-    [CreateDate] datetime NULL,
+    [CreateDate] datetime NULL DEFAULT (getdate()),
     [IndexID] int NULL,
     [InfoContactName] nvarchar(200) NULL,
-    [JobTitle] int NULL,
+    [JobTitle] nvarchar(100) NULL,
     [MemberID] bigint NULL,
     [MemberUpdateDate] datetime NULL,
     [ResourceID] bigint NULL,
