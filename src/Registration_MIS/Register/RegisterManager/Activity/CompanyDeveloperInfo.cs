@@ -809,7 +809,7 @@ namespace RegisterManager.Activity
             left join Register_CompanyMember Company on Company.MemberID=ReviewRank.CompanyMemberID
             where  1=1 {2}
             )rankRst   
-            where ({0}=0 or num between {1}*{0} and {0}*({1}+1) )   order by rankRst.num
+            where ({0}=0 or num between {1}*{0}+1 and {0}*({1}+1) )   order by rankRst.num
 
 
             select count(ReviewRank.id)
