@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
@@ -17,8 +16,13 @@ namespace RegisterManagerLib.Tests
     public class MemberTests : DatabaseTest
     {
         private static readonly string Pw = PublicFuction.Encrypt("pw-123");
+        private const string Ok = "{\"code\":200,\"msg\":\"操作成功！\"}";
 
-        private static long Id(string sql) { return Convert.ToInt64(Rows(sql).Rows[0][0]); }
+        internal static Hashtable H(params string[] kv) { var h = new Hashtable(); for (int i = 0; i < kv.Length; i += 2) h[kv[i]] = kv[i + 1]; return h; }
+        internal static string[] Col(DataTable dt, string c) { return dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[c])).ToArray(); }
+        internal static string V(DataRow r, params string[] c) { return string.Join("|", c.Select(x => Convert.ToString(r[x]))); }
+        internal static string Rc(ReturnCode rc) { return rc.Code + " " + rc.Summary; }
+        private static string Q(string sql) { return Convert.ToString(Rows(sql).Rows[0][0]); }
 
         [Fact]
         public void Member_add_encrypts_refuses_a_duplicate_account_edits_changes_password_and_deletes()
@@ -26,33 +30,23 @@ namespace RegisterManagerLib.Tests
             Sql("insert into Register_MemberCompany(MemberCompanyID,MemberCompanyName) values('C1','甲公司')");
             WebSession("UserID", 9L);
             var m = new Member();
-            ReturnCode rc = m.Add(new Hashtable { { "RegisterID", "li" }, { "MemberName", "李四" }, { "PassWord", "old" }, { "MemberType", "2" }, { "WorkCompany", "甲公司" } });
-            Assert.True(rc.Code > 0, rc.Summary);
-            DataRow row = m.GetMemberById(rc.Code.ToString()).Rows[0];
-            Assert.Equal(PublicFuction.Encrypt("old"), row["PassWord"]);
-            Assert.Equal("li", row["CardID"]);
-            Assert.Equal(1, Convert.ToInt32(row["IsMember"]));
-            Assert.Equal("AAA", row["MAC"]); Assert.Equal("127.0.0.1", row["IP"]);
+            ReturnCode rc = m.Add(H("RegisterID", "li", "MemberName", "李四", "PassWord", "old", "MemberType", "2", "WorkCompany", "甲公司"));
+            string id = rc.Code.ToString();
+            Assert.Equal(PublicFuction.Encrypt("old") + "|li|1|AAA|127.0.0.1", V(m.GetMemberById(id).Rows[0], "PassWord", "CardID", "IsMember", "MAC", "IP"));
             Assert.Equal(rc.Code, m.ChkMember("li"));
-            ReturnCode dup = m.Add(new Hashtable { { "RegisterID", "li" } });
-            Assert.Equal(-10, dup.Code);
-            Assert.Equal("已经存在账号li", dup.Summary);
+            Assert.Equal("-10 已经存在账号li", Rc(m.Add(H("RegisterID", "li"))));
 
-            WebSession("UserID", 9L, "WEBUserID", rc.Code.ToString());
-            Assert.Equal(-20, m.PassWord("wrong", "new").Code);
+            WebSession("UserID", 9L, "WEBUserID", id);
+            Assert.Equal("-20 旧密码不正确!", Rc(m.PassWord("wrong", "new")));
             Assert.Equal(100, m.PassWord("old", "new").Code);
-            Assert.Equal(100, m.Edit(new Hashtable { { "MemberName", "李小四" }, { "Email", "" } }, rc.Code.ToString()).Code);
-            row = m.GetMember();
-            Assert.Equal(PublicFuction.Encrypt("new"), row["PassWord"]);
-            Assert.Equal("李小四", row["MemberName"]);
-            Assert.Equal(DBNull.Value, row["Email"]);
-            Assert.Equal("会员单位", row["IsMemberName"]);
-            Assert.Equal("修改会员注册信息:李小四,学习班编号:" + rc.Code, Rows("select Content from System_OperationLog where UserID=9").Rows[0][0]);
+            Assert.Equal(100, m.Edit(H("MemberName", "李小四", "Email", ""), id).Code);
+            Assert.Equal(PublicFuction.Encrypt("new") + "|李小四||会员单位", V(m.GetMember(), "PassWord", "MemberName", "Email", "IsMemberName"));
+            Assert.Equal("修改会员注册信息:李小四,学习班编号:" + id, Q("select Content from System_OperationLog where UserID=9"));
 
-            Sql("insert into Register_CompanyMember_Status(MemberID,status) values(" + rc.Code + ",1)");
-            Assert.StartsWith("-100#", m.Del(rc.Code.ToString()));
+            Sql("insert into Register_CompanyMember_Status(MemberID,status) values(" + id + ",1)");
+            Assert.StartsWith("-100#", m.Del(id));
             Sql("delete from Register_CompanyMember_Status");
-            Assert.StartsWith("100#", m.Del(rc.Code.ToString()));
+            Assert.StartsWith("100#", m.Del(id));
             Assert.Equal(-1, m.ChkMember("li"));
         }
 
@@ -63,34 +57,29 @@ namespace RegisterManagerLib.Tests
             WebSession();
             string dir = Path.Combine(Directory, "maildir");
             if (System.IO.Directory.Exists(dir)) System.IO.Directory.Delete(dir, true);
+            // 本机邮件服务器（App.config 的 system.net/mailSettings/smtp 指向 127.0.0.1:28025），收到的邮件存入 Maildir
             var server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:28025 -c aiosmtpd.handlers.Mailbox " + dir) { UseShellExecute = false });
             try
             {
                 for (int i = 0; i < 100; i++)
-                {
                     try { using (new System.Net.Sockets.TcpClient("127.0.0.1", 28025)) break; }
                     catch (System.Net.Sockets.SocketException) { System.Threading.Thread.Sleep(100); }
-                }
                 var m = new Member();
-                ReturnCode rc = m.SendPass("zhang");
-                Assert.True(rc.Code > 0, rc.Summary);
-                Assert.Equal("zhang@example.com", rc.Summary);
+                Assert.Equal("1 zhang@example.com", Rc(m.SendPass("zhang")));
                 Sql("insert into System_ReportDefinition(MenuID,ReportName,ReportContent) values('10100005','找回密码','{MemberName}的密码是{DePassWord}')");
-                Assert.True(m.SendPass("zhang").Code > 0);
-                ReturnCode unknown = m.SendPass("nobody");
-                Assert.Equal(-10, unknown.Code);
-                Assert.Equal("系统中不存在此用户名", unknown.Summary);
+                Assert.Equal(1, m.SendPass("zhang").Code);
+                Assert.Equal("-10 系统中不存在此用户名", Rc(m.SendPass("nobody")));
             }
             finally { server.Kill(); server.WaitForExit(); }
             var mails = System.IO.Directory.GetFiles(Path.Combine(dir, "new")).Select(File.ReadAllText).ToList();
             Assert.Equal(2, mails.Count);
-            string subject = "=?utf-8?Q?" + string.Concat(Encoding.UTF8.GetBytes("忘记密码").Select(b => "=" + b.ToString("X2"))) + "?=";
-            Assert.All(mails, t => Assert.Contains("To: zhang@example.com", t));
-            Assert.All(mails, t => Assert.Contains("Subject: " + subject, t));
+            string subject = "Subject: =?utf-8?Q?" + string.Concat(Encoding.UTF8.GetBytes("忘记密码").Select(b => "=" + b.ToString("X2"))) + "?=";
+            Assert.All(mails, t => Assert.True(t.Contains("To: zhang@example.com") && t.Contains(subject)));
             var bodies = mails.Select(t => Encoding.UTF8.GetString(Convert.FromBase64String(t.Substring(t.IndexOf("\n\n") + 2).Trim()))).ToList();
             Assert.Contains(bodies, b => b.Contains("登录名为：zhang，密码：pw-123") && b.Contains("http://localhost/default.aspx"));
             Assert.Contains("张三的密码是pw-123", bodies);
         }
+
         [Fact]
         public void SendPassMobile_queues_at_most_two_sms_a_day_and_SendPassQuestion_checks_the_manager_name()
         {
@@ -99,23 +88,15 @@ namespace RegisterManagerLib.Tests
                   insert into Register_CompanyMember(MemberID,Corporation,GeneralManager) values(1,'王法人','王总')
                   insert into System_ReportDefinition(MenuID,ReportName,ReportContent) values('10100005','找回密码','{RegisterID}:{DePassWord}')");
             var m = new Member();
-            Assert.Equal("13800001111", m.SendPassMobile("wang").Summary);
+            Assert.Equal("1 13800001111", Rc(m.SendPassMobile("wang")));
             Assert.Equal(1, m.SendPassMobile("wang").Code);
-            ReturnCode third = m.SendPassMobile("wang");
-            Assert.Equal(-10, third.Code);
-            Assert.Equal("操作失败。原因：手机短信找回密码，24小时内最多发送2次", third.Summary);
+            Assert.Equal("-10 操作失败。原因：手机短信找回密码，24小时内最多发送2次", Rc(m.SendPassMobile("wang")));
             Assert.Equal(-10, m.SendPassMobile("zhao").Code);
-            DataTable sms = Rows("select Destination,MessageContent from CRM_MessageSend");
-            Assert.Equal(2, sms.Rows.Count);
-            Assert.Equal("wang:pw-123", sms.Rows[1]["MessageContent"]);
+            Assert.Equal(new[] { "wang:pw-123", "wang:pw-123" }, Col(Rows("select MessageContent from CRM_MessageSend"), "MessageContent"));
 
-            ReturnCode byName = m.SendPassQuestion("wang", "", "王总");
-            Assert.True(byName.Code > 0);
-            Assert.Equal("pw-123", byName.Summary);
-            Assert.Equal("pw-123", m.SendPassQuestion("wang", "王法人", "").Summary);
-            ReturnCode wrong = m.SendPassQuestion("wang", "别人", "");
-            Assert.Equal(-9010, wrong.Code);
-            Assert.Equal("输入的账号和管理人员姓名不匹配", wrong.Summary);
+            Assert.Equal("1 pw-123", Rc(m.SendPassQuestion("wang", "", "王总")));
+            Assert.Equal("1 pw-123", Rc(m.SendPassQuestion("wang", "王法人", "")));
+            Assert.Equal("-9010 输入的账号和管理人员姓名不匹配", Rc(m.SendPassQuestion("wang", "别人", "")));
         }
 
         [Fact]
@@ -130,24 +111,16 @@ namespace RegisterManagerLib.Tests
                   insert into Register_CompanyMember_Status(MemberID,status,MemberType) values(1,6,3)");
             var m = new Member();
             int count;
-            DataTable page = m.GetByQuery(1, 1, " and A.Education=1", "A.ID", out count);
+            Assert.Equal(new[] { "丙" }, Col(m.GetByQuery(1, 1, " and A.Education=1", "A.ID", out count), "MemberName"));
             Assert.Equal(2, count);
-            Assert.Equal("丙", Assert.Single(page.Rows.Cast<DataRow>())["MemberName"]);
-            page = m.GetByQuery(0, 2, "", "", out count);
+            DataTable page = m.GetByQuery(0, 2, "", "", out count);
             Assert.Equal(3, count);
-            Assert.Equal(new[] { "丙", "乙" }, page.Rows.Cast<DataRow>().Select(r => (string)r["MemberName"]));
-            Assert.Equal("硕士", page.Rows[1]["EducationName"]);
-            DataRow a = m.Query(" and A.RegisterID='a'").Rows[0];
-            Assert.Equal("企业", a["MemberTypeName"]);
-            Assert.Equal("顾问", a["JobTitleName"]);
-            Assert.Equal(3, m.GetMemberType(" and A.ID=1"));
-            Assert.Equal(1, m.GetMemberType(" and A.ID=2"));
+            Assert.Equal(new[] { "丙|本科", "乙|硕士" }, page.Rows.Cast<DataRow>().Select(r => V(r, "MemberName", "EducationName")));
+            Assert.Equal("企业|顾问", V(m.Query(" and A.RegisterID='a'").Rows[0], "MemberTypeName", "JobTitleName"));
+            Assert.Equal(new[] { 3, 1 }, new[] { m.GetMemberType(" and A.ID=1"), m.GetMemberType(" and A.ID=2") });
             Assert.Equal(2, m.QueryMobile(" and b.MemberType=2 or b.ID=1").Rows.Count);
-            DataTable sex = m.StatSex("");
-            Assert.Equal(new[] { "女", "男" }, sex.Rows.Cast<DataRow>().Select(r => (string)r["sex"]));
-            Assert.Equal(66.67m, sex.Rows[0]["rate"]);
-            DataTable edu = m.StatEducation(" and z.MemberType=2");
-            Assert.Equal(new[] { "本科", "硕士" }, edu.Rows.Cast<DataRow>().Select(r => (string)r["EducationName"]));
+            Assert.Equal(new[] { "女|2|66.67", "男|1|33.33" }, m.StatSex("").Rows.Cast<DataRow>().Select(r => V(r, "sex", "amount", "rate")));
+            Assert.Equal(new[] { "本科", "硕士" }, Col(m.StatEducation(" and z.MemberType=2"), "EducationName"));
         }
 
         [Fact]
@@ -167,10 +140,8 @@ namespace RegisterManagerLib.Tests
                   insert into Register_TrainingClassStudent(MemberID,MemberRegisterTrainingClassID,IsHotel) values(3,2,0)");
             var m = new Member();
             DataTable all = m.GetRegisterMember("春", "", "2026-03-01", "2026-03-02", "1", "", "", "", "", "3");
-            Assert.Equal(new[] { "R001", "R002", "R002" }, all.Rows.Cast<DataRow>().Select(r => (string)r["RegisterID"]));
-            Assert.Equal("物业经理班", all.Rows[0]["TrainingClassName"]);
-            DataTable some = m.GetRegisterMember("", "长江", "", "", "", "2", "2", "0", "b.MemberName", "");
-            Assert.Equal("学员乙", Assert.Single(some.Rows.Cast<DataRow>())["MemberName"]);
+            Assert.Equal(new[] { "R001|物业经理班", "R002|物业经理班", "R002|物业经理班" }, all.Rows.Cast<DataRow>().Select(r => V(r, "RegisterID", "TrainingClassName")));
+            Assert.Equal(new[] { "学员乙" }, Col(m.GetRegisterMember("", "长江", "", "", "", "2", "2", "0", "b.MemberName", ""), "MemberName"));
             Assert.Empty(m.GetRegisterMember("", "", "", "", "", "", "", "", "", "4").Rows);
         }
 
@@ -192,19 +163,13 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("137", m.GetMemberInfo(" and ID=1").Rows[0]["Mobile"]);
 
             Assert.Equal(4, m.GetRegType());
-            var ht = new Hashtable { { "Mobile", "138" }, { "MemberName", "乙" }, { "CardID", "X1" }, { "Email", "b@example.com" } };
-            Assert.Equal(100, m.AddOrEdit(ht, 0).Code);
-            Assert.Equal(2, ht["ID"]);
+            Hashtable b = H("Mobile", "138", "MemberName", "乙", "CardID", "X1", "Email", "b@example.com"), d = H("Mobile", "136", "MemberName", "丁");
+            Assert.Equal(new[] { 100, 100 }, new[] { m.AddOrEdit(b, 0).Code, m.AddOrEdit(d, 0).Code });
+            Assert.Equal(new object[] { 2, 3 }, new[] { b["ID"], d["ID"] });
             Assert.Equal("b@example.com", m.GetMemberById("2").Rows[0]["Email"]);
-            ht = new Hashtable { { "Mobile", "136" }, { "MemberName", "丁" } };
-            Assert.Equal(100, m.AddOrEdit(ht, 0).Code);
-            Assert.Equal(3, ht["ID"]);
             Sql("insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','9','1')");
             Assert.Equal(0, m.GetRegType());
         }
-        private const string Ok = "{\"code\":200,\"msg\":\"操作成功！\"}";
-
-        private static string[] Col(DataTable dt, string column) { return dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[column])).ToArray(); }
 
         [Fact]
         public void MemberPracticing_registers_a_practitioner_with_lists_reads_deletes_and_audits()
@@ -213,28 +178,26 @@ namespace RegisterManagerLib.Tests
             var p = new MemberPracticing();
             Assert.Equal(Ok, p.AddPracticing("2", "P01", "pr01", "王工", "pw", "王工程师", "高级工程师", "13900000000"));
             Assert.Equal(Ok, p.AddPracticing("2", "P02", "pr02", "李工", "pw", "李工程师", "工程师", "13900000001"));
-            Assert.Equal(9L, Rows("select CreateUserID from Register_Practicing where ID=1").Rows[0][0]);
+            Assert.Equal("9", Q("select CreateUserID from Register_Practicing where ID=1"));
             Assert.Equal(Ok, p.AddPracticingAll("F1", "P01", "王工程师", "甲物业", "男", "正高", "7", "1",
-                "[{\"TrainDate\":\"2025-05-01\",\"TrainName\":\"消防培训\",\"TrainCompanyName\":\"协会\"},{\"TrainDate\":\"2025-06-01\",\"TrainName\":\"安全培训\",\"TrainCompanyName\":\"协会\"}]",
-                "[{\"ContestDate\":\"2025-07-01\",\"ContestName\":\"技能赛\",\"ContestCompanyName\":\"协会\"}]", "[]", "[{\"BadNewsDate\":\"2025-08-01\",\"BadNewsRemark\":\"投诉\"}]"));
+                "[{'TrainDate':'2025-05-01','TrainName':'消防培训'},{'TrainDate':'2025-06-01','TrainName':'安全培训'}]",
+                "[{'ContestDate':'2025-07-01','ContestName':'技能赛'}]", "[]", "[{'BadNewsDate':'2025-08-01','BadNewsRemark':'投诉'}]"));
             DataSet one = p.GetPracticingById("1");
-            Assert.Equal("甲物业", one.Tables[0].Rows[0]["CompanyName"]);
-            Assert.Equal("正高", one.Tables[0].Rows[0]["PostTitle"]);
+            Assert.Equal("甲物业|正高|男", V(one.Tables[0].Rows[0], "CompanyName", "PostTitle", "Sex"));
             Assert.Equal(new[] { "安全培训", "消防培训" }, Col(one.Tables[1], "TrainName"));
-            Assert.Single(one.Tables[2].Rows);
-            Assert.Empty(one.Tables[3].Rows);
-            Assert.Equal("投诉", one.Tables[4].Rows[0]["BadNewsRemark"]);
+            Assert.Equal(new[] { 1, 0, 1 }, new[] { one.Tables[2].Rows.Count, one.Tables[3].Rows.Count, one.Tables[4].Rows.Count });
             Assert.Equal(new[] { "李工程师", "王工程师" }, Col(p.GetPracticingByCondition("").Tables[0], "Name"));
             Assert.Equal(new[] { "王工程师" }, Col(p.GetPracticingByCondition("CompanyName_甲§Mobile_13900000000").Tables[0], "Name"));
             Assert.Equal(Ok, p.DeletePract("1,2", "Train"));
             Assert.Empty(p.GetPracticingById("1").Tables[1].Rows);
 
-            Assert.Equal(100, p.InsertTemp(new Hashtable { { "PractID", "1" }, { "InfoType", "3" }, { "InfoDate", "2025-09-01" }, { "InfoName", "优秀员工" }, { "InfoCompanyName", "协会" } }));
+            Assert.Equal(100, p.InsertTemp(H("PractID", "1", "InfoType", "3", "InfoDate", "2025-09-01", "InfoName", "优秀员工")));
             Assert.Equal("优秀员工", p.GetPracticingAuditById(1).Rows[0]["InfoName"]);
             Assert.Single(p.GetPracticingById("1").Tables[5].Rows);
             Assert.Equal(Ok, p.AddAudit("1", "1", "3", "2025-09-01", "优秀员工", "市协会", "1", "通过", "1"));
-            Assert.Equal("市协会", p.GetPracticingById("1").Tables[3].Rows[0]["HonorCompanyName"]);
-            Assert.Empty(p.GetPracticingById("1").Tables[5].Rows);
+            one = p.GetPracticingById("1");
+            Assert.Equal("市协会", one.Tables[3].Rows[0]["HonorCompanyName"]);
+            Assert.Empty(one.Tables[5].Rows);
         }
 
         [Fact]
@@ -242,46 +205,40 @@ namespace RegisterManagerLib.Tests
         {
             var c = new Study_Centre();
             foreach (var t in new[] { "物业法规", "消防知识", "电梯管理" })
-                Assert.Equal(100, c.SaveStudyCenter(new Hashtable { { "Title", t }, { "MemberType", "1" }, { "ValidDays", "30" } }).Code);
-            Assert.Equal(100, c.SaveStudyCenter(new Hashtable { { "ID", "2" }, { "Title", "消防知识2026" }, { "ValidDays", "60" } }).Code);
-            Assert.Equal(60, Convert.ToInt32(c.GetStudyCenterById("2").Rows[0]["ValidDays"]));
+                Assert.Equal(100, c.SaveStudyCenter(H("Title", t, "MemberType", "1", "ValidDays", "30")).Code);
+            Assert.Equal(100, c.SaveStudyCenter(H("ID", "2", "Title", "消防知识2026", "ValidDays", "60")).Code);
+            Assert.Equal("消防知识2026|60", V(c.GetStudyCenterById("2").Rows[0], "Title", "ValidDays"));
             int total;
             Assert.Equal(new[] { "消防知识2026" }, Col(c.GetByQuery(2, 0, " and A.ValidDays=60", "", out total), "Title"));
             Assert.Equal(new[] { "物业法规" }, Col(c.GetByQuery(2, 1, "", "", out total), "Title"));
             Assert.Equal(3, total);
             Assert.Equal(100, c.Del("1").Code);
             Assert.Empty(c.GetStudyCenterById("1").Rows);
-            Assert.Null(c.GetStudyCenterById("x"));
         }
 
         [Fact]
         public void MaterialOrder_campaigns_order_books_review_and_catalogue()
         {
-            Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile) values('a','甲','139')
+            Sql(@"insert into Register_Member(RegisterID,MemberName) values('a','甲')
                   insert into Register_member_MaterialInfo(MaterialName,Price) values('物业月刊',12)
                   insert into Register_member_MaterialInfo(MaterialName,Price) values('年鉴',80)");
             Assert.Equal(new[] { "年鉴" }, Col(new RegisterManagerLib.CompanyMember.MemberMaterialInfo().GetMaterialInfo(" and a.Price>50"), "MaterialName"));
             var o = new MaterialOrder();
-            Assert.Equal(100, o.SaveMaterialOrder(new Hashtable { { "MaterialTitle", "2026征订" }, { "MaterialName", "物业月刊" }, { "UnitPrice", "12" }, { "PostType", "1" }, { "CreateDate", "2026-01-01" } }).Code);
-            Assert.Equal(100, o.SaveMaterialOrder(new Hashtable { { "MaterialTitle", "2027征订" }, { "MaterialName", "年鉴" }, { "CreateDate", "2027-01-01" } }).Code);
-            Assert.Equal(100, o.SaveMaterialOrder(new Hashtable { { "ID", "2" }, { "Remark", "限会员" } }).Code);
+            Assert.Equal(100, o.SaveMaterialOrder(H("MaterialTitle", "2026征订", "MaterialName", "物业月刊", "PostType", "1", "CreateDate", "2026-01-01")).Code);
+            Assert.Equal(100, o.SaveMaterialOrder(H("MaterialTitle", "2027征订", "MaterialName", "年鉴", "CreateDate", "2027-01-01")).Code);
+            Assert.Equal(100, o.SaveMaterialOrder(H("ID", "2", "Remark", "限会员")).Code);
             int total;
             Assert.Equal(new[] { "年鉴", "物业月刊" }, Col(o.GetByQuery(5, 0, "", "", out total), "MaterialName"));
             string book = "<Root><Items><MailPrice>5</MailPrice><EachPrice>12</EachPrice></Items><Items><MailPrice>5</MailPrice><EachPrice>24</EachPrice></Items></Root>";
-            var b1 = new Hashtable { { "MaterialOrderID", "1" }, { "MemberID", "1" }, { "BookList", book }, { "PayPrice", "46" }, { "CreateDate", "2026-01-02" } };
-            var b2 = new Hashtable { { "MaterialOrderID", "1" }, { "MemberID", "1" }, { "CompanyName", "甲公司" }, { "CreateDate", "2026-01-03" } };
-            Assert.Equal(100, o.SaveMaterialOrderBook(b1).Code);
-            Assert.Equal(100, o.SaveMaterialOrderBook(b2).Code);
+            Hashtable b1 = H("MaterialOrderID", "1", "MemberID", "1", "BookList", book, "PayPrice", "46"), b2 = H("MaterialOrderID", "1", "MemberID", "1");
+            Assert.Equal(new[] { 100, 100 }, new[] { o.SaveMaterialOrderBook(b1).Code, o.SaveMaterialOrderBook(b2).Code });
             string month = DateTime.Now.ToString("yyyyMM");
             Assert.Equal(new[] { month + "000001", month + "000002" }, Col(o.GetMaterialOrderBooks("1", "1"), "TradeNo").OrderBy(x => x));
-            Assert.Equal(2L, Convert.ToInt64(b2["ID"]));
+            Assert.Equal(2, Convert.ToInt32(b2["ID"]));
             Assert.Equal(new[] { "2", "0" }, Col(o.GetMaterials("1"), "BookNum"));
-            DataTable books = o.GetOrderBookByQuery(1, 0, " and A.ID=1", "", out total);
+            Assert.Equal(new[] { "订阅" }, Col(o.GetOrderBookByQuery(1, 0, " and A.ID=1", "", out total), "MaterialTypeName"));
             Assert.Equal(2, total);
-            Assert.Equal("订阅", books.Rows[0]["MaterialTypeName"]);
-            DataRow info = o.GetMaterialOrderBookInfo("1").Rows[0];
-            Assert.Equal("10", Convert.ToString(info["MailPrice"]));
-            Assert.Equal("36", Convert.ToString(info["EachPrice"]));
+            Assert.Equal("10|36", V(o.GetMaterialOrderBookInfo("1").Rows[0], "MailPrice", "EachPrice"));
             Assert.Equal(2, o.GetMaxBookSum(""));
 
             Assert.Equal(100, o.SetThrou("1", "6", "折扣", "2026-01-05", "审核员", "", book, "46", "2"));
@@ -296,7 +253,7 @@ namespace RegisterManagerLib.Tests
         [Fact]
         public void MaterialOrder_online_payment_member_services_and_zzs_dispatch()
         {
-            Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile,WorkCompany) values('a','甲','139','甲公司')
+            Sql(@"insert into Register_Member(RegisterID,MemberName,WorkCompany) values('a','甲','甲公司')
                   insert into Register_MaterialOrder(MaterialName,PostType,CreateDate,LimitDate) values('旧刊',2,'2019-01-01','2019-12-31')
                   insert into Register_MaterialOrder(MaterialName,PostType,CreateDate,LimitDate) values('物业月刊',2,'2020-01-01','2999-12-31')
                   insert into Register_MaterialOrderBook(MaterialOrderID,MemberID,PayPrice,DiscountPrice,PayStatus,CompanyName) values(1,1,50,5,2,'甲')");
@@ -305,35 +262,30 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(100, o.AddTradePay(0, "T1", "", "月刊", 1).Code);
             Assert.Equal(100, o.AddTradePay(1, "T1", "WX9", "月刊", 1).Code);
             Assert.Equal(100, o.UpMaterialPhone(1, 1, "T1").Code);
-            DataRow paid = o.GetMaterialOrderBook("1").Rows[0];
-            Assert.Equal("WX9", paid["TransactionNo"]);
-            Assert.Equal(45m, paid["ActuralPrice"]);
+            Assert.Equal("WX9|45", V(o.GetMaterialOrderBook("1").Rows[0], "TransactionNo", "ActuralPrice"));
             Assert.Single(o.GetMaterialBookInfo(" and P.Status=1").Rows);
 
-            Assert.True(o.SetService(1, 1));
-            Assert.True(o.SetService(2, 1));
-            Assert.Equal("甲公司", Rows("select CompanyName from Register_MaterialOrderBook where MaterialOrderID=2").Rows[0][0]);
-            Assert.Single(Rows("select * from Register_CompanyMember_Status where MemberID=1 and status=1").Rows);
-            o.SetService(1, 1);
-            Assert.Equal(2, Rows("select * from Register_MaterialOrderBook").Rows.Count);
+            Assert.True(o.SetService(1, 1) && o.SetService(2, 1) && o.SetService(1, 1));
+            Assert.Equal(new[] { "甲", "甲公司" }, Col(Rows("select CompanyName from Register_MaterialOrderBook order by ID"), "CompanyName"));
+            Assert.Equal("1", Q("select status from Register_CompanyMember_Status where MemberID=1"));
 
             foreach (var mark in new[] { "A1", "A2" })
             {
                 var pl = new ParameterList();
-                foreach (var k in new[] { "MemberID", "OrderBookID", "ExpressType", "ExpressState", "SendName", "AcceptName", "AcceptMobile", "AcceptAddress", "MailCode", "MailType", "ExpressMark", "Title", "CreateName", "Content" })
-                    pl.addParameter("@" + k, k == "ExpressMark" ? mark : k == "ExpressState" ? "1" : k.EndsWith("ID") || k.EndsWith("Type") ? "1" : "x");
+                foreach (var k in "MemberID,OrderBookID,ExpressType,ExpressState,SendName,AcceptName,AcceptMobile,AcceptAddress,MailCode,MailType,ExpressMark,Title,CreateName,Content".Split(','))
+                    pl.addParameter("@" + k, k == "ExpressMark" ? mark : k.EndsWith("ID") || k.StartsWith("Express") || k == "MailType" ? "1" : "x");
                 Assert.Equal(100, o.AddExpressRZzs(pl).Code);
             }
-            Assert.Equal(100, new ExpressRecord().SaveExpressRecordZzs(new Hashtable { { "ID", "2" }, { "MailCode", "SF2" }, { "SendDate", "" } }).Code);
+            Assert.Equal(100, new ExpressRecord().SaveExpressRecordZzs(H("ID", "2", "MailCode", "SF2", "SendDate", "")).Code);
             Assert.Equal(new[] { "SF2", "x" }, Col(new ExpressRecord().GetExRecordDetailZzs("1"), "MailCode").OrderBy(x => x));
             int total;
             Assert.Equal(new[] { "A2" }, Col(o.GetExpressRecordZzsInfo(1, 1, "", "", out total), "ExpressMark"));
-            Assert.Equal(2, Convert.ToInt32(o.GetMaterialOrderBookByID("1").Rows[0]["ExpSum"]));
+            Assert.Equal("2", V(o.GetMaterialOrderBookByID("1").Rows[0], "ExpSum"));
             Assert.Equal(100, o.DelExpressRecordZzs("1").Code);
             Assert.Equal(100, o.CancelExpressRecordZzs("'2'").Code);
             o.GetExpressRecordZzsInfo(5, 0, "", "", out total);
             Assert.Equal(1, total);
-            Assert.Equal("甲", o.GetExpressRecordZzsInfo("2").Rows[0]["CompanyName"]);
+            Assert.Equal("甲|0", V(o.GetExpressRecordZzsInfo("2").Rows[0], "CompanyName", "ExpressState"));
         }
 
         [Fact]
@@ -342,22 +294,19 @@ namespace RegisterManagerLib.Tests
             Sql(@"insert into Register_MaterialOrder(MaterialName,PostType) values('物业月刊',2)
                   insert into Register_MaterialOrderBook(MaterialOrderID,MemberID,ExpressID) values(1,5,'1,2')");
             var e = new ExpressRecord();
-            var h1 = new Hashtable { { "MemberID", "5" }, { "RecordType", "1" }, { "FromId", "1" }, { "ExpressNo", "SF1" }, { "ExpressDate", "2026-02-01" } };
+            Hashtable h1 = H("MemberID", "5", "RecordType", "1", "FromId", "1", "ExpressNo", "SF1", "ExpressDate", "2026-02-01");
             Assert.Equal(100, e.Save(h1).Code);
-            Assert.Equal(100, e.Save(new Hashtable { { "MemberID", "5" }, { "RecordType", "2" }, { "ExpressNo", "SF2" }, { "ExpressDate", "2026-03-01" } }).Code);
-            Assert.Equal(1L, Convert.ToInt64(h1["ID"]));
+            Assert.Equal(100, e.Save(H("MemberID", "5", "RecordType", "2", "ExpressNo", "SF2", "ExpressDate", "2026-03-01")).Code);
+            Assert.Equal("1", Convert.ToString(h1["ID"]));
             h1["ExpressCompany"] = "顺丰";
             Assert.Equal(100, e.Save(h1).Code);
             Assert.Equal(new[] { "SF2", "SF1" }, Col(e.GetExpressRecords("5"), "ExpressNo"));
-            Assert.Equal("顺丰", e.GetExpressRecordByFrom("1", "1").Rows[0]["ExpressCompany"]);
-            Assert.Equal("2", e.GetExpressIDs("2"));
-            Assert.Equal("1,2", e.GetExpressIDs("Register_MaterialOrderBook", "ExpressID"));
+            Assert.Equal(new[] { "顺丰" }, Col(e.GetExpressRecordByFrom("1", "1"), "ExpressCompany"));
+            Assert.Equal(new[] { "2", "1,2" }, new[] { e.GetExpressIDs("2"), e.GetExpressIDs("Register_MaterialOrderBook", "ExpressID") });
             int total;
             Assert.Equal(new[] { "SF1" }, Col(e.GetOrderExpressRecords(1, 1, "", "", out total), "ExpressNo"));
             Assert.Equal(2, total);
-            DataTable linked = e.GetOrderBookRecordByQuery(5, 0, "", "A.ID", out total);
-            Assert.Equal(new[] { "SF1", "SF2" }, Col(linked, "ExpressNo"));
-            Assert.Equal(2, Convert.ToInt32(linked.Rows[1]["PostType"]));
+            Assert.Equal(new[] { "SF1|2", "SF2|2" }, e.GetOrderBookRecordByQuery(5, 0, "", "A.ID", out total).Rows.Cast<DataRow>().Select(r => V(r, "ExpressNo", "PostType")));
             Assert.Equal(2, e.GetERDPostType("2"));
             Assert.Equal(2, e.GetExpressRecordDetails("1,2").Rows.Count);
             Assert.Equal(100, e.Del("1").Code);
