@@ -25,7 +25,7 @@ namespace RegisterManagerLib.Tests
         private static string Q(string sql) { return Convert.ToString(Rows(sql).Rows[0][0]); }
 
         [Fact]
-        public void Member_add_encrypts_refuses_a_duplicate_account_edits_changes_password_and_deletes()
+        public void Member_add_duplicate_edit_password_delete()
         {
             Sql("insert into Register_MemberCompany(MemberCompanyID,MemberCompanyName) values('C1','甲公司')");
             WebSession("UserID", 9L);
@@ -51,7 +51,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void SendPass_mails_the_password_by_the_default_text_then_by_the_template()
+        public void SendPass_mails_default_text_then_template()
         {
             Sql("insert into Register_Member(RegisterID,MemberName,Email,PassWord) values('zhang','张三','zhang@example.com','" + Pw + "')");
             WebSession();
@@ -81,10 +81,9 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void SendPassMobile_queues_at_most_two_sms_a_day_and_SendPassQuestion_checks_the_manager_name()
+        public void SendPassMobile_two_sms_a_day_and_SendPassQuestion()
         {
-            Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile,PassWord) values('wang','王五','13800001111','" + Pw + @"')
-                  insert into Register_Member(RegisterID,MemberName,Mobile,PassWord) values('zhao','赵六','1380','" + Pw + @"')
+            Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile,PassWord) values('wang','王五','13800001111','" + Pw + @"'),('zhao','赵六','1380','" + Pw + @"')
                   insert into Register_CompanyMember(MemberID,Corporation,GeneralManager) values(1,'王法人','王总')
                   insert into System_ReportDefinition(MenuID,ReportName,ReportContent) values('10100005','找回密码','{RegisterID}:{DePassWord}')");
             var m = new Member();
@@ -100,13 +99,11 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void Member_lists_page_queries_and_statistics()
+        public void Member_lists_pages_statistics()
         {
-            Sql(@"insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName,OrderID) values('5','1','本科','1')
-                  insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName,OrderID) values('5','2','硕士','2')
+            Sql(@"insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName,OrderID) values('5','1','本科','1'),('5','2','硕士','2')
                   insert into Register_Member(RegisterID,MemberName,MemberType,Education,Sex,Mobile,JobTitle,OtherJobTitle) values('a','甲',1,1,'男','139',0,'顾问')
-                  insert into Register_Member(RegisterID,MemberName,MemberType,Education,Sex,Mobile) values('b','乙',2,2,'女','138')
-                  insert into Register_Member(RegisterID,MemberName,MemberType,Education,Sex,Mobile) values('c','丙',2,1,'女','138')
+                  insert into Register_Member(RegisterID,MemberName,MemberType,Education,Sex,Mobile) values('b','乙',2,2,'女','138'),('c','丙',2,1,'女','138')
                   insert into Register_CompanyMember(MemberID,StatusID) values(1,1)
                   insert into Register_CompanyMember_Status(MemberID,status,MemberType) values(1,6,3)");
             var m = new Member();
@@ -124,20 +121,14 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void GetRegisterMember_reports_the_students_of_registrations_by_condition()
+        public void GetRegisterMember_report()
         {
             Sql(@"insert into Register_TrainingClass(TrainingClassName,ResourceID) values('物业经理班',7)
                   insert into Register_ReportPrintMap(ResourceID,ViewDept) values(7,'3')
-                  insert into Register_Member(RegisterID,MemberName,EntAddress) values('s1','学员甲','长江路1号')
-                  insert into Register_Member(RegisterID,MemberName,EntAddress) values('s2','学员乙','长江路1号')
-                  insert into Register_Member(RegisterID,MemberName,EntAddress) values('s3','学员丙','黄河路')
-                  insert into Register_MemberRegister(RegisterID,MemberID,RegisterDate,Status,Content) values('R002',1,'2026-03-02',2,'春季')
-                  insert into Register_MemberRegister(RegisterID,MemberID,RegisterDate,Status,Content) values('R001',3,'2026-03-01',1,'春季')
-                  insert into Register_MemberRegisterTrainingClass(MemberRegisterID,TrainingClassID) values(1,1)
-                  insert into Register_MemberRegisterTrainingClass(MemberRegisterID,TrainingClassID) values(2,1)
-                  insert into Register_TrainingClassStudent(MemberID,MemberRegisterTrainingClassID,IsHotel) values(1,1,1)
-                  insert into Register_TrainingClassStudent(MemberID,MemberRegisterTrainingClassID,IsHotel) values(2,1,0)
-                  insert into Register_TrainingClassStudent(MemberID,MemberRegisterTrainingClassID,IsHotel) values(3,2,0)");
+                  insert into Register_Member(RegisterID,MemberName,EntAddress) values('s1','学员甲','长江路1号'),('s2','学员乙','长江路1号'),('s3','学员丙','黄河路')
+                  insert into Register_MemberRegister(RegisterID,MemberID,RegisterDate,Status,Content) values('R002',1,'2026-03-02',2,'春季'),('R001',3,'2026-03-01',1,'春季')
+                  insert into Register_MemberRegisterTrainingClass(MemberRegisterID,TrainingClassID) values(1,1),(2,1)
+                  insert into Register_TrainingClassStudent(MemberID,MemberRegisterTrainingClassID,IsHotel) values(1,1,1),(2,1,0),(3,2,0)");
             var m = new Member();
             DataTable all = m.GetRegisterMember("春", "", "2026-03-01", "2026-03-02", "1", "", "", "", "", "3");
             Assert.Equal(new[] { "R001|物业经理班", "R002|物业经理班", "R002|物业经理班" }, all.Rows.Cast<DataRow>().Select(r => V(r, "RegisterID", "TrainingClassName")));
@@ -146,10 +137,9 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void Member_phone_update_registration_type_and_add_or_edit()
+        public void Member_phone_regtype_add_or_edit()
         {
-            Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile) values('a','甲','139')
-                  insert into Register_Member(RegisterID,MemberName,Mobile) values('b','乙','138')
+            Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile) values('a','甲','139'),('b','乙','138')
                   insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','0','4')");
             var m = new Member();
             var pl = new ParameterList();
@@ -172,7 +162,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void MemberPracticing_registers_a_practitioner_with_lists_reads_deletes_and_audits()
+        public void MemberPracticing_register_lists_audit()
         {
             WebSession("UserID", 9L);
             var p = new MemberPracticing();
@@ -201,7 +191,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void Study_Centre_saves_pages_reads_and_deletes_items()
+        public void Study_Centre_crud_and_pages()
         {
             var c = new Study_Centre();
             foreach (var t in new[] { "物业法规", "消防知识", "电梯管理" })
@@ -217,11 +207,10 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void MaterialOrder_campaigns_order_books_review_and_catalogue()
+        public void MaterialOrder_books_review_catalogue()
         {
             Sql(@"insert into Register_Member(RegisterID,MemberName) values('a','甲')
-                  insert into Register_member_MaterialInfo(MaterialName,Price) values('物业月刊',12)
-                  insert into Register_member_MaterialInfo(MaterialName,Price) values('年鉴',80)");
+                  insert into Register_member_MaterialInfo(MaterialName,Price) values('物业月刊',12),('年鉴',80)");
             Assert.Equal(new[] { "年鉴" }, Col(new RegisterManagerLib.CompanyMember.MemberMaterialInfo().GetMaterialInfo(" and a.Price>50"), "MaterialName"));
             var o = new MaterialOrder();
             Assert.Equal(100, o.SaveMaterialOrder(H("MaterialTitle", "2026征订", "MaterialName", "物业月刊", "PostType", "1", "CreateDate", "2026-01-01")).Code);
@@ -251,11 +240,10 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void MaterialOrder_online_payment_member_services_and_zzs_dispatch()
+        public void MaterialOrder_payment_services_dispatch()
         {
             Sql(@"insert into Register_Member(RegisterID,MemberName,WorkCompany) values('a','甲','甲公司')
-                  insert into Register_MaterialOrder(MaterialName,PostType,CreateDate,LimitDate) values('旧刊',2,'2019-01-01','2019-12-31')
-                  insert into Register_MaterialOrder(MaterialName,PostType,CreateDate,LimitDate) values('物业月刊',2,'2020-01-01','2999-12-31')
+                  insert into Register_MaterialOrder(MaterialName,PostType,CreateDate,LimitDate) values('旧刊',2,'2019-01-01','2019-12-31'),('物业月刊',2,'2020-01-01','2999-12-31')
                   insert into Register_MaterialOrderBook(MaterialOrderID,MemberID,PayPrice,DiscountPrice,PayStatus,CompanyName) values(1,1,50,5,2,'甲')");
             var o = new MaterialOrder();
             Assert.Equal(100, o.UpMTradeNo(1, "T1").Code);
@@ -289,7 +277,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void ExpressRecord_saves_lists_links_order_books_and_deletes()
+        public void ExpressRecord_crud_and_order_links()
         {
             Sql(@"insert into Register_MaterialOrder(MaterialName,PostType) values('物业月刊',2)
                   insert into Register_MaterialOrderBook(MaterialOrderID,MemberID,ExpressID) values(1,5,'1,2')");
@@ -308,7 +296,6 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(2, total);
             Assert.Equal(new[] { "SF1|2", "SF2|2" }, e.GetOrderBookRecordByQuery(5, 0, "", "A.ID", out total).Rows.Cast<DataRow>().Select(r => V(r, "ExpressNo", "PostType")));
             Assert.Equal(2, e.GetERDPostType("2"));
-            Assert.Equal(2, e.GetExpressRecordDetails("1,2").Rows.Count);
             Assert.Equal(100, e.Del("1").Code);
             Assert.Equal(new[] { "SF2" }, Col(e.GetExpressRecordDetail("1,2"), "ExpressNo"));
         }

@@ -18,10 +18,8 @@ namespace RegisterManagerLib.Tests
 
         private static void Collection()
         {
-            Sql(@"insert into WEB_Resource(KindID,TypeID,Title,[Year]) values('10600117',5,'2021年底',2021)
-                  insert into WEB_Resource(KindID,TypeID,Title,[Year]) values('10600117',1,'2022一季度',2022)
-                  insert into Register_Member(RegisterID,MemberName) values('m1','甲物业')
-                  insert into Register_Member(RegisterID,MemberName) values('m2','乙物业')
+            Sql(@"insert into WEB_Resource(KindID,TypeID,Title,[Year]) values('10600117',5,'2021年底',2021),('10600117',1,'2022一季度',2022)
+                  insert into Register_Member(RegisterID,MemberName) values('m1','甲物业'),('m2','乙物业')
                   insert into Register_CompanyMember(MemberID,EmployeeNum,RunManagerNum,OperatorNum,OutNum) values(1,10,2,6,1)");
         }
 
@@ -38,7 +36,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void Detail_save_returns_the_new_id_rolls_the_headcount_into_the_member_and_reads_the_history()
+        public void Detail_save_returns_id_rolls_headcount_reads_history()
         {
             Collection();
             var d = new WebResourcePractitionersInfoDetail();
@@ -52,7 +50,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(new[] { "1", "1", "1" }, Col(Rows("select CreateUserID from Register_CompanyMember_Logs"), "CreateUserID"));
             Assert.StartsWith("企业从业人员总数由[10]变为[100],经营管理人员[2]变为[20]", Q("select CompanyLogs from Register_CompanyMember_Logs where ID=1"));
 
-            Assert.Equal(new[] { "0|120", "1|1" }, d.GetWebResourcePractitionersInfoDetail("1").Rows.Cast<DataRow>().Select(r => V(r, "Type", "EmployeeNum").Replace(".00", "")));
+            Assert.Equal(new[] { "0|120", "1|1" }, d.GetWebResourcePractitionersInfoDetail("1").Rows.Cast<DataRow>().Select(r => V(r, "Type", "EmployeeNum")));
             Assert.Equal(new[] { "最新数据", "2022第一季度", "2022第一季度", "2021年底", "2021年底" }, Col(d.GetWebResourcePractitionersInfoDetail_DataTable("1"), "ResourceTitle"));
             List<WebResourcePractitionersInfoDetailEntity> list = d.GetWebResourcePractitionersInfoDetailList("1");
             Assert.Equal(new[] { 125m, 8m, 3m, 120m }, list.Take(4).Select(x => x.EmployeeNum));
@@ -60,7 +58,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void PractitionersInfo_lists_pages_audits_sums_and_deletes()
+        public void PractitionersInfo_list_page_audit_sum_delete()
         {
             Collection();
             Sql(@"insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','3','http://member.example')
@@ -81,8 +79,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("2021年底|1|7|通过", V(info.GetWebResourcePractitionersInfo(id1).Rows[0], "Title", "status", "CheckerUserID", "CheckerReason"));
             Assert.Equal("100|7", Q("select b.EmployeeNum,a.CreateUserName from Register_CompanyMember_Logs a join Register_CompanyMember b on a.MemberID=b.MemberID"));
             Save("2", "2", "8", 1, "1");
-            Assert.Equal(new[] { "新增人员|8", "离职人员|3" }, info.GetQuarterData().Rows.Cast<DataRow>().Select(r => V(r, "TypeName", "EmployeeNum").Replace(".00", "")).OrderBy(x => x));
-            Assert.Equal(new[] { "1|105|理事" }, info.GetDataNewListByQuery_DataTable().Rows.Cast<DataRow>().Select(r => V(r, "MemberID", "EmployeeNum_0", "MemberTypeName").Replace(".00", "")));
+            Assert.Equal(new[] { "新增人员|8", "离职人员|3" }, info.GetQuarterData().Rows.Cast<DataRow>().Select(r => V(r, "TypeName", "EmployeeNum")).OrderBy(x => x));
+            Assert.Equal(new[] { "1|105|理事" }, info.GetDataNewListByQuery_DataTable().Rows.Cast<DataRow>().Select(r => V(r, "MemberID", "EmployeeNum_0", "MemberTypeName")));
 
             Assert.Equal(100, info.Delete(id2 + ",x").Code);
             Assert.Empty(new WebResourcePractitionersInfoDetail().GetWebResourcePractitionersInfoDetail(id2).Rows);
@@ -107,7 +105,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void CompanyDeveloperInfo_saves_a_filing_reads_it_marks_it_and_deletes_it()
+        public void CompanyDeveloperInfo_filing_crud()
         {
             Sql(@"insert into WEB_Resource(KindID,Title) values('105','2026物业企业备案')
                   insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName) values('105513','2','理事')
@@ -135,17 +133,15 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void CompanyDeveloperInfo_projects_recount_copy_compare_and_places()
+        public void CompanyDeveloperInfo_projects_recount_copy_diff()
         {
-            Sql(@"insert into Public_Info(Province,City) values('湖北','武汉')
-                  insert into Public_Info(Province,City) values('湖北','宜昌')
-                  insert into Public_Info(Province,City) values('湖南','长沙')
+            Sql(@"insert into Public_Info(Province,City) values('湖北','武汉'),('湖北','宜昌'),('湖南','长沙')
                   insert into Wygl_Charge_CalcError(ChargeItemTypeID,UserID) values('107510',12)");
             var c = new CompanyDeveloperInfo();
             string a = Filing("1"), sun = "1#1000#2.5#2020#2.8#调价#500|6#300#3#2020#3#无#0";
             Project(a, "", "阳光小区", "武汉", "全国", sun);
             Project(a, "", "长江大厦", "宜昌", "省级", "4#2000#5#2021#5#无#0");
-            Func<string, string> counts = d => Q("select ManagerProjectNum,ManagerProjectArea,HouseProjectNum,HouseProjectArea,OtherProjectNum,OfficeNum,SchoolArea,DemonstrationNum from Register_CompanyDeveloperInfo where ID=" + d).Replace(".00", "");
+            Func<string, string> counts = d => Q("select ManagerProjectNum,ManagerProjectArea,HouseProjectNum,HouseProjectArea,OtherProjectNum,OfficeNum,SchoolArea,DemonstrationNum from Register_CompanyDeveloperInfo where ID=" + d);
             Assert.Equal("3|3300|1|1000|1|1|300|2", counts(a));
             Assert.Equal(2, c.GetSumProject("1"));
             Assert.Equal(new[] { "甲开发", "甲开发" }, Col(c.GetAllCompanyDeveloperProjects("1"), "CompanyName"));
@@ -167,7 +163,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void Review_bills_are_saved_by_the_procedure_and_the_ranking_pages_and_adds_scores()
+        public void Review_bills_and_ranking()
         {
             Sql("insert into Register_CompanyDeveloperInfo(CompanyName) values('甲开发')");
             var c = new CompanyDeveloperInfo();
@@ -201,7 +197,7 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void CompanyProjectRalvario_saves_lists_and_deletes_declaration_projects()
+        public void CompanyProjectRalvario_crud()
         {
             var r = new CompanyProjectRalvario();
             long id = 0, id2 = 0;
