@@ -374,6 +374,8 @@ namespace SqlServerStandIn
                 var a = clause as AssignmentSetClause;
                 if (a == null || a.Column == null) throw new NotSupportedException("T-SQL SET clause");
                 var col = Find(columns, name, a.Column.MultiPartIdentifier.Identifiers.Last().Value);
+                if (sets.Any(x => x.StartsWith(Quote(col.Name) + " = ")))
+                    throw new SqlServerException("The column name '" + col.Name + "' is specified more than once in the SET clause or column list of an INSERT. A column cannot be assigned more than one value in the same clause.");
                 string value = Store(col, a.NewValue);
                 if (a.AssignmentKind == AssignmentKind.AddEquals) value = "tsql_add(" + Quote(col.Name) + ", " + Expr(a.NewValue) + ")";
                 if (from != null) value = "(SELECT " + value + from + " WHERE " + Quote(alias) + ".rowid = __u.rowid" + (where == "" ? "" : " AND (" + where + ")") + " LIMIT 1)";

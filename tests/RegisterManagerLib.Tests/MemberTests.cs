@@ -42,6 +42,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(100, m.Edit(H("MemberName", "李小四", "Email", ""), id).Code);
             Assert.Equal(PublicFuction.Encrypt("new") + "|李小四||会员单位", V(m.GetMember(), "PassWord", "MemberName", "Email", "IsMemberName"));
             Assert.Equal("修改会员注册信息:李小四,学习班编号:" + id, Q("select Content from System_OperationLog where UserID=9"));
+            Assert.Equal(100, m.Edit2(H("IsLunch", "1", "IsDinner", "0"), id).Code);
+            Assert.Equal("10", Q("select MealsStr from Register_Member"));
 
             Sql("insert into Register_CompanyMember_Status(MemberID,status) values(" + id + ",1)");
             Assert.StartsWith("-100#", m.Del(id));

@@ -523,7 +523,7 @@ namespace RegisterManagerLib
             {
                 if (id.Key.ToString() == "IsLunch" || id.Key.ToString() == "IsDinner")
                 {
-                    sbField.Append("\n [MealsStr]='" + PublicFuction.CNullToInt(ht["IsLunch"]).ToString() + PublicFuction.CNullToInt(ht["IsDinner"]).ToString() + "',"); //暂时中餐只针对培训班
+                    if (!sbField.ToString().Contains("[MealsStr]")) sbField.Append("\n [MealsStr]='" + PublicFuction.CNullToInt(ht["IsLunch"]).ToString() + PublicFuction.CNullToInt(ht["IsDinner"]).ToString() + "',"); //暂时中餐只针对培训班
                 }
                 else
                 {
