@@ -920,6 +920,7 @@ CREATE TABLE dbo.[Register_CompanyProject] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [City] nvarchar(100) NULL,
     [developId] int NULL,
+    [ProjectName] nvarchar(200) NULL,
     [RewardInfo] nvarchar(50) NULL,
     [SonProperty] nvarchar(max) NULL
 )
@@ -1111,7 +1112,7 @@ CREATE TABLE dbo.[Register_MaterialOrderBook] (
     [CreateDate] datetime NULL,
     [DiscountPrice] decimal(18,2) NULL,
     [EMail] nvarchar(50) NULL,
-    [ExpressID] bigint NULL,
+    [ExpressID] varchar(200) NULL,
     [IsBill] int NULL,
     [MaterialOrderID] bigint NULL,
     [MaterialType] int NULL,
@@ -1594,6 +1595,10 @@ CREATE TABLE dbo.[Register_ReviewRank] (
 GO
 CREATE TABLE dbo.[Register_ReviewRatePayList] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Amount] decimal(18,2) NULL,
+    [PayDate] datetime NULL,
+    [PayItem] nvarchar(100) NULL,
+    [Remark] nvarchar(500) NULL,
     [ReviewRegistID] bigint NULL
 )
 GO
@@ -1748,6 +1753,7 @@ CREATE TABLE dbo.[Register_TrainingClassRoom] (
 GO
 CREATE TABLE dbo.[Register_TrainingClassStudent] (
     ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [IsHotel] tinyint NULL,
     [IsTaxRegist] int NULL,
     [MealsStr] nvarchar(500) NULL,
     [MemberID] bigint NULL,
@@ -1951,10 +1957,10 @@ CREATE TABLE dbo.[Register_WebResourcePractitionersInfo] (
     [CheckerUserID] bigint NULL,
     [CompanyInfoFile] nvarchar(200) NULL,
     [ContactNumber] nvarchar(100) NULL,
-    [CreateDate] datetime NULL,
+    [CreateDate] datetime NULL DEFAULT (getdate()),
     [IndexID] int NULL,
     [InfoContactName] nvarchar(200) NULL,
-    [JobTitle] int NULL,
+    [JobTitle] nvarchar(100) NULL,
     [MemberID] bigint NULL,
     [MemberUpdateDate] datetime NULL,
     [ResourceID] bigint NULL,

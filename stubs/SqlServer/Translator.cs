@@ -397,6 +397,8 @@ namespace SqlServerStandIn
                 var a = clause as AssignmentSetClause;
                 if (a == null || a.Column == null) throw new NotSupportedException("T-SQL SET clause");
                 var col = Find(columns, name, a.Column.MultiPartIdentifier.Identifiers.Last().Value);
+                if (sets.Any(x => x.StartsWith(Quote(col.Name) + " = ")))
+                    throw new SqlServerException("The column name '" + col.Name + "' is specified more than once in the SET clause or column list of an INSERT. A column cannot be assigned more than one value in the same clause.");
                 string value = Store(col, a.NewValue);
                 if (a.AssignmentKind == AssignmentKind.AddEquals) value = "tsql_add(" + Quote(col.Name) + ", " + Expr(a.NewValue) + ")";
                 if (from != null) value = "(SELECT " + value + from + " WHERE " + Quote(alias) + ".rowid = __u.rowid" + (where == "" ? "" : " AND (" + where + ")") + " LIMIT 1)";
@@ -436,7 +438,7 @@ namespace SqlServerStandIn
                 if (col.IdentityOptions != null) { cols.Add(Quote(col.ColumnIdentifier.Value) + " INTEGER PRIMARY KEY AUTOINCREMENT"); continue; }
                 int? p1, p2;
                 string baseName = Types.BaseName(type, out p1, out p2);
-                string decl = "t_" + baseName + (Types.Kind(baseName) == "decimal" ? "_real" : "") + (type.Contains("(") && !type.Contains("max") ? type.Substring(type.IndexOf('(')) : "");
+                string decl = "t_" + baseName + (Types.Kind(baseName) == "decimal" ? "_real" : "") + (type.Contains("(") ? (type.Contains("max") ? "(2147483647)" : type.Substring(type.IndexOf('('))) : "");
                 string sql = Quote(col.ColumnIdentifier.Value) + " " + decl;
                 if (Types.Kind(baseName) == "text") sql += " COLLATE NOCASE";
                 if (col.Constraints.OfType<NullableConstraintDefinition>().Any(n => !n.Nullable)) sql += " NOT NULL";

@@ -24,6 +24,10 @@ namespace RegisterManagerLib.Tests
         {
             if (template == null)
             {
+                // Mono 的 System.Web 一经使用（会话、SOAP 客户端）即只读“宿主”应用目录的 Web.config（连接串、邮件设置）：像宿主那样告知应用目录
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
+                AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+                AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
                 System.IO.Directory.CreateDirectory(Directory);
                 AppDomain.CurrentDomain.SetData("DataDirectory", Directory + Path.DirectorySeparatorChar);
                 string path = Path.Combine(Directory, "template.db");
@@ -69,16 +73,19 @@ namespace RegisterManagerLib.Tests
         /// <summary>像网页一样设置 HttpContext.Current：请求与会话（如 UserID、WEBUserID）</summary>
         protected static void WebSession(params object[] keysAndValues)
         {
-            // 有了 HttpContext，System.Web（Mono）改从应用目录的 Web.config 读配置：像宿主那样告知应用目录
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-            var context = new System.Web.HttpContext(new System.Web.HttpRequest("default.aspx", "http://localhost/default.aspx", ""), new System.Web.HttpResponse(new StringWriter()));
+            var context = new System.Web.HttpContext(new Request());
             var session = new System.Web.SessionState.HttpSessionStateContainer("test", new System.Web.SessionState.SessionStateItemCollection(),
                 new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(context, session);
             for (int i = 0; i + 1 < keysAndValues.Length; i += 2) context.Session[(string)keysAndValues[i]] = keysAndValues[i + 1];
             System.Web.HttpContext.Current = context;
+        }
+
+        /// <summary>http://localhost/default.aspx，来自 127.0.0.1（REMOTE_ADDR 等服务器变量由工作请求给出）</summary>
+        private sealed class Request : System.Web.Hosting.SimpleWorkerRequest
+        {
+            public Request() : base("default.aspx", "", new StringWriter()) { }
+            public override string GetServerName() { return "localhost"; }
         }
 
         protected static System.Data.DataTable Rows(string sql)
