@@ -403,12 +403,30 @@ namespace SqlServerStandIn
         private void Raw(string sql)
         {
             using (var cmd = cn.CreateCommand()) { cmd.CommandText = sql; cmd.ExecuteNonQuery(); }
-            schema.Clear();
+            if (!sql.Contains("__statement")) schema.Clear();
+        }
+
+        /// <summary>Raises the error a function met while SQLite ran the statement.</summary>
+        private static void RaiseFunctionError()
+        {
+            Exception e = Functions.TakeError();
+            if (e != null) throw e as SqlServerException ?? new SqlServerException(e.Message);
         }
 
         private void NonQuery(string sql, Translator t, Scope scope)
         {
-            using (var cmd = Command(sql, t, scope)) rowCount = cmd.ExecuteNonQuery();
+            Raw("SAVEPOINT __statement");
+            try
+            {
+                using (var cmd = Command(sql, t, scope)) rowCount = cmd.ExecuteNonQuery();
+                RaiseFunctionError();
+            }
+            catch (DbException)
+            {
+                Raw("ROLLBACK TO __statement");
+                throw;
+            }
+            finally { Raw("RELEASE __statement"); }
             outcome.RowsAffected = Math.Max(outcome.RowsAffected, 0) + rowCount;
         }
 
@@ -448,6 +466,7 @@ namespace SqlServerStandIn
                     rs.Rows.Add(row);
                 }
                 rowCount = rs.Rows.Count;
+                RaiseFunctionError();
             }
             if (raw) return rs;
             rs.Types = new Type[rs.Names.Length];

@@ -187,8 +187,32 @@ namespace SqlServerStandIn
         {
             if (registered) return;
             foreach (Type t in typeof(Functions).GetNestedTypes(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
-                if (t.IsSubclassOf(typeof(SqliteFunction))) SqliteFunction.RegisterFunction(t);
+                if (t.IsSubclassOf(typeof(SqliteFunction)) && !t.IsAbstract) SqliteFunction.RegisterFunction(t);
             registered = true;
+        }
+
+        /// <summary>
+        /// A function's error must not unwind through SQLite's native frames (the process then hangs):
+        /// it is kept here and the engine raises it once SQLite has returned.
+        /// </summary>
+        [ThreadStatic] private static Exception error;
+
+        public static Exception TakeError()
+        {
+            Exception e = error;
+            error = null;
+            return e;
+        }
+
+        internal abstract class Fn : SqliteFunction
+        {
+            protected abstract object Call(object[] a);
+
+            public sealed override object Invoke(object[] args)
+            {
+                try { return Call(args); }
+                catch (Exception e) { if (error == null) error = e; return null; }
+            }
         }
 
         private static string Str(object v) { return v == null || v is DBNull ? null : (string)Types.Coerce("nvarchar(max)", v); }
@@ -309,27 +333,27 @@ namespace SqlServerStandIn
         }
 
         [SqliteFunction(Name = "tsql_add", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class FnAdd : SqliteFunction { public override object Invoke(object[] a) { return Add(a[0], a[1]); } }
+        private class FnAdd : Fn { protected override object Call(object[] a) { return Add(a[0], a[1]); } }
 
         [SqliteFunction(Name = "tsql_cmp", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class FnCmp : SqliteFunction { public override object Invoke(object[] a) { return CompareValues(a[0], a[1]); } }
+        private class FnCmp : Fn { protected override object Call(object[] a) { return CompareValues(a[0], a[1]); } }
 
         [SqliteFunction(Name = "tsql_convert", Arguments = 3, FuncType = FunctionType.Scalar)]
-        private class FnConvert : SqliteFunction
+        private class FnConvert : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 return Types.Coerce((string)a[0], a[1], a[2] == null || a[2] is DBNull ? (int?)null : Convert.ToInt32(a[2]));
             }
         }
 
         [SqliteFunction(Name = "tsql_len", Arguments = 1, FuncType = FunctionType.Scalar)]
-        private class FnLen : SqliteFunction { public override object Invoke(object[] a) { return Null(a[0]) ? null : (object)(long)Str(a[0]).TrimEnd().Length; } }
+        private class FnLen : Fn { protected override object Call(object[] a) { return Null(a[0]) ? null : (object)(long)Str(a[0]).TrimEnd().Length; } }
 
         [SqliteFunction(Name = "tsql_charindex", Arguments = -1, FuncType = FunctionType.Scalar)]
-        private class FnCharIndex : SqliteFunction
+        private class FnCharIndex : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (Null(a[0], a[1])) return null;
                 int start = a.Length > 2 && !Null(a[2]) ? Math.Max(1, Convert.ToInt32(a[2])) : 1;
@@ -339,9 +363,9 @@ namespace SqlServerStandIn
         }
 
         [SqliteFunction(Name = "tsql_patindex", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class FnPatIndex : SqliteFunction
+        private class FnPatIndex : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (Null(a[0], a[1])) return null;
                 string p = Str(a[0]), s = Str(a[1]);
@@ -354,9 +378,9 @@ namespace SqlServerStandIn
         }
 
         [SqliteFunction(Name = "tsql_stuff", Arguments = 4, FuncType = FunctionType.Scalar)]
-        private class FnStuff : SqliteFunction
+        private class FnStuff : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (Null(a[0], a[1], a[2])) return null;
                 string s = Str(a[0]);
@@ -367,9 +391,9 @@ namespace SqlServerStandIn
         }
 
         [SqliteFunction(Name = "tsql_right", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class FnRight : SqliteFunction
+        private class FnRight : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (Null(a[0], a[1])) return null;
                 string s = Str(a[0]);
@@ -379,24 +403,24 @@ namespace SqlServerStandIn
         }
 
         [SqliteFunction(Name = "tsql_datediff", Arguments = 3, FuncType = FunctionType.Scalar)]
-        private class FnDateDiff : SqliteFunction { public override object Invoke(object[] a) { return DateDiff(a[0], a[1], a[2]); } }
+        private class FnDateDiff : Fn { protected override object Call(object[] a) { return DateDiff(a[0], a[1], a[2]); } }
 
         [SqliteFunction(Name = "tsql_dateadd", Arguments = 3, FuncType = FunctionType.Scalar)]
-        private class FnDateAdd : SqliteFunction { public override object Invoke(object[] a) { return DateAdd(a[0], a[1], a[2]); } }
+        private class FnDateAdd : Fn { protected override object Call(object[] a) { return DateAdd(a[0], a[1], a[2]); } }
 
         [SqliteFunction(Name = "tsql_datepart", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class FnDatePart : SqliteFunction { public override object Invoke(object[] a) { return DatePart(a[0], a[1]); } }
+        private class FnDatePart : Fn { protected override object Call(object[] a) { return DatePart(a[0], a[1]); } }
 
         [SqliteFunction(Name = "tsql_getdate", Arguments = 0, FuncType = FunctionType.Scalar)]
-        private class FnGetDate : SqliteFunction { public override object Invoke(object[] a) { return DateTime.Now.ToString(Types.DateFormat); } }
+        private class FnGetDate : Fn { protected override object Call(object[] a) { return DateTime.Now.ToString(Types.DateFormat); } }
 
         [SqliteFunction(Name = "tsql_newid", Arguments = 0, FuncType = FunctionType.Scalar)]
-        private class FnNewId : SqliteFunction { public override object Invoke(object[] a) { return Guid.NewGuid().ToString().ToUpperInvariant(); } }
+        private class FnNewId : Fn { protected override object Call(object[] a) { return Guid.NewGuid().ToString().ToUpperInvariant(); } }
 
         [SqliteFunction(Name = "tsql_isnumeric", Arguments = 1, FuncType = FunctionType.Scalar)]
-        private class FnIsNumeric : SqliteFunction
+        private class FnIsNumeric : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 double d;
                 return !Null(a[0]) && (Types.IsNumber(a[0]) || (Str(a[0]).Trim() != "" && Types.TryNumber(a[0], out d))) ? 1L : 0L;
@@ -405,9 +429,9 @@ namespace SqlServerStandIn
 
         /// <summary>dbo.f_splitstr(s, sep) as a JSON array for json_each.</summary>
         [SqliteFunction(Name = "tsql_split_json", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class FnSplit : SqliteFunction
+        private class FnSplit : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (Null(a[0]) || Str(a[0]) == "") return "[]";
                 var parts = Str(a[0]).Split(new[] { Str(a[1]) }, StringSplitOptions.None);
@@ -417,9 +441,9 @@ namespace SqlServerStandIn
 
         /// <summary>dbo.Get_StrArrayStrOfIndex(s, sep, n): the n-th (1-based) item of s split by sep, or '' when there is none.</summary>
         [SqliteFunction(Name = "tsql_strarray", Arguments = 3, FuncType = FunctionType.Scalar)]
-        private class FnStrArray : SqliteFunction
+        private class FnStrArray : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (Null(a[0], a[1], a[2])) return null;
                 var parts = Str(a[0]).Split(new[] { Str(a[1]) }, StringSplitOptions.None);
@@ -430,9 +454,9 @@ namespace SqlServerStandIn
 
         /// <summary>xml.nodes(path): the selected elements as a JSON array for json_each, each marked as the context node of its row.</summary>
         [SqliteFunction(Name = "tsql_xml_nodes", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class FnXmlNodes : SqliteFunction
+        private class FnXmlNodes : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (Null(a[0]) || Str(a[0]).Trim() == "") return "[]";
                 var nodes = ((System.Collections.IEnumerable)XDocument.Parse(Str(a[0])).XPathEvaluate(Str(a[1]))).OfType<XElement>();
@@ -443,9 +467,9 @@ namespace SqlServerStandIn
 
         /// <summary>xml.query('count(...)') / sum(data(...)) / value(...): an XPath over the stored text.</summary>
         [SqliteFunction(Name = "tsql_xml", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class FnXml : SqliteFunction
+        private class FnXml : Fn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (Null(a[0]) || Str(a[0]).Trim() == "") return null;
                 string path = Regex.Replace(Str(a[1]), @"data\(([^)]*)\)", "$1");
