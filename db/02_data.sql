@@ -69,3 +69,17 @@ INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, Par
 -- 信用评价审核人角色（按角色名中的“审核人”识别）
 INSERT INTO dbo.System_Roles(RoleID, RoleName) VALUES (100, '信用评价审核人')
 GO
+-- 站点设置（10403015）：0 注册类型（默认 0），3 前台网址，10 后台虚拟目录，“后台地址”后台物理路径，“协会网站网址”
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES
+ ('10403015', '0', '注册类型', '0', '0'),
+ ('10403015', '3', '前台地址', 'http://localhost', '3'),
+ ('10403015', '10', '后台虚拟目录', 'RegisterAdmin', '10'),
+ ('10403015', '11', '后台地址', 'C:\inetpub\RegisterAdmin', '11'),
+ ('10403015', '12', '协会网站网址', 'http://localhost', '12')
+-- 电子发票设置（10704010）：1 服务地址（SOAP），2 客户端证书路径（ParamValueName）与密码，
+-- 3 销方税号、名称、地址电话（ParamText）、开户行账号（Remark）、appId（ParamTag）、内容密钥（ParamFlagName）；由各站点填写
+INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, ParamText, Remark, ParamTag, ParamFlagName, OrderID) VALUES
+ ('10704010', '1', '电子发票服务地址', 'http://127.0.0.1:8090/fpt-dsqz/services/DZFPService', NULL, NULL, NULL, NULL, '1'),
+ ('10704010', '2', '', '', NULL, NULL, NULL, NULL, '2'),
+ ('10704010', '3', '', '', '', '', '', '', '3')
+GO
