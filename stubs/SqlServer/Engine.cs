@@ -132,6 +132,7 @@ namespace SqlServerStandIn
 
         private static TSqlScript Parse(string text)
         {
+            if (Parsed.Count > 2000) Parsed.Clear(); // callers splice values into SQL text: keep the cache bounded
             return Parsed.GetOrAdd(text, t =>
             {
                 IList<ParseError> errs;
