@@ -76,7 +76,7 @@ namespace COSystemLib.Base
             if (IsNull(value)) return 0m;
             if (value is IConvertible && !(value is string)) return Convert.ToDecimal(value, CultureInfo.InvariantCulture);
             decimal d;
-            return decimal.TryParse(value.ToString().Trim(), NumberStyles.Any, CultureInfo.InvariantCulture, out d) ? d : 0m;
+            return decimal.TryParse(value.ToString().Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0m;
         }
 
         public static long CNullToInt64(object value)

@@ -123,6 +123,15 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
+        public void QueryComPanyInfo_lists_association_members_by_register_type()
+        {
+            Sql(@"insert into Register_Member(RegisterID,MemberName,WorkCompany) values('p1','赵六','丁物业')
+                  insert into Register_CompanyMember(MemberID,RegisterType,CompanyName,CompanyCity,ContactMobile) values(1,'武汉协会个人会员','赵六','','139'),(0,'武汉协会物业企业','甲物业','江岸',''),(0,'其他','乙物业','','')");
+            DataTable dt = new Member().QueryComPanyInfo(" order by A.ID");
+            Assert.Equal(new[] { "丁物业||赵六|139", "甲物业|江岸||" }, dt.Rows.Cast<DataRow>().Select(r => V(r, "WorkCompany", "District", "MemberName", "Mobile")));
+        }
+
+        [Fact]
         public void GetRegisterMember_report()
         {
             Sql(@"insert into Register_TrainingClass(TrainingClassName,ResourceID) values('物业经理班',7)

@@ -62,7 +62,6 @@ namespace RegisterManagerLib.Tests
         {
             Collection();
             Sql(@"delete from System_ParamValue where ParamTypeID='10403015' insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','3','http://member.example')
-                  delete from System_ParamValue where ParamTypeID='105513' insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName) values('105513','2','理事')
                   insert into Register_CompanyMember_Status(MemberID,MemberType) values(1,2)");
             string id1 = Save("1", "0", "100", 0, "1"), id2 = Save("1", "0", "60", 0, "2");
             var info = new WebResourcePractitionersInfo();
@@ -80,7 +79,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("100|7", Q("select b.EmployeeNum,a.CreateUserName from Register_CompanyMember_Logs a join Register_CompanyMember b on a.MemberID=b.MemberID"));
             Save("2", "2", "8", 1, "1");
             Assert.Equal(new[] { "新增人员|8", "离职人员|3" }, info.GetQuarterData().Rows.Cast<DataRow>().Select(r => V(r, "TypeName", "EmployeeNum")).OrderBy(x => x));
-            Assert.Equal(new[] { "1|105|理事" }, info.GetDataNewListByQuery_DataTable().Rows.Cast<DataRow>().Select(r => V(r, "MemberID", "EmployeeNum_0", "MemberTypeName")));
+            Assert.Equal(new[] { "1|105|会员单位" }, info.GetDataNewListByQuery_DataTable().Rows.Cast<DataRow>().Select(r => V(r, "MemberID", "EmployeeNum_0", "MemberTypeName")));
 
             Assert.Equal(100, info.Delete(id2 + ",x").Code);
             Assert.Empty(new WebResourcePractitionersInfoDetail().GetWebResourcePractitionersInfoDetail(id2).Rows);
@@ -108,7 +107,6 @@ namespace RegisterManagerLib.Tests
         public void CompanyDeveloperInfo_filing_crud()
         {
             Sql(@"insert into WEB_Resource(KindID,Title) values('105','2026物业企业备案')
-                  delete from System_ParamValue where ParamTypeID='105513' insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName) values('105513','2','理事')
                   insert into System_Users(UserID,UserName) values(5,'审核员')
                   insert into Register_WebResourceActivity(ResourceID,MemberID,CreateDate) values(0,12,'2025-05-01')
                   insert into Register_CompanyDeveloperInfo(WebResourceActivityID,CompanyName,YearCapital) values(1,'甲开发',900)");
@@ -120,7 +118,7 @@ namespace RegisterManagerLib.Tests
             Sql("update Register_WebResourceActivity set CheckerUserID=5 where ID=2");
             Assert.Equal("12|1|1200.5|0|简介|武汉", V(c.GetCompanyDeveloperInfo("2").Rows[0], "MemberID", "status", "YearCapital", "EmployeeNum", "CompanyInfo", "CompanyCity"));
             Assert.Equal(new[] { 1, 1 }, new[] { c.GetByResource("1", "12").Rows.Count, c.GetBymemberid("12").Rows.Count });
-            Assert.Equal(new[] { "理事单位" }, Col(c.GetByResourceId("2"), "MemberTypeName"));
+            Assert.Equal(new[] { "会员单位" }, Col(c.GetByResourceId("2"), "MemberTypeName"));
             Assert.Equal(new[] { "审核员", "" }, Col(c.GetAllCompanyDeveloperInfo("1,2"), "CheckerUserName"));
             Assert.Equal(new[] { "2" }, Col(c.GetTopComDeveloperInfo(" and b.MemberID=12 order by a.ID desc"), "ID"));
             Assert.Equal(new[] { "2" }, Col(c.GetCompanyDevelopInfos(" and C.Title='2026物业企业备案'"), "WID"));

@@ -70,6 +70,9 @@ namespace RegisterManagerLib.Tests
             Seed();
             var term = new Term();
             Assert.Equal(100, term.TermShow("2", "0", "9").Code);
+            Sql("insert into Register_TrainingTerm(ID,TermNo,IsShow) values(1213,'2026-13',1)");
+            Assert.Equal(100, term.TermShow("12,13", "0", "9").Code);
+            Assert.Equal(new[] { "True", "False", "True" }, Col(Rows("select IsShow from Register_TrainingTerm order by ID"), "IsShow"));
             Assert.Equal(new[] { "2026-01" }, Col(term.GetTermByCateID("1").Tables[0], "TermNo"));
             Assert.Equal(100, term.TermSaveCourseRemark("上午理论，下午实操", "1").Code);
             Assert.Equal(100, term.Update(new Hashtable { { "TermName", "第一期" }, { "TermShortName", "" } }, 1).Code);

@@ -586,7 +586,7 @@ namespace RegisterManager.Activity
 
         public DataTable GetByResourceId(string id)
         {
-            string strSql = @"select mtype.ParamValueName+'单位' MemberTypeName,A.*,B.[status],B.MemberID from Register_CompanyDeveloperInfo A   left join System_ParamValue mtype on mtype.ParamTypeID='105513' and mtype.ParamValueid=CONVERT(varchar(20), a.MemberType)
+            string strSql = @"select mtype.ParamValueName MemberTypeName,A.*,B.[status],B.MemberID from Register_CompanyDeveloperInfo A   left join System_ParamValue mtype on mtype.ParamTypeID='105513' and mtype.ParamValueid=CONVERT(varchar(20), a.MemberType)
  inner join Register_WebResourceActivity B on A.WebResourceActivityID = B.ID where 1=1 " + (string.IsNullOrEmpty(id.Trim()) ? "" : "and  A.WebResourceActivityID in (" + id + ")");
 
             DataSet ds = new DataSet();
