@@ -335,7 +335,7 @@ BEGIN
         RETURN -1
     END
     BEGIN TRAN
-    UPDATE Register_Member SET RegisterID = CardID, PassWord = ISNULL(PassWord, 'nH6gsCabUXI='), MemberType = ISNULL(MemberType, 2),
+    UPDATE Register_Member SET RegisterID = CardID, PassWord = ISNULL(PassWord, 'B49XkOnYCEQ='), MemberType = ISNULL(MemberType, 2),
         FatherMemberID = @MemberID
     WHERE ID IN (SELECT s.MemberID FROM Register_TrainingClassStudent s
                  JOIN Register_MemberRegisterTrainingClass t ON s.MemberRegisterTrainingClassID = t.ID WHERE t.MemberRegisterID = @ID)

@@ -178,6 +178,7 @@ namespace RegisterManagerLib.Tests
             int company = M.GetRegistMemberID("丙公司", "");
             Assert.True(company > 4);
             Assert.Equal(company, M.GetRegistMemberID("丙公司", ""));
+            Assert.Equal("123456", PublicFuction.Decrypt((string)Rows("select PassWord from Register_Member where ID=" + company).Rows[0][0]));
             Assert.Equal(3, M.GetMemberID(" and Mobile='13800000002'"));
             Assert.Equal(0, M.GetMemberID(" and Mobile='0'"));
             Assert.Equal("0|1", M.CheckMoble("张三", "13800000001") + "|" + M.CheckMoble("张五", "13800000001"));

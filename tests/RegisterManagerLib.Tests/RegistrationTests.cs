@@ -224,6 +224,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(company, zs["FatherMemberID"]);
             Assert.Equal(DBNull.Value, Value("select RegisterID from Register_Member where ID=" + li)); // 身份证号已被占用
             Assert.Contains("BM-2026-01导入到会员：1人", (string)Value("select Content from System_OperationLog where UserID=9"));
+            WebSession("WEBUserID", zhang.ToString());
+            Assert.Equal(100, new Member().PassWord("123456", "new-pw").Code); // 导入的账号初始密码 123456
         }
 
         [Fact]

@@ -480,7 +480,7 @@ namespace RegisterManagerLib
                                     if(@RegistMemberID<1)
                                     begin
                                     insert into Register_Member(RegisterID,MemberName,MemberID,[PassWord],EntName,MemberType,FatherMemberID,MAC)
-                                    select @CompanyName,@CompanyName,@CompanyName,'nH6gsCabUXI=',@CompanyName,1,0,'AAA'
+                                    select @CompanyName,@CompanyName,@CompanyName,'B49XkOnYCEQ=',@CompanyName,1,0,'AAA'
                                     select @RegistMemberID=@@IDENTITY
                                     end
                                     select @RegistMemberID ";
