@@ -83,3 +83,6 @@ INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, Par
  ('10704010', '2', '', '', NULL, NULL, NULL, NULL, '2'),
  ('10704010', '3', '', '', '', '', '', '', '3')
 GO
+-- 上物协临时帐号：未登录（会员编号 0）填报的网上活动记在此帐号下（Register_ActivityBase、ThemeActivity、Register_ThemeActivitySave 按 RegisterID 查找）
+INSERT INTO dbo.Register_Member(RegisterID, MemberName) VALUES ('上物协临时帐号', '上物协临时帐号')
+GO

@@ -42,12 +42,11 @@ namespace RegisterManagerExample
                     using (DbCommand cmd = cn.CreateCommand()) { cmd.CommandText = File.ReadAllText(file); cmd.ExecuteNonQuery(); }
             }
 
-            // 后台：建立未登录填报用的临时帐号，发布一项评选活动
+            // 后台：发布一项评选活动
             ParameterList param = new ParameterList();
             param.addParameter("@Title", DateTime.Now.Year + "年先进社区评选");
             DataTable published = new DataTable();
-            DataSource.Query("insert into Register_Member(RegisterID,MemberName) values('上物协临时帐号','上物协临时帐号')\n"
-                + "insert into WEB_Resource(KindID,Title,StartDate) values('10600122',@Title,getdate()) select SCOPE_IDENTITY()", param, published);
+            DataSource.Query("insert into WEB_Resource(KindID,Title,StartDate) values('10600122',@Title,getdate()) select SCOPE_IDENTITY()", param, published);
             string resourceId = published.Rows[0][0].ToString();
 
             // 企业填报：未登录会员（编号 0）记在临时帐号下

@@ -47,14 +47,14 @@ namespace RegisterManagerLib.Tests
         [Fact]
         public void ActivityBase_updates_uses_the_temporary_account_finds_the_approved_entry_deletes_all()
         {
-            Sql("insert into Register_Member(ID,RegisterID) values(5,'上物协临时帐号') insert into WEB_Resource(ID,Title) values(1,'T1'),(2,'T2')");
+            Sql("insert into WEB_Resource(ID,Title) values(1,'T1'),(2,'T2')");
             var garden = new AdvancedGarden("Register_AdvancedGarden");
             long id = 0, same, m1 = 0, m2 = 0, s1 = 0;
             Ok(garden.Save(new Hashtable { { "resourceId", "1" }, { "EntName", "E" }, { "EntOrgCode", "X1" }, { "GardenName", "G1" } }, ref id, 0));
             same = id;
             Ok(garden.Save(new Hashtable { { "EntName", "E2" }, { "EntOrgCode", "X2" }, { "GardenName", "G2" } }, ref same, 0));
             DataRow row = garden.GetInfoByID(id.ToString()).Rows[0];
-            Assert.Equal(id + "|G2|5|X2|E2", string.Join("|", same, row["GardenName"], row["MemberID"], row["EntOrgCode"], One("select EntName from " + WRA)));
+            Assert.Equal(id + "|G2|1|X2|E2", string.Join("|", same, row["GardenName"], row["MemberID"], row["EntOrgCode"], One("select EntName from " + WRA)));
 
             var manager = new AdvancedManager("Register_AdvancedManager");
             manager.Save(new Hashtable { { "resourceId", "1" }, { "ManagerName", "Li" } }, ref m1, 42);
@@ -105,7 +105,7 @@ namespace RegisterManagerLib.Tests
         [Fact]
         public void Theme_saves_an_entry_with_its_items_merges_them_and_deletes()
         {
-            Sql("insert into Register_Member(ID,RegisterID) values(5,'上物协临时帐号') insert into WEB_Resource(ID,Title) values(3,'T')");
+            Sql("insert into WEB_Resource(ID,Title) values(3,'T')");
             var theme = new ThemeActivity("Register_ThemeActivity");
             var ht = new Hashtable { { "CompanyName", "A" }, { "ResourceID", "3" }, { "ItemID", "," }, { "City", "SH,HZ" }, { "AreaName", "a,b" }, { "Content", "c,d" },
                 { "ContentDate", "5-1,5-2" }, { "OtherUnit", "," }, { "ItemType", "1,2" }, { "Contacter", "e,f" }, { "Telephone", "1,2" } };
@@ -113,7 +113,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(1, theme.Save(ht, ref id, 0).Code);
             DataTable items = theme.GetActivityItem(id.ToString());
             Assert.Equal(new[] { "SH", "HZ" }, Col(items, "City"));
-            Assert.Equal(5L, One("select MemberID from " + WRA));
+            Assert.Equal(1L, One("select MemberID from " + WRA)); // 库中的上物协临时帐号
             string kept = items.Rows[0]["ID"].ToString();   // 第一条改，第二条删，加一条
             ht["ItemID"] = kept + ","; ht["City"] = "SH2,NJ"; ht["CompanyName"] = "A2";
             same = id;
