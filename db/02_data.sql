@@ -18,7 +18,7 @@ INSERT INTO dbo.System_CodeRule(RuleID, Prefix, DateFormat, SerialLength, Curren
 INSERT INTO dbo.System_ParamValue(ParamTypeID, ParamValueID, ParamValueName, ParamValue, OrderID) VALUES ('90104010', '1', '按后台用户分配培训班', '0', '1')
 -- 报名表与档案卡（MenuID 1060；发布信息的打印设置 Register_ReportPrintMap 按报表名选用，{列名} 为打印数据的列）
 INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES ('1060', '企业报名表',
-'<div class="report company"><h3>{Title}企业报名表</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>报名单位</td><td>{MemberName}</td></tr><tr><td>培训班</td><td>{TrainingClassNames}</td><td>人数</td><td>{StudentAmount}</td></tr><tr><td>联系人</td><td>{ContactName} {ContactMobile}</td><td>应缴费用</td><td>{ShouldBalance}</td></tr><tr><td>发票抬头</td><td colspan="3">{BillHead}</td></tr></table></div>')
+'<div class="report company"><h3>{Title}企业报名表</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>报名单位</td><td>{RegisterMemberName}</td></tr><tr><td>培训班</td><td>{TrainingClassNames}</td><td>人数</td><td>{StudentAmount}</td></tr><tr><td>联系人</td><td>{ContactName} {ContactMobile}</td><td>应缴费用</td><td>{ShouldBalance}</td></tr><tr><td>发票抬头</td><td colspan="3">{BillHead}</td></tr></table></div>')
 INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES ('1060', '个人报名表',
 '<div class="report personal"><h3>个人报名表</h3><table border="1"><tr><td>报名编号</td><td>{RegisterID}</td><td>培训班</td><td>{TrainingClassName}</td></tr><tr><td>姓名</td><td>{MemberName}</td><td>性别</td><td>{Sex}</td></tr><tr><td>身份证号</td><td>{CardID}</td><td>手机</td><td>{Mobile}</td></tr><tr><td>工作单位</td><td colspan="3">{WorkCompany}</td></tr></table></div>')
 INSERT INTO dbo.System_ReportDefinition(MenuID, ReportName, ReportContent) VALUES ('1060', '学员档案卡',

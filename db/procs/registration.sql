@@ -365,7 +365,7 @@ BEGIN
     WHERE a.ID = @MemberRegisterID
     ORDER BY c.ID
 
-    SELECT a.*, b.MemberName, b.WorkCompany, b.Address, b.Phone,
+    SELECT a.*, b.MemberName, b.MemberName RegisterMemberName, b.WorkCompany, b.Address, b.Phone,
         (SELECT ISNULL(SUM(Amount), 0) FROM Register_MemberRegisterTrainingClass WHERE MemberRegisterID = a.ID) StudentAmount,
         (SELECT TOP 1 e.Title FROM Register_MemberRegisterTrainingClass c JOIN Register_TrainingClass d ON c.TrainingClassID = d.ID
             JOIN WEB_Resource e ON d.ResourceID = e.ID WHERE c.MemberRegisterID = a.ID ORDER BY c.ID) Title,
@@ -377,7 +377,12 @@ BEGIN
 
     SELECT s.ID, a.RegisterID, m.MemberName, m.Sex, m.CardID, m.Mobile, m.WorkCompany, d.TrainingClassName, d.TrainingBeginDate,
         b.MemberName RegisterMemberName, e.Title,
-        (SELECT TOP 1 q.StudentNO FROM Register_TrainingTermStudent q WHERE q.TrainingClassStudentID = s.ID ORDER BY q.ID) StudentNo
+        (SELECT TOP 1 q.StudentNO FROM Register_TrainingTermStudent q WHERE q.TrainingClassStudentID = s.ID ORDER BY q.ID) StudentNo,
+        -- 不分页打印时企业报名表逐学员印一份：每行带上报名单的数据
+        a.ContactName, a.ContactMobile, a.ShouldBalance, a.BillHead,
+        (SELECT ISNULL(SUM(Amount), 0) FROM Register_MemberRegisterTrainingClass WHERE MemberRegisterID = a.ID) StudentAmount,
+        STUFF((SELECT ',' + x.TrainingClassName FROM Register_MemberRegisterTrainingClass y JOIN Register_TrainingClass x ON y.TrainingClassID = x.ID
+               WHERE y.MemberRegisterID = a.ID ORDER BY y.ID FOR XML PATH('')), 1, 1, '') TrainingClassNames
     FROM Register_TrainingClassStudent s
         JOIN Register_MemberRegisterTrainingClass c ON s.MemberRegisterTrainingClassID = c.ID
         JOIN Register_MemberRegister a ON c.MemberRegisterID = a.ID

@@ -238,7 +238,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(1, register.GetReportPrintMap(" and b.ID=" + res).Rows[0]["IsRadioTrainingClass"]);
             string html = register.GetPrintContent2(id.ToString());
             Assert.StartsWith("<div class=\"report company\"><h3>2026年物业经理培训企业报名表", html);
-            Assert.Contains("<td>一期班</td><td>人数</td><td>2</td>", html);
+            Assert.Contains("<td>报名单位</td><td>示例物业</td></tr><tr><td>培训班</td><td>一期班</td><td>人数</td><td>2</td>", html);
             Assert.Equal(2, Count(html, "个人报名表"));
             Assert.Contains("<td>姓名</td><td>李四</td>", html);
             Assert.Equal("档案卡未设置，请到班别管理中设置档案卡！", register.GetPrintContent2(id.ToString(), "2"));
@@ -258,7 +258,12 @@ namespace RegisterManagerLib.Tests
             DataRow map = One(register.GetReportPrint(500));
             Assert.Equal(2, map["RegisterKind"]);
             Assert.Equal(DBNull.Value, map["FileCard"]);
-            Assert.Equal(2, Count(register.GetPrintContent2(id.ToString()), "企业报名表")); // 不分页：每名学员一张企业报名表
+            Sql("update Register_MemberRegister set ContactName='王五',ContactMobile='139003',BillHead='示例物业有限公司' where ID=" + id);
+            string copies = register.GetPrintContent2(id.ToString());
+            Assert.Equal(2, Count(copies, "企业报名表")); // 不分页：每名学员一张企业报名表，印报名单的数据
+            Assert.Equal(2, Count(copies, "<td>" + Value("select RegisterID from Register_MemberRegister where ID=" + id) + "</td><td>报名单位</td><td>示例物业</td></tr><tr><td>培训班</td><td>一期班</td><td>人数</td><td>2</td></tr><tr><td>联系人</td><td>王五 139003</td><td>应缴费用</td><td>1200"));
+            Assert.Equal(2, Count(copies, "<td colspan=\"3\">示例物业有限公司</td>"));
+            Assert.DoesNotContain("{", copies);
         }
 
         [Fact]
