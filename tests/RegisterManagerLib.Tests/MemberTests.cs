@@ -43,7 +43,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(PublicFuction.Encrypt("new") + "|李小四||会员单位", V(m.GetMember(), "PassWord", "MemberName", "Email", "IsMemberName"));
             Assert.Equal("修改会员注册信息:李小四,学习班编号:" + id, Q("select Content from System_OperationLog where UserID=9"));
             Assert.Equal(100, m.Edit2(H("IsLunch", "1", "IsDinner", "0"), id).Code);
-            Assert.Equal("10", Q("select MealsStr from Register_Member"));
+            Assert.Equal("10", Q("select MealsStr from Register_Member where ID=" + id));
 
             Sql("insert into Register_CompanyMember_Status(MemberID,status) values(" + id + ",1)");
             Assert.StartsWith("-100#", m.Del(id));
@@ -86,7 +86,7 @@ namespace RegisterManagerLib.Tests
         public void SendPassMobile_two_sms_a_day_and_SendPassQuestion()
         {
             Sql(@"insert into Register_Member(RegisterID,MemberName,Mobile,PassWord) values('wang','王五','13800001111','" + Pw + @"'),('zhao','赵六','1380','" + Pw + @"')
-                  insert into Register_CompanyMember(MemberID,Corporation,GeneralManager) values(1,'王法人','王总')
+                  insert into Register_CompanyMember(MemberID,Corporation,GeneralManager) values(2,'王法人','王总')
                   insert into System_ReportDefinition(MenuID,ReportName,ReportContent) values('10100005','找回密码','{RegisterID}:{DePassWord}')");
             var m = new Member();
             Assert.Equal("1 13800001111", Rc(m.SendPassMobile("wang")));
@@ -106,19 +106,19 @@ namespace RegisterManagerLib.Tests
             Sql(@"delete from System_ParamValue where ParamTypeID='5' insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName,OrderID) values('5','1','本科','1'),('5','2','硕士','2')
                   insert into Register_Member(RegisterID,MemberName,MemberType,Education,Sex,Mobile,JobTitle,OtherJobTitle) values('a','甲',1,1,'男','139',0,'顾问')
                   insert into Register_Member(RegisterID,MemberName,MemberType,Education,Sex,Mobile) values('b','乙',2,2,'女','138'),('c','丙',2,1,'女','138')
-                  insert into Register_CompanyMember(MemberID,StatusID) values(1,1)
-                  insert into Register_CompanyMember_Status(MemberID,status,MemberType) values(1,6,3)");
+                  insert into Register_CompanyMember(MemberID,StatusID) values(2,1)
+                  insert into Register_CompanyMember_Status(MemberID,status,MemberType) values(2,6,3)");
             var m = new Member();
             int count;
             Assert.Equal(new[] { "丙" }, Col(m.GetByQuery(1, 1, " and A.Education=1", "A.ID", out count), "MemberName"));
             Assert.Equal(2, count);
             DataTable page = m.GetByQuery(0, 2, "", "", out count);
-            Assert.Equal(3, count);
+            Assert.Equal(4, count); // 含库中的上物协临时帐号
             Assert.Equal(new[] { "丙|本科", "乙|硕士" }, page.Rows.Cast<DataRow>().Select(r => V(r, "MemberName", "EducationName")));
             Assert.Equal("企业|顾问", V(m.Query(" and A.RegisterID='a'").Rows[0], "MemberTypeName", "JobTitleName"));
-            Assert.Equal(new[] { 3, 1 }, new[] { m.GetMemberType(" and A.ID=1"), m.GetMemberType(" and A.ID=2") });
-            Assert.Equal(2, m.QueryMobile(" and b.MemberType=2 or b.ID=1").Rows.Count);
-            Assert.Equal(new[] { "女|2|66.67", "男|1|33.33" }, m.StatSex("").Rows.Cast<DataRow>().Select(r => V(r, "sex", "amount", "rate")));
+            Assert.Equal(new[] { 3, 1 }, new[] { m.GetMemberType(" and A.ID=2"), m.GetMemberType(" and A.ID=3") });
+            Assert.Equal(2, m.QueryMobile(" and b.MemberType=2 or b.ID=2").Rows.Count);
+            Assert.Equal(new[] { "女|2|66.67", "男|1|33.33" }, m.StatSex(" and z.ID<>1").Rows.Cast<DataRow>().Select(r => V(r, "sex", "amount", "rate"))); // 不计库中的上物协临时帐号（ID 1）
             Assert.Equal(new[] { "本科", "硕士" }, Col(m.StatEducation(" and z.MemberType=2"), "EducationName"));
         }
 
@@ -126,7 +126,7 @@ namespace RegisterManagerLib.Tests
         public void QueryComPanyInfo_lists_association_members_by_register_type()
         {
             Sql(@"insert into Register_Member(RegisterID,MemberName,WorkCompany) values('p1','赵六','丁物业')
-                  insert into Register_CompanyMember(MemberID,RegisterType,CompanyName,CompanyCity,ContactMobile) values(1,'武汉协会个人会员','赵六','','139'),(0,'武汉协会物业企业','甲物业','江岸',''),(0,'其他','乙物业','','')");
+                  insert into Register_CompanyMember(MemberID,RegisterType,CompanyName,CompanyCity,ContactMobile) values(2,'武汉协会个人会员','赵六','','139'),(0,'武汉协会物业企业','甲物业','江岸',''),(0,'其他','乙物业','','')");
             DataTable dt = new Member().QueryComPanyInfo(" order by A.ID");
             Assert.Equal(new[] { "丁物业||赵六|139", "甲物业|江岸||" }, dt.Rows.Cast<DataRow>().Select(r => V(r, "WorkCompany", "District", "MemberName", "Mobile")));
         }
@@ -137,9 +137,9 @@ namespace RegisterManagerLib.Tests
             Sql(@"insert into Register_TrainingClass(TrainingClassName,ResourceID) values('物业经理班',7)
                   insert into Register_ReportPrintMap(ResourceID,ViewDept) values(7,'3')
                   insert into Register_Member(RegisterID,MemberName,EntAddress) values('s1','学员甲','长江路1号'),('s2','学员乙','长江路1号'),('s3','学员丙','黄河路')
-                  insert into Register_MemberRegister(RegisterID,MemberID,RegisterDate,Status,Content) values('R002',1,'2026-03-02',2,'春季'),('R001',3,'2026-03-01',1,'春季')
+                  insert into Register_MemberRegister(RegisterID,MemberID,RegisterDate,Status,Content) values('R002',2,'2026-03-02',2,'春季'),('R001',4,'2026-03-01',1,'春季')
                   insert into Register_MemberRegisterTrainingClass(MemberRegisterID,TrainingClassID) values(1,1),(2,1)
-                  insert into Register_TrainingClassStudent(MemberID,MemberRegisterTrainingClassID,IsHotel) values(1,1,1),(2,1,0),(3,2,0)");
+                  insert into Register_TrainingClassStudent(MemberID,MemberRegisterTrainingClassID,IsHotel) values(2,1,1),(3,1,0),(4,2,0)");
             var m = new Member();
             DataTable all = m.GetRegisterMember("春", "", "2026-03-01", "2026-03-02", "1", "", "", "", "", "3");
             Assert.Equal(new[] { "R001|物业经理班", "R002|物业经理班", "R002|物业经理班" }, all.Rows.Cast<DataRow>().Select(r => V(r, "RegisterID", "TrainingClassName")));
@@ -155,19 +155,19 @@ namespace RegisterManagerLib.Tests
             var m = new Member();
             var pl = new ParameterList();
             pl.addParameter("@ErrMsg", SqlDbType.NVarChar, 100);
-            pl.addParameter("@ID", 1L);
+            pl.addParameter("@ID", 2L);
             pl.addParameter("@Mobile", "138");
             Assert.Equal(-9010, m.UpPhoneMember(pl).Code);
             Assert.Equal("该手机号已被其他账号使用", pl.getParameter(0).Value);
             pl.getParameter(2).Value = "137";
             Assert.Equal(1, m.UpPhoneMember(pl).Code);
-            Assert.Equal("137", m.GetMemberInfo(" and ID=1").Rows[0]["Mobile"]);
+            Assert.Equal("137", m.GetMemberInfo(" and ID=2").Rows[0]["Mobile"]);
 
             Assert.Equal(4, m.GetRegType());
             Hashtable b = H("Mobile", "138", "MemberName", "乙", "CardID", "X1", "Email", "b@example.com"), d = H("Mobile", "136", "MemberName", "丁");
             Assert.Equal(new[] { 100, 100 }, new[] { m.AddOrEdit(b, 0).Code, m.AddOrEdit(d, 0).Code });
-            Assert.Equal(new object[] { 2, 3 }, new[] { b["ID"], d["ID"] });
-            Assert.Equal("b@example.com", m.GetMemberById("2").Rows[0]["Email"]);
+            Assert.Equal(new object[] { 3, 4 }, new[] { b["ID"], d["ID"] });
+            Assert.Equal("b@example.com", m.GetMemberById("3").Rows[0]["Email"]);
             Sql("insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','9','1')");
             Assert.Equal(0, m.GetRegType());
         }
@@ -230,12 +230,12 @@ namespace RegisterManagerLib.Tests
             int total;
             Assert.Equal(new[] { "年鉴", "物业月刊" }, Col(o.GetByQuery(5, 0, "", "", out total), "MaterialName"));
             string book = "<Root><Items><MailPrice>5</MailPrice><EachPrice>12</EachPrice></Items><Items><MailPrice>5</MailPrice><EachPrice>24</EachPrice></Items></Root>";
-            Hashtable b1 = H("MaterialOrderID", "1", "MemberID", "1", "BookList", book, "PayPrice", "46"), b2 = H("MaterialOrderID", "1", "MemberID", "1");
+            Hashtable b1 = H("MaterialOrderID", "1", "MemberID", "2", "BookList", book, "PayPrice", "46"), b2 = H("MaterialOrderID", "1", "MemberID", "2");
             Assert.Equal(new[] { 100, 100 }, new[] { o.SaveMaterialOrderBook(b1).Code, o.SaveMaterialOrderBook(b2).Code });
             string month = DateTime.Now.ToString("yyyyMM");
-            Assert.Equal(new[] { month + "000001", month + "000002" }, Col(o.GetMaterialOrderBooks("1", "1"), "TradeNo").OrderBy(x => x));
+            Assert.Equal(new[] { month + "000001", month + "000002" }, Col(o.GetMaterialOrderBooks("1", "2"), "TradeNo").OrderBy(x => x));
             Assert.Equal(2, Convert.ToInt32(b2["ID"]));
-            Assert.Equal(new[] { "2", "0" }, Col(o.GetMaterials("1"), "BookNum"));
+            Assert.Equal(new[] { "2", "0" }, Col(o.GetMaterials("2"), "BookNum"));
             Assert.Equal(new[] { "订阅" }, Col(o.GetOrderBookByQuery(1, 0, " and A.ID=1", "", out total), "MaterialTypeName"));
             Assert.Equal(2, total);
             Assert.Equal("10|36", V(o.GetMaterialOrderBookInfo("1").Rows[0], "MailPrice", "EachPrice"));
@@ -244,7 +244,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(100, o.SetThrou("1", "6", "折扣", "2026-01-05", "审核员", "", book, "46", "2"));
             Assert.Equal(100, o.PayMaterialOrderBook("1", "40", "6", "3", "2026-01-06", "已到账"));
             Assert.Equal(100, o.SetCancel("2", "0", "不符", "2026-01-05", "审核员", "", "", "0", "0"));
-            Assert.Equal(new[] { "1", "3" }, Col(o.GetMaterialInfo(" and C.ID=1"), "PayStatus").OrderBy(x => x));
+            Assert.Equal(new[] { "1", "3" }, Col(o.GetMaterialInfo(" and C.ID=2"), "PayStatus").OrderBy(x => x));
             Assert.Equal("已完成", o.GetPayStatusName(o.GetMaterialOrderBookByID("1").Rows[0]["PayStatus"]));
             Assert.Equal(100, o.DelBook("2").Code);
             Assert.Single(o.GetMaterialOrderBooks("1", "").Rows);
@@ -255,7 +255,7 @@ namespace RegisterManagerLib.Tests
         {
             Sql(@"insert into Register_Member(RegisterID,MemberName,WorkCompany) values('a','甲','甲公司')
                   insert into Register_MaterialOrder(MaterialName,PostType,CreateDate,LimitDate) values('旧刊',2,'2019-01-01','2019-12-31'),('物业月刊',2,'2020-01-01','2999-12-31')
-                  insert into Register_MaterialOrderBook(MaterialOrderID,MemberID,PayPrice,DiscountPrice,PayStatus,CompanyName) values(1,1,50,5,2,'甲')");
+                  insert into Register_MaterialOrderBook(MaterialOrderID,MemberID,PayPrice,DiscountPrice,PayStatus,CompanyName) values(1,2,50,5,2,'甲')");
             var o = new MaterialOrder();
             Assert.Equal(100, o.UpMTradeNo(1, "T1").Code);
             Assert.Equal(100, o.AddTradePay(0, "T1", "", "月刊", 1).Code);
@@ -264,15 +264,15 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("WX9|45", V(o.GetMaterialOrderBook("1").Rows[0], "TransactionNo", "ActuralPrice"));
             Assert.Single(o.GetMaterialBookInfo(" and P.Status=1").Rows);
 
-            Assert.True(o.SetService(1, 1) && o.SetService(2, 1) && o.SetService(1, 1));
+            Assert.True(o.SetService(1, 2) && o.SetService(2, 2) && o.SetService(1, 2));
             Assert.Equal(new[] { "甲", "甲公司" }, Col(Rows("select CompanyName from Register_MaterialOrderBook order by ID"), "CompanyName"));
-            Assert.Equal("1", Q("select status from Register_CompanyMember_Status where MemberID=1"));
+            Assert.Equal("1", Q("select status from Register_CompanyMember_Status where MemberID=2"));
 
             foreach (var mark in new[] { "A1", "A2" })
             {
                 var pl = new ParameterList();
                 foreach (var k in "MemberID,OrderBookID,ExpressType,ExpressState,SendName,AcceptName,AcceptMobile,AcceptAddress,MailCode,MailType,ExpressMark,Title,CreateName,Content".Split(','))
-                    pl.addParameter("@" + k, k == "ExpressMark" ? mark : k.EndsWith("ID") || k.StartsWith("Express") || k == "MailType" ? "1" : "x");
+                    pl.addParameter("@" + k, k == "ExpressMark" ? mark : k == "MemberID" ? "2" : k.EndsWith("ID") || k.StartsWith("Express") || k == "MailType" ? "1" : "x");
                 Assert.Equal(100, o.AddExpressRZzs(pl).Code);
             }
             Assert.Equal(100, new ExpressRecord().SaveExpressRecordZzs(H("ID", "2", "MailCode", "SF2", "SendDate", "")).Code);
