@@ -15,24 +15,24 @@ namespace RegisterManagerLib.Tests
     /// <summary>证书、考试成绩、考勤与听课证</summary>
     public class CertificateTests : DatabaseTest
     {
-        /// <summary>科目 1（证书前缀 WY、6 位）、第 1 期、三名学员（学号 003/001/002）及其证书 1/2/3</summary>
+        /// <summary>科目 1（证书前缀 WY、6 位）、第 1 期、三名学员（会员 2..4，学号 003/001/002）及其证书 1/2/3</summary>
         private static void Term()
         {
             Sql(@"insert into Register_TrainingCategory(TrainingName,CertificatePrefix,Certificatelength,AMSignInTime,PMSignInTime) values('物业管理员','WY',6,'1900-01-01 08:30','1900-01-01 13:30')
                   insert into Register_TrainingTerm(TermName,TrainingCategoryID,TermBeginDate,TermEndDate) values('第1期',1,'2026-03-01','2026-03-20')
                   insert into Register_Member(MemberName,CardID) values('张三','310101199001011234'),('李四','310101199202022345'),('王五','310101199303033456')
-                  insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,1,'003'),(1,2,'001'),(1,3,'002')
-                  insert into Register_MemberCertificate(MemberID,TermStudentID) values(1,1),(2,2)
-                  insert into Register_MemberCertificate(MemberID,TermStudentID,TermDateEnd) values(3,3,'2026-03-25')");
+                  insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,2,'003'),(1,3,'001'),(1,4,'002')
+                  insert into Register_MemberCertificate(MemberID,TermStudentID) values(2,1),(3,2)
+                  insert into Register_MemberCertificate(MemberID,TermStudentID,TermDateEnd) values(4,3,'2026-03-25')");
         }
 
-        /// <summary>培训班 1、教室 1（上午 08:30、下午 13:30 签到）、会员 1..3 的听课证 1..3</summary>
+        /// <summary>培训班 1、教室 1（上午 08:30、下午 13:30 签到）、会员 2..4 的听课证 1..3</summary>
         private static void ClassWithPermits()
         {
             Sql(@"insert into Register_TrainingClass(TrainingClassName,StudyPlace) values('物业经理班','协会三楼')
                   insert into Register_TrainingClassRoom(TrainingClassID,ClassRoomName,AMSignInTime,PMSignInTime) values(1,'301室','1900-01-01 08:30','1900-01-01 13:30')
                   insert into Register_Member(MemberName,CardID) values('张三','310101199001011234'),('李四','310101199202022345'),('王五','310101199303033456')
-                  insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID,StudentID) values(1,1,1,'202600001'),(2,1,1,'202600002'),(3,1,1,'202600003')");
+                  insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID,StudentID) values(2,1,1,'202600001'),(3,1,1,'202600002'),(4,1,1,'202600003')");
         }
 
         private static object[] Col(DataTable dt, string name) { return dt.Rows.Cast<DataRow>().Select(r => r[name] is DBNull ? null : r[name]).ToArray(); }
@@ -155,7 +155,7 @@ namespace RegisterManagerLib.Tests
             DataRow saved = Rows("select * from Register_MemberExamScore where TermStudentID=1").Rows[0];
             Assert.Equal(90m, saved["ExamScore"]);
             Assert.Equal(8L, saved["UserID"]);
-            Assert.Equal(1L, saved["MemberID"]);
+            Assert.Equal(2L, saved["MemberID"]);
         }
 
         // ---------------------------------------------------------------- MemberExamScore
@@ -165,9 +165,9 @@ namespace RegisterManagerLib.Tests
         {
             ClassWithPermits();
             var score = new MemberExamScore();
-            Assert.Equal(100, score.Insert("1", "1", "结业考试", "88", "2026-05-01", "一次通过", "7").Code);
-            Assert.Equal(100, score.InsertMore("1", new long[] { 2, 3 }, "结业考试", "50", "2026-05-01", "", "7").Code);
-            Assert.Equal(100, score.Update("2", "1", "2", "结业考试", "65", "2026-05-02", "复核", "7").Code);
+            Assert.Equal(100, score.Insert("1", "2", "结业考试", "88", "2026-05-01", "一次通过", "7").Code);
+            Assert.Equal(100, score.InsertMore("1", new long[] { 3, 4 }, "结业考试", "50", "2026-05-01", "", "7").Code);
+            Assert.Equal(100, score.Update("2", "1", "3", "结业考试", "65", "2026-05-02", "复核", "7").Code);
 
             DataTable all = score.Query(" and a.TrainingClassID=1");
             Assert.Equal(new object[] { 3L, 2L, 1L }, Col(all, "ID"));
@@ -193,14 +193,14 @@ namespace RegisterManagerLib.Tests
         public void MemberExamScore_imports_a_batch_by_card_number_and_marks_unknown_cards()
         {
             ClassWithPermits();
-            Sql(@"insert into Register_MemberExamScore(MemberID,TrainingClassID,ExamName,ExamScore) values(1,1,'结业考试',40)
+            Sql(@"insert into Register_MemberExamScore(MemberID,TrainingClassID,ExamName,ExamScore) values(2,1,'结业考试',40)
                   insert into Register_MemberExamScoreImportData(ImportID,TrainingClassID,CardID,ExamName,ExamScore,ExamDate) values
                     (5,1,'310101199001011234','结业考试',81,'2026-05-01'),(5,1,'310101199202022345','结业考试',59,'2026-05-01'),(5,1,'999','结业考试',70,'2026-05-01'),
                     (6,1,'310101199303033456','结业考试',99,'2026-05-01')");
             WebSession("UserID", "7");
             Assert.Equal(2, new MemberExamScore().Import(5).Code);
             DataTable scores = Rows("select MemberID,ExamScore,UserID from Register_MemberExamScore order by MemberID");
-            Assert.Equal(new object[] { 1L, 2L }, Col(scores, "MemberID"));
+            Assert.Equal(new object[] { 2L, 3L }, Col(scores, "MemberID"));
             Assert.Equal(new object[] { 81m, 59m }, Col(scores, "ExamScore"));
             Assert.Equal(7L, scores.Rows[0]["UserID"]);
             Assert.Equal(new object[] { 1, 1, 2, 0 }, Col(Rows("select ImportStatus from Register_MemberExamScoreImportData order by ID"), "ImportStatus"));
@@ -215,9 +215,9 @@ namespace RegisterManagerLib.Tests
             ClassWithPermits();
             Sql("insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName) values('10604501','1','岗位证书'),('10604501','2','培训证书')");
             var mc = new MemberCertificate();
-            Assert.Equal(100, mc.Insert("1", "物业管理员证", "WY0001", "1", "物业管理行业协会", "2026-01-01", "2029-12-31", "").Code);
-            Assert.Equal(100, mc.InsertMore(new long[] { 2, 3 }, "物业经理证", "", "2", "物业管理行业协会", "2026-02-01", "2030-01-31", "批量").Code);
-            Assert.Equal(100, mc.Update("2", "2", "物业经理证", "WY0002", "2", "物业管理行业协会", "2026-02-01", "2030-01-31", "已发").Code);
+            Assert.Equal(100, mc.Insert("2", "物业管理员证", "WY0001", "1", "物业管理行业协会", "2026-01-01", "2029-12-31", "").Code);
+            Assert.Equal(100, mc.InsertMore(new long[] { 3, 4 }, "物业经理证", "", "2", "物业管理行业协会", "2026-02-01", "2030-01-31", "批量").Code);
+            Assert.Equal(100, mc.Update("2", "3", "物业经理证", "WY0002", "2", "物业管理行业协会", "2026-02-01", "2030-01-31", "已发").Code);
 
             DataTable all = mc.Query(" and a.CertifyingAuthority='物业管理行业协会'");
             Assert.Equal(new object[] { 3L, 2L, 1L }, Col(all, "ID"));
@@ -240,7 +240,7 @@ namespace RegisterManagerLib.Tests
                   insert into Register_TrainingClassRoom(TrainingClassID,ClassRoomName,ClassRoomPlace) values(1,'301室','协会三楼'),(1,'302室','协会三楼')
                   insert into Register_Member(MemberName,CardID,WorkCompany) values('张三','310101199001011234','甲物业'),('李四','310101199202022345','乙物业')");
             var permit = new MemberClassPermit();
-            Assert.Equal(100, permit.InsertMore("1,2", "1", 1, "第一批").Code);
+            Assert.Equal(100, permit.InsertMore("2,3", "1", 1, "第一批").Code);
             string year = DateTime.Now.ToString("yyyy");
             DataTable all = permit.Query(" and a.TrainingClassID=1");
             Assert.Equal(new object[] { year + "00002", year + "00001" }, Col(all, "StudentID"));
@@ -250,7 +250,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(2, Rows("select CurrentSerial from System_CodeRule where RuleID='10602501'").Rows[0][0]);
 
             Sql("update Register_MemberClassPermit set QRCodeImageName=null where ID=2");
-            Assert.Equal(100, permit.Update("2", "2", "1", 2, "换教室").Code);
+            Assert.Equal(100, permit.Update("2", "3", "1", 2, "换教室").Code);
             DataRow changed = permit.Query(" and a.ID=2", "a.ID").Rows[0];
             Assert.Equal("302室", changed["ClassRoomName"]);
             Assert.Equal("换教室", changed["Remark"]);
