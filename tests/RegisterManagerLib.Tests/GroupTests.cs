@@ -12,7 +12,7 @@ namespace RegisterManagerLib.Tests
     /// <summary>培训分组、课程表、讲师、教学评估、授课评价、培训通知、学习评价</summary>
     public class GroupTests : DatabaseTest
     {
-        /// <summary>科目 1，期数 1、2；会员 1 张三(男) 2 李四(男) 3 王芳(女) 4 赵六；期数学员 1-3 在第 1 期，4 在第 2 期</summary>
+        /// <summary>科目 1，期数 1、2；会员 2 张三(男) 3 李四(男) 4 王芳(女) 5 赵六（会员 1 为内置的临时帐号）；期数学员 1-3 在第 1 期，4 在第 2 期</summary>
         private static void Terms()
         {
             Sql(@"insert into Register_TrainingCategory(TrainingCode,TrainingName) values('WY','物业管理')
@@ -22,10 +22,10 @@ insert into Register_Member(MemberName,Sex,Mobile) values('张三','男','138000
 insert into Register_Member(MemberName,Sex,Mobile) values('李四','男','13800000002')
 insert into Register_Member(MemberName,Sex,Mobile) values('王芳','女','13800000003')
 insert into Register_Member(MemberName,Sex,Mobile) values('赵六','男','')
-insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,1,'001')
-insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,2,'002')
-insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,3,'003')
-insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,4,'001')");
+insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,2,'001')
+insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,3,'002')
+insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,4,'003')
+insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,5,'001')");
         }
 
         private static string[] Column(DataTable dt, string name) { return dt.Rows.Cast<DataRow>().Select(r => r[name].ToString()).ToArray(); }
@@ -280,13 +280,13 @@ insert into Register_TrainingEval(TermStudentID,EvalKind,IsEval,EvalRemark) valu
             int total;
             var list = evals.GetListByQuery(10, 0, " and c.MemberName='张三'", "a.ID", out total);
             Assert.Equal(2, total);
-            Assert.Equal(new object[] { "001", "张三", 1L, "2026-01", "物业管理第1期", "WY", "物业管理" },
+            Assert.Equal(new object[] { "001", "张三", 2L, "2026-01", "物业管理第1期", "WY", "物业管理" },
                 new object[] { list[0].StudentNo, list[0].MemberName, list[0].MemberID, list[0].TermNo, list[0].TermName, list[0].TrainingCode, list[0].TrainingName });
             Assert.Equal("2", evals.GetByQuery(1, 0, " and a.EvalKind=1", "").Rows[0]["ID"].ToString());
             Assert.Equal(2, evals.GetByQueryCount(" and a.EvalKind=1"));
             Assert.Equal(4, evals.GetByQueryCount(""));
 
-            DataTable todo = evals.GetTermToEval(1);                 // 张三：评估 1 待做，4 已评
+            DataTable todo = evals.GetTermToEval(2);                 // 张三：评估 1 待做，4 已评
             Assert.Equal(new[] { "1" }, Column(todo, "ID"));
             Assert.Equal("物业管理第1期", todo.Rows[0]["TermName"]);
 
@@ -324,10 +324,10 @@ insert into CRM_InvestAnswer(QuestionID,AnswerName,AnswerSonType) values(1,'一�
             DataTable answers = evals.GetEvalQuestionResult(1);
             Assert.Equal(new[] { "1:1:", "2::多些案例" }, answers.Rows.Cast<DataRow>().Select(r => r["QuestionID"] + ":" + r["AnswerID"] + ":" + r["AnswerContent"]).ToArray());
             Assert.Equal(1, Count("select IsEval from Register_TrainingEval where ID=1"));
-            Assert.Empty(evals.GetTermToEval(1).Rows);
+            Assert.Empty(evals.GetTermToEval(2).Rows);
         }
 
-        /// <summary>培训班 1，教室 1、2；会员 1 在两个教室各有听课证 1、2，会员 2 在教室 1 有听课证 3</summary>
+        /// <summary>培训班 1，教室 1、2；会员 2 在两个教室各有听课证 1、2，会员 3 在教室 1 有听课证 3（会员 1 为内置的临时帐号）</summary>
         private static void Permits()
         {
             Sql(@"insert into Register_Member(MemberName) values('张三')
@@ -335,9 +335,9 @@ insert into Register_Member(MemberName) values('李四')
 insert into Register_TrainingClass(TrainingClassName) values('项目经理班')
 insert into Register_TrainingClassRoom(TrainingClassID,ClassRoomName) values(1,'一教室')
 insert into Register_TrainingClassRoom(TrainingClassID,ClassRoomName) values(1,'二教室')
-insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID) values(1,1,1)
-insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID) values(1,1,2)
-insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID) values(2,1,1)");
+insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID) values(2,1,1)
+insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID) values(2,1,2)
+insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID) values(3,1,1)");
         }
 
         [Fact]
@@ -356,9 +356,9 @@ insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoo
             Assert.Equal(2, total);
             Assert.Equal(new[] { "张三:良:一教室:项目经理班", "李四:中:一教室:项目经理班" },
                 page.Rows.Cast<DataRow>().Select(r => r["MemberName"] + ":" + r["EvaluationLevelName"] + ":" + r["TrainingClassRoomName"] + ":" + r["TrainingClassName"]).ToArray());
-            Assert.Equal("2", evals.GetByQuery(1, 0, " and a.MemberID=2", "").Rows[0]["MemberID"].ToString());
+            Assert.Equal("3", evals.GetByQuery(1, 0, " and a.MemberID=3", "").Rows[0]["MemberID"].ToString());
             Assert.Equal(2, evals.GetByQueryCount(""));
-            DataTable toEval = evals.GetClassRoomToEval(10, 0, "", 1);    // 会员 1：二教室未评，一教室已评
+            DataTable toEval = evals.GetClassRoomToEval(10, 0, "", 2);    // 会员 2：二教室未评，一教室已评
             Assert.Equal(new[] { "二教室:", "一教室:良" }, toEval.Rows.Cast<DataRow>().Select(r => r["TrainingClassRoomName"] + ":" + r["EvaluationLevelName"]).ToArray());
 
             evals.Insert(new Hashtable { { "PermitID", "2" }, { "EvaluationLevel", "" } }, out id3);
@@ -418,12 +418,12 @@ insert into Register_TrainingNotice(TrainingClassRoomId,NoticeType,NoticeTitle,N
 insert into Register_TrainingNotice(TrainingClassRoomId,NoticeType,NoticeTitle,NoticeDate) values(2,1,'考试通知','2020-01-03')
 insert into Register_TrainingNotice(TrainingClassRoomId,NoticeType,NoticeTitle,NoticeDate) values(1,1,'结业通知','2099-01-01')");
             var notices = new TrainingNotice();
-            Assert.Equal(new[] { "开课通知" }, Column(notices.GetMyTrainingNotice(1, 1, 1), "NoticeTitle"));
-            Assert.Equal(new[] { "作业通知", "开课通知" }, Column(notices.GetMyTrainingNotice(1, 1, 0), "NoticeTitle"));
-            DataTable all = notices.GetMyTrainingNotice(1, 0, 1);
+            Assert.Equal(new[] { "开课通知" }, Column(notices.GetMyTrainingNotice(2, 1, 1), "NoticeTitle"));
+            Assert.Equal(new[] { "作业通知", "开课通知" }, Column(notices.GetMyTrainingNotice(2, 1, 0), "NoticeTitle"));
+            DataTable all = notices.GetMyTrainingNotice(2, 0, 1);
             Assert.Equal(new[] { "考试通知", "开课通知" }, Column(all, "NoticeTitle"));
             Assert.Equal("二教室", all.Rows[0]["TrainingClassRoomName"]);
-            Assert.Empty(notices.GetMyTrainingNotice(2, 1, 0).Rows);      // 听课证 1 不是会员 2 的
+            Assert.Empty(notices.GetMyTrainingNotice(3, 1, 0).Rows);      // 听课证 1 不是会员 3 的
         }
 
         [Fact]
@@ -432,13 +432,13 @@ insert into Register_TrainingNotice(TrainingClassRoomId,NoticeType,NoticeTitle,N
             Permits();
             Sql("insert into Register_ClassSystemUser(ClassID,UserID) values(1,7)");
             var study = new MemberStudyEvaluation();
-            Assert.Equal(100, study.Insert("1", "1", "优秀", "32", "1", "7", "").Code);
-            Assert.Equal(100, study.insertMore(new long[] { 1, 2 }, "1", "合格", "16", "0", "7", "补课").Code);
+            Assert.Equal(100, study.Insert("2", "1", "优秀", "32", "1", "7", "").Code);
+            Assert.Equal(100, study.insertMore(new long[] { 2, 3 }, "1", "合格", "16", "0", "7", "补课").Code);
             DataTable list = study.Query(" and e.UserID=7");
             Assert.Equal(new[] { "李四:合格", "张三:合格", "张三:优秀" }, list.Rows.Cast<DataRow>().Select(r => r["MemberName"] + ":" + r["StudyEvaluation"]).ToArray());
             Assert.Equal("项目经理班", list.Rows[0]["TrainingClassName"]);
 
-            Assert.Equal(100, study.Update("1", "1", "1", "良好", "30", "1", "7", "复评").Code);
+            Assert.Equal(100, study.Update("1", "2", "1", "良好", "30", "1", "7", "复评").Code);
             Assert.Equal("良好:30:复评", Rows("select StudyEvaluation+':'+StudyTimes+':'+Remark n from Register_MemberStudyEvaluation where ID=1").Rows[0]["n"]);
             Assert.Equal(100, study.DeleteMore("1,'3'").Code);
             Assert.Equal(new[] { "2" }, Column(study.Query(""), "ID"));
