@@ -16,11 +16,12 @@ namespace RegisterManagerLib.Tests
     {
         private static string Q(string sql) { return string.Join("|", Rows(sql).Rows[0].ItemArray.Select(Convert.ToString)); }
 
+        /// <summary>甲物业 ID=2、乙物业 ID=3（ID=1 为库中自带的临时帐号）</summary>
         private static void Collection()
         {
             Sql(@"insert into WEB_Resource(KindID,TypeID,Title,[Year]) values('10600117',5,'2021年底',2021),('10600117',1,'2022一季度',2022)
                   insert into Register_Member(RegisterID,MemberName) values('m1','甲物业'),('m2','乙物业')
-                  insert into Register_CompanyMember(MemberID,EmployeeNum,RunManagerNum,OperatorNum,OutNum) values(1,10,2,6,1)");
+                  insert into Register_CompanyMember(MemberID,EmployeeNum,RunManagerNum,OperatorNum,OutNum) values(2,10,2,6,1)");
         }
 
         /// <summary>年底（_0 本期、_1）或季度（_2 新增、_3 离职）的员工情况表单</summary>
@@ -40,19 +41,19 @@ namespace RegisterManagerLib.Tests
         {
             Collection();
             var d = new WebResourcePractitionersInfoDetail();
-            Assert.Equal("1", Save("1", "0", "100", 1, "1"));
-            const string counts = "select EmployeeNum,RunManagerNum,OperatorNum,OutNum from Register_CompanyMember where MemberID=1";
+            Assert.Equal("1", Save("1", "0", "100", 1, "2"));
+            const string counts = "select EmployeeNum,RunManagerNum,OperatorNum,OutNum from Register_CompanyMember where MemberID=2";
             Assert.Equal("100|20|70|5", Q(counts));
-            Assert.Equal("2", Save("2", "2", "8", 1, "1"));
+            Assert.Equal("2", Save("2", "2", "8", 1, "2"));
             Assert.Equal("105|40|140|10", Q(counts));
-            Assert.Equal("1", Save("1", "0", "120", 1, "1"));
+            Assert.Equal("1", Save("1", "0", "120", 1, "2"));
             Assert.StartsWith("125|", Q(counts));
-            Assert.Equal(new[] { "1", "1", "1" }, Col(Rows("select CreateUserID from Register_CompanyMember_Logs"), "CreateUserID"));
+            Assert.Equal(new[] { "2", "2", "2" }, Col(Rows("select CreateUserID from Register_CompanyMember_Logs"), "CreateUserID"));
             Assert.StartsWith("企业从业人员总数由[10]变为[100],经营管理人员[2]变为[20]", Q("select CompanyLogs from Register_CompanyMember_Logs where ID=1"));
 
             Assert.Equal(new[] { "0|120", "1|1" }, d.GetWebResourcePractitionersInfoDetail("1").Rows.Cast<DataRow>().Select(r => V(r, "Type", "EmployeeNum")));
-            Assert.Equal(new[] { "最新数据", "2022第一季度", "2022第一季度", "2021年底", "2021年底" }, Col(d.GetWebResourcePractitionersInfoDetail_DataTable("1"), "ResourceTitle"));
-            List<WebResourcePractitionersInfoDetailEntity> list = d.GetWebResourcePractitionersInfoDetailList("1");
+            Assert.Equal(new[] { "最新数据", "2022第一季度", "2022第一季度", "2021年底", "2021年底" }, Col(d.GetWebResourcePractitionersInfoDetail_DataTable("2"), "ResourceTitle"));
+            List<WebResourcePractitionersInfoDetailEntity> list = d.GetWebResourcePractitionersInfoDetailList("2");
             Assert.Equal(new[] { 125m, 8m, 3m, 120m }, list.Take(4).Select(x => x.EmployeeNum));
             Assert.Equal("2021", list[3].Year);
         }
@@ -62,13 +63,13 @@ namespace RegisterManagerLib.Tests
         {
             Collection();
             Sql(@"delete from System_ParamValue where ParamTypeID='10403015' insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','3','http://member.example')
-                  insert into Register_CompanyMember_Status(MemberID,MemberType) values(1,2)");
-            string id1 = Save("1", "0", "100", 0, "1"), id2 = Save("1", "0", "60", 0, "2");
+                  insert into Register_CompanyMember_Status(MemberID,MemberType) values(2,2)");
+            string id1 = Save("1", "0", "100", 0, "2"), id2 = Save("1", "0", "60", 0, "3");
             var info = new WebResourcePractitionersInfo();
             Assert.Equal("http://member.example", info.GetHurl());
             Assert.Single(info.GetWebResourceList("2", "10600117").Rows);
-            Assert.Equal(new[] { "2021年底" }, Col(info.GetWebResourcePractitionersInfoList("1", ""), "Title"));
-            Assert.Equal(id2, V(info.GetWebResourcePractitionersInfo("2", "1").Rows[0], "ID"));
+            Assert.Equal(new[] { "2021年底" }, Col(info.GetWebResourcePractitionersInfoList("2", ""), "Title"));
+            Assert.Equal(id2, V(info.GetWebResourcePractitionersInfo("3", "1").Rows[0], "ID"));
             int total;
             var page = info.GetListByQuery(1, 1, " and a.status=0", "a.ID", out total);
             Assert.Equal(2, total);
@@ -77,9 +78,9 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(100, info.Audit(id1, 1, 7, "通过").Code);
             Assert.Equal("2021年底|1|7|通过", V(info.GetWebResourcePractitionersInfo(id1).Rows[0], "Title", "status", "CheckerUserID", "CheckerReason"));
             Assert.Equal("100|7", Q("select b.EmployeeNum,a.CreateUserName from Register_CompanyMember_Logs a join Register_CompanyMember b on a.MemberID=b.MemberID"));
-            Save("2", "2", "8", 1, "1");
+            Save("2", "2", "8", 1, "2");
             Assert.Equal(new[] { "新增人员|8", "离职人员|3" }, info.GetQuarterData().Rows.Cast<DataRow>().Select(r => V(r, "TypeName", "EmployeeNum")).OrderBy(x => x));
-            Assert.Equal(new[] { "1|105|会员单位" }, info.GetDataNewListByQuery_DataTable().Rows.Cast<DataRow>().Select(r => V(r, "MemberID", "EmployeeNum_0", "MemberTypeName")));
+            Assert.Equal(new[] { "2|105|会员单位" }, info.GetDataNewListByQuery_DataTable().Rows.Cast<DataRow>().Select(r => V(r, "MemberID", "EmployeeNum_0", "MemberTypeName")));
 
             Assert.Equal(100, info.Delete(id2 + ",x").Code);
             Assert.Empty(new WebResourcePractitionersInfoDetail().GetWebResourcePractitionersInfoDetail(id2).Rows);

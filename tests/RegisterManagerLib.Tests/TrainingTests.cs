@@ -11,7 +11,7 @@ namespace RegisterManagerLib.Tests
     /// <summary>培训：期数、班级（类别）、课程、期数报表、期数学员</summary>
     public class TrainingTests : DatabaseTest
     {
-        /// <summary>类别1 C01；期数1（2026-01，培训班1）、期数2（2026-02）；会员1 张三、2 李四、3 王五（无手机）</summary>
+        /// <summary>类别1 C01；期数1（2026-01，培训班1）、期数2（2026-02）；会员2 张三、3 李四、4 王五（无手机；会员1 为库中自带的临时帐号）</summary>
         private static void Seed()
         {
             Sql(@"insert into Register_TrainingCategory(TrainingCode,TrainingName,IsShow) values('C01','物业管理员',1)
@@ -23,7 +23,7 @@ namespace RegisterManagerLib.Tests
         private static void SeedStudents()
         {
             Seed();
-            Sql("insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,1,'0001'),(1,2,'0002'),(1,3,'0003')");
+            Sql("insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(1,2,'0001'),(1,3,'0002'),(1,4,'0003')");
         }
 
         private static string[] Col(DataTable dt, string column)
@@ -101,7 +101,7 @@ namespace RegisterManagerLib.Tests
         public void Term_delete_removes_its_scores_certificates_reports_and_students()
         {
             SeedStudents();
-            Sql(@"insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,1,'0001')
+            Sql(@"insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,2,'0001')
                   insert into Register_MemberExamScore(TermStudentID,ExamScore) values(1,80),(4,90)
                   insert into Register_MemberCertificate(TermStudentID,CertificateID) values(2,'Z001'),(4,'Z002')
                   insert into Register_TrainingTermReport(TermID,ReportID) values(1,7),(2,7)");
@@ -213,9 +213,9 @@ namespace RegisterManagerLib.Tests
         public void TermStudent_loads_registered_class_students_numbering_them_and_skipping_loaded_ones()
         {
             Seed();
-            Sql(@"insert into Register_MemberRegister(RegisterID,Status,MemberID) values('R001',2,1),('R002',1,2)
+            Sql(@"insert into Register_MemberRegister(RegisterID,Status,MemberID) values('R001',2,2),('R002',1,3)
                   insert into Register_MemberRegisterTrainingClass(MemberRegisterID,TrainingClassID) values(1,1),(2,1)
-                  insert into Register_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values(1,1),(1,2),(2,3)");
+                  insert into Register_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values(1,2),(1,3),(2,4)");
             var students = new TermStudent();
             int total;
             DataTable candidates = students.GetClassStudent(10, 0, " and B.ID = 1", "D.ID", out total);
@@ -228,7 +228,7 @@ namespace RegisterManagerLib.Tests
             Assert.Empty(students.GetClassStudent(10, 0, " and B.ID = 1", "D.ID", out total).Rows);
             DataTable loaded = students.GetStusNoByTermId("1");
             Assert.Equal(new[] { "0001|张三", "0002|李四" }, loaded.Rows.Cast<DataRow>().Select(r => r["StudentNO"] + "|" + r["MemberName"]).ToArray());
-            Assert.Equal("2", Rows("select TrainingClassStudentID from Register_TrainingTermStudent where MemberID = 2").Rows[0][0].ToString());
+            Assert.Equal("2", Rows("select TrainingClassStudentID from Register_TrainingTermStudent where MemberID = 3").Rows[0][0].ToString());
             Assert.Equal("0003", students.GetMaxStudentNoByTermId("1"));
 
             ReturnCode rc = students.LoadTermStudent("3", 99, 9);
@@ -242,7 +242,7 @@ namespace RegisterManagerLib.Tests
             SeedStudents();
             Sql(@"insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName) values('10400501','1','工程师')
                   insert into Register_MemberCertificate(TermStudentID,CertificateID,IsCanPrint) values(2,'WY0002',1),(3,'WY0003',0)
-                  insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,1,'0001')");
+                  insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,2,'0001')");
             var students = new TermStudent();
             int total;
             DataTable page = students.GetByQuery(2, 0, " and A.TermID = 1", "", out total);
@@ -267,10 +267,10 @@ namespace RegisterManagerLib.Tests
         public void TermStudent_copies_students_of_another_term_and_says_when_all_are_there()
         {
             SeedStudents();
-            Sql("insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,2,'0001')");
+            Sql("insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,3,'0001')");
             var students = new TermStudent();
             Assert.Equal(2, students.StudentCopy(2, "1,2,3", 9).Code);
-            Assert.Equal(new[] { "0001|2", "0002|1", "0003|3" }, Rows("select StudentNO, MemberID from Register_TrainingTermStudent where TermID = 2 order by StudentNO")
+            Assert.Equal(new[] { "0001|3", "0002|2", "0003|4" }, Rows("select StudentNO, MemberID from Register_TrainingTermStudent where TermID = 2 order by StudentNO")
                 .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1]).ToArray());
             Assert.Equal(3, Rows("select * from Register_TrainingTermStudent where TermID = 1").Rows.Count);
             ReturnCode rc = students.StudentCopy(2, "1", 9);
@@ -282,13 +282,13 @@ namespace RegisterManagerLib.Tests
         public void TermStudent_moves_one_student_or_a_number_range_to_another_term()
         {
             SeedStudents();
-            Sql("insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,4,'0001')");
+            Sql("insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,5,'0001')");
             Sql("insert into Register_MemberExamScore(TermStudentID,ExamScore) values(2,75)");
             var students = new TermStudent();
             Assert.Equal(1, students.MoveStudent("2", "2", "1", "", "", "", "9", "1").Code);
             Assert.Equal(-2, students.MoveStudent("0", "2", "1", "1", "3", "0002", "9", "2").Code);
             Assert.Equal(2, students.MoveStudent("0", "2", "1", "1", "3", "0005", "9", "2").Code);
-            Assert.Equal(new[] { "0001|4", "0002|2", "0005|1", "0006|3" }, Rows("select StudentNO, MemberID from Register_TrainingTermStudent where TermID = 2 order by StudentNO")
+            Assert.Equal(new[] { "0001|5", "0002|3", "0005|2", "0006|4" }, Rows("select StudentNO, MemberID from Register_TrainingTermStudent where TermID = 2 order by StudentNO")
                 .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1]).ToArray());
             Assert.Empty(Rows("select * from Register_TrainingTermStudent where TermID = 1").Rows);
             Assert.Equal(2L, Rows("select TermStudentID from Register_MemberExamScore").Rows[0][0]);
@@ -312,7 +312,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(new[] { "张三", "王五" }, Col(pending, "MemberName"));
 
             Assert.Equal(2, students.StudentAlter_MoveIn(2, pending.Rows[0]["ID"] + "," + pending.Rows[1]["ID"], 9).Code);
-            Assert.Equal(new[] { "0001|1", "0002|3" }, Rows("select StudentNO, MemberID from Register_TrainingTermStudent where TermID = 2 order by StudentNO")
+            Assert.Equal(new[] { "0001|2", "0002|4" }, Rows("select StudentNO, MemberID from Register_TrainingTermStudent where TermID = 2 order by StudentNO")
                 .Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1]).ToArray());
             DataTable done = students.StudentAlter_GetByQruey(10, 0, " and A.Status = 1", "", out total);
             Assert.Equal(2, total);
@@ -364,26 +364,26 @@ namespace RegisterManagerLib.Tests
             Sql(@"insert into Exam_TestPaper(TestPaperName) values('管理员试卷')
                   update Register_TrainingTerm set TestPaperID = 1, TermBeginDate = '2026-01-01', TermCloseDate = '2099-12-31' where ID = 1
                   update Register_TrainingTerm set TestPaperID = 1, TermBeginDate = '2025-01-01', TermCloseDate = '2025-02-01' where ID = 2
-                  insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,1,'0007')");
+                  insert into Register_TrainingTermStudent(TermID,MemberID,StudentNO) values(2,2,'0007')");
             var students = new TermStudent();
-            DataTable papers = students.GetTestPaper(1);
+            DataTable papers = students.GetTestPaper(2);
             Assert.Equal(new[] { "1|1", "4|0" }, papers.Rows.Cast<DataRow>().Select(r => r["TermStudentID"] + "|" + r["IsOpen"]).ToArray());
             Assert.Equal("管理员试卷", papers.Rows[0]["TestPaperName"]);
 
             ReturnCode rc;
-            DataTable login = students.LoginTestPaper(1, 1, out rc);
+            DataTable login = students.LoginTestPaper(2, 1, out rc);
             Assert.True(rc.Code > 0, rc.Summary);
             Assert.Equal(8, login.Rows[0]["PassWord"].ToString().Length);
             Assert.Equal("0001", login.Rows[0]["StudentNO"]);
             Assert.Equal(login.Rows[0]["PassWord"], Rows("select PassWord from Register_TrainingTestPaperLogin where ID = " + rc.Code).Rows[0][0]);
 
-            students.LoginTestPaper(1, 4, out rc);
+            students.LoginTestPaper(2, 4, out rc);
             Assert.Equal(-9012, rc.Code);
             Assert.Equal("考试已截止！", rc.Summary);
-            students.LoginTestPaper(1, 2, out rc);
+            students.LoginTestPaper(2, 2, out rc);
             Assert.Equal("没有找到你的培训期数！", rc.Summary);
             Sql("update Register_TrainingTerm set TestPaperID = NULL where ID = 1");
-            students.LoginTestPaper(2, 2, out rc);
+            students.LoginTestPaper(3, 2, out rc);
             Assert.Equal("该期没有安排考试！", rc.Summary);
         }
 
