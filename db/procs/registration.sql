@@ -354,6 +354,12 @@ CREATE PROCEDURE dbo.Register_MemberRegisterPrint
     @MemberRegisterID bigint
 AS
 BEGIN
+    -- 报名单的人数与培训班名称：企业报名表（表1，及不分页时逐学员的表2）用
+    DECLARE @StudentAmount int, @TrainingClassNames nvarchar(4000)
+    SELECT @StudentAmount = ISNULL(SUM(Amount), 0) FROM Register_MemberRegisterTrainingClass WHERE MemberRegisterID = @MemberRegisterID
+    SET @TrainingClassNames = STUFF((SELECT ',' + d.TrainingClassName FROM Register_MemberRegisterTrainingClass c JOIN Register_TrainingClass d ON c.TrainingClassID = d.ID
+        WHERE c.MemberRegisterID = @MemberRegisterID ORDER BY c.ID FOR XML PATH('')), 1, 1, '')
+
     SELECT TOP 1 a.ID, a.RegisterID, b.MemberName, b.MemberType, ISNULL(f.PrintPaged, 1) PrintPaged,
         f.CompanyReportName, f.PersonalReportName, f.FileCard, e.Title
     FROM Register_MemberRegister a
@@ -365,12 +371,10 @@ BEGIN
     WHERE a.ID = @MemberRegisterID
     ORDER BY c.ID
 
-    SELECT a.*, b.MemberName, b.MemberName RegisterMemberName, b.WorkCompany, b.Address, b.Phone,
-        (SELECT ISNULL(SUM(Amount), 0) FROM Register_MemberRegisterTrainingClass WHERE MemberRegisterID = a.ID) StudentAmount,
+    SELECT a.*, b.MemberName, b.MemberName RegisterMemberName, b.WorkCompany, b.Address, b.Phone, @StudentAmount StudentAmount,
         (SELECT TOP 1 e.Title FROM Register_MemberRegisterTrainingClass c JOIN Register_TrainingClass d ON c.TrainingClassID = d.ID
             JOIN WEB_Resource e ON d.ResourceID = e.ID WHERE c.MemberRegisterID = a.ID ORDER BY c.ID) Title,
-        STUFF((SELECT ',' + d.TrainingClassName FROM Register_MemberRegisterTrainingClass c JOIN Register_TrainingClass d ON c.TrainingClassID = d.ID
-               WHERE c.MemberRegisterID = a.ID ORDER BY c.ID FOR XML PATH('')), 1, 1, '') TrainingClassNames
+        @TrainingClassNames TrainingClassNames
     FROM Register_MemberRegister a
         LEFT JOIN Register_Member b ON a.MemberID = b.ID
     WHERE a.ID = @MemberRegisterID
@@ -379,10 +383,7 @@ BEGIN
         b.MemberName RegisterMemberName, e.Title,
         (SELECT TOP 1 q.StudentNO FROM Register_TrainingTermStudent q WHERE q.TrainingClassStudentID = s.ID ORDER BY q.ID) StudentNo,
         -- 不分页打印时企业报名表逐学员印一份：每行带上报名单的数据
-        a.ContactName, a.ContactMobile, a.ShouldBalance, a.BillHead,
-        (SELECT ISNULL(SUM(Amount), 0) FROM Register_MemberRegisterTrainingClass WHERE MemberRegisterID = a.ID) StudentAmount,
-        STUFF((SELECT ',' + x.TrainingClassName FROM Register_MemberRegisterTrainingClass y JOIN Register_TrainingClass x ON y.TrainingClassID = x.ID
-               WHERE y.MemberRegisterID = a.ID ORDER BY y.ID FOR XML PATH('')), 1, 1, '') TrainingClassNames
+        a.ContactName, a.ContactMobile, a.ShouldBalance, a.BillHead, @StudentAmount StudentAmount, @TrainingClassNames TrainingClassNames
     FROM Register_TrainingClassStudent s
         JOIN Register_MemberRegisterTrainingClass c ON s.MemberRegisterTrainingClassID = c.ID
         JOIN Register_MemberRegister a ON c.MemberRegisterID = a.ID
