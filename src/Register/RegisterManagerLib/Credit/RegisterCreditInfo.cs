@@ -25,6 +25,7 @@ namespace RegisterManagerLib
             StringBuilder sqlField = new StringBuilder();
             StringBuilder sqlValue = new StringBuilder();
             ParameterList arPara = new ParameterList();
+            int i = 0;
 
             if (id < 1)
             {
@@ -32,9 +33,11 @@ namespace RegisterManagerLib
                 {
                     if (key == "ResourceID" || key == "MemberID")
                         continue;
-                    sqlField.Append(key + ",");
-                    sqlValue.Append("@" + key + ",");
-                    arPara.addParameter("@" + key, data[key]);
+                    sqlField.Append("[" + key.Replace("]", "]]") + "],");
+                    sqlValue.Append("@v" + i + ",");
+                    arPara.addParameter("@v" + i++, data[key]);
+                    if (key == "CreditType")
+                        arPara.addParameter("@CreditType", data[key]);
                 }
                 arPara.addParameter("@ActivityResourceID", data["ResourceID"] ?? "");
                 arPara.addParameter("@ActivityMemberID", data["MemberID"] ?? "");
@@ -65,8 +68,10 @@ namespace RegisterManagerLib
                 {
                     if (key == "ResourceID" || key == "MemberID")
                         continue;
-                    sqlField.Append(key + "=@" + key + ",");
-                    arPara.addParameter("@" + key, data[key]);
+                    sqlField.Append("[" + key.Replace("]", "]]") + "]=@v" + i + ",");
+                    arPara.addParameter("@v" + i++, data[key]);
+                    if (key == "CreditType")
+                        arPara.addParameter("@CreditType", data[key]);
                 }
                 arPara.addParameter("@ActivityID", id.ToString());
                 sql.AppendFormat(
@@ -125,6 +130,7 @@ namespace RegisterManagerLib
             StringBuilder sqlField = new StringBuilder();
             StringBuilder sqlValue = new StringBuilder();
             ParameterList arPara = new ParameterList();
+            int i = 0;
 
             if (id < 1)
             {
@@ -132,9 +138,9 @@ namespace RegisterManagerLib
                 {
                     if (key == "ID")
                         continue;
-                    sqlField.Append(key + ",");
-                    sqlValue.Append("@" + key + ",");
-                    arPara.addParameter("@" + key, data[key]);
+                    sqlField.Append("[" + key.Replace("]", "]]") + "],");
+                    sqlValue.Append("@v" + i + ",");
+                    arPara.addParameter("@v" + i++, data[key]);
                 }
                 sql.AppendFormat(
                     @"insert into Register_Credit_EmployeeInfo({0}) values({1});select SCOPE_IDENTITY();"
@@ -146,8 +152,8 @@ namespace RegisterManagerLib
                 {
                     if (key == "WebResourceActivityID" || key == "ID")
                         continue;
-                    sqlField.Append(key + "=@" + key + ",");
-                    arPara.addParameter("@" + key, data[key]);
+                    sqlField.Append("[" + key.Replace("]", "]]") + "]=@v" + i + ",");
+                    arPara.addParameter("@v" + i++, data[key]);
                 }
                 arPara.addParameter("@ID", id.ToString());
                 sql.AppendFormat(
@@ -177,6 +183,7 @@ namespace RegisterManagerLib
             StringBuilder sqlField = new StringBuilder();
             StringBuilder sqlValue = new StringBuilder();
             ParameterList arPara = new ParameterList();
+            int i = 0;
 
             if (id < 1)
             {
@@ -184,9 +191,9 @@ namespace RegisterManagerLib
                 {
                     if (key == "ID")
                         continue;
-                    sqlField.Append(key + ",");
-                    sqlValue.Append("@" + key + ",");
-                    arPara.addParameter("@" + key, data[key]);
+                    sqlField.Append("[" + key.Replace("]", "]]") + "],");
+                    sqlValue.Append("@v" + i + ",");
+                    arPara.addParameter("@v" + i++, data[key]);
                 }
                 sql.AppendFormat(
                     @"insert into Register_Credit_ServiceProject({0}) values({1});select SCOPE_IDENTITY();"
@@ -198,8 +205,8 @@ namespace RegisterManagerLib
                 {
                     if (key == "WebResourceActivityID" || key == "ID")
                         continue;
-                    sqlField.Append(key + "=@" + key + ",");
-                    arPara.addParameter("@" + key, data[key]);
+                    sqlField.Append("[" + key.Replace("]", "]]") + "]=@v" + i + ",");
+                    arPara.addParameter("@v" + i++, data[key]);
                 }
                 arPara.addParameter("@ID", id.ToString());
                 sql.AppendFormat(
