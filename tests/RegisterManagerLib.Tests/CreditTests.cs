@@ -165,6 +165,15 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
+        public void Project_statistics_count_an_empty_fee_rate_as_zero()
+        {
+            string main = Convert.ToString(credit.SaveCreditInfoProject(Form("ProjectName", "一号小区", "SonProperty", "1§1000§2.5", "PropertyServiceFeesRate", "4"), "", "501", 1, "7").Rows[0]["MainID"]);
+            credit.SaveCreditInfoProject(Form("ProjectName", "二号", "SonProperty", "4§800§5", "PropertyServiceFeesRate", ""), main, "501", 1, "7");
+            Assert.Equal(Convert.ToInt32(main), credit.UpdateProjectNumAndArea(main, "501", 1, "7").Code);
+            Assert.Equal(2m, Dec(Rows("select Statistics_PropertyServiceFeesRate from CreditPropertyServiceProjects where MainID = " + main).Rows[0][0]));
+        }
+
+        [Fact]
         public void Develop_logs_and_project_errors()
         {
             credit.AddDevelopOperateLogs("21", "5", ProjectLogType.预审核, "通过");

@@ -719,7 +719,7 @@ namespace RegisterManager.Activity
                 foreach (var p in sonPropertyArr)
                 {
                     string[] propertyArr = p.Split('§');
-                    sb.AppendFormat("<Item PropertyType=\"{0}\" buildArea=\"{1}\" CostStandard=\"{2}\" />", propertyArr[0], propertyArr[1], propertyArr[2]);
+                    sb.AppendFormat("<Item PropertyType=\"{0}\" buildArea=\"{1}\" CostStandard=\"{2}\" />", System.Security.SecurityElement.Escape(propertyArr[0]), System.Security.SecurityElement.Escape(propertyArr[1]), System.Security.SecurityElement.Escape(propertyArr[2]));
                 }
                 sb.Append("</Root>");
                 paraList.addParameter("@SonProperty", sb.ToString());
@@ -923,7 +923,7 @@ namespace RegisterManager.Activity
                     }
 
                     //物业服务费收费标准
-                    Avg += float.Parse(dtM.Rows[i]["PropertyServiceFeesRate"].ToString());
+                    Avg += (float)PublicFuction.CNullToDec(dtM.Rows[i]["PropertyServiceFeesRate"]);
                     informationCount += dtM.Rows[i]["IsInformationDisclosure"].ToString() == "2" ? 1 : 0;
                     refuseClassificationCount += dtM.Rows[i]["IsrefuseClassification"].ToString() == "2" ? 1 : 0;
                     partyOrganizationCount += dtM.Rows[i]["IsPartyOrganization"].ToString() == "2" ? 1 : 0;
