@@ -873,19 +873,19 @@ namespace RegisterManager.Activity
                         mutipleFloorProjNum += 1;
                         mutipleFloorArea += (SonPropertyItems.Where(a => int.Parse(a.Attribute("PropertyType").Value) == 1
                                                                       || int.Parse(a.Attribute("PropertyType").Value) == 2
-                                                                      || int.Parse(a.Attribute("PropertyType").Value) == 3).Sum(a => float.Parse(a.Attribute("buildArea").Value)));
+                                                                      || int.Parse(a.Attribute("PropertyType").Value) == 3).Sum(a => (float)PublicFuction.CNullToDec(a.Attribute("buildArea").Value)));
                     }
                     else if (SonPropertyItems.Any(a => int.Parse(a.Attribute("PropertyType").Value) == 2))
                     {
                         HighFloorProjNum += 1;
                         HighFloorArea += (SonPropertyItems.Where(a => int.Parse(a.Attribute("PropertyType").Value) == 2
-                                                                      || int.Parse(a.Attribute("PropertyType").Value) == 3).Sum(a => float.Parse(a.Attribute("buildArea").Value)));
+                                                                      || int.Parse(a.Attribute("PropertyType").Value) == 3).Sum(a => (float)PublicFuction.CNullToDec(a.Attribute("buildArea").Value)));
                     }
                     else if (SonPropertyItems.Any(a => int.Parse(a.Attribute("PropertyType").Value) == 3))
                     {
                         singleFloorProjNum += 1;
                         singleFloorArea += (SonPropertyItems.Where(a => int.Parse(a.Attribute("PropertyType").Value) == 3
-                                                                      ).Sum(a => float.Parse(a.Attribute("buildArea").Value)));
+                                                                      ).Sum(a => (float)PublicFuction.CNullToDec(a.Attribute("buildArea").Value)));
                     }
                     else
                     {
@@ -894,32 +894,32 @@ namespace RegisterManager.Activity
                         {
                             switch (int.Parse(xe.Attribute("PropertyType").Value))
                             {
-                                case 4: officeNum += 1; officeArea += float.Parse(xe.Attribute("buildArea").Value); break;
-                                case 5: industryNum += 1; industryArea += float.Parse(xe.Attribute("buildArea").Value); break;
-                                case 6: schoolNum += 1; schoolArea += float.Parse(xe.Attribute("buildArea").Value); break;
-                                case 7: hospitalNum += 1; hospitalArea += float.Parse(xe.Attribute("buildArea").Value); break;
-                                case 8: businessNum += 1; businessArea += float.Parse(xe.Attribute("buildArea").Value); break;
-                                case 9: arenaNum += 1; arenaArea += float.Parse(xe.Attribute("buildArea").Value); break;
-                                case 10: otherNum += 1; otherArea += float.Parse(xe.Attribute("buildArea").Value); break;
+                                case 4: officeNum += 1; officeArea += (float)PublicFuction.CNullToDec(xe.Attribute("buildArea").Value); break;
+                                case 5: industryNum += 1; industryArea += (float)PublicFuction.CNullToDec(xe.Attribute("buildArea").Value); break;
+                                case 6: schoolNum += 1; schoolArea += (float)PublicFuction.CNullToDec(xe.Attribute("buildArea").Value); break;
+                                case 7: hospitalNum += 1; hospitalArea += (float)PublicFuction.CNullToDec(xe.Attribute("buildArea").Value); break;
+                                case 8: businessNum += 1; businessArea += (float)PublicFuction.CNullToDec(xe.Attribute("buildArea").Value); break;
+                                case 9: arenaNum += 1; arenaArea += (float)PublicFuction.CNullToDec(xe.Attribute("buildArea").Value); break;
+                                case 10: otherNum += 1; otherArea += (float)PublicFuction.CNullToDec(xe.Attribute("buildArea").Value); break;
                             }
                         }
                     }
 
                     //计算管理总面积
-                    cCountArea += (SonPropertyItems.Sum(a => float.Parse(a.Attribute("buildArea").Value)));
+                    cCountArea += (SonPropertyItems.Sum(a => (float)PublicFuction.CNullToDec(a.Attribute("buildArea").Value)));
 
                     //如果保障类住宅不为否继续计算面积和项目数量(只计算项目数量和总面积)
                     if (PublicFuction.CNullToInt(dtM.Rows[i]["IsAffordableHousing"]).Equals(2))
                     {
                         IsAffordableHousing4 += 1;
-                        IsAffordableHousingArea += (SonPropertyItems.Sum(a => float.Parse(a.Attribute("buildArea").Value)));
+                        IsAffordableHousingArea += (SonPropertyItems.Sum(a => (float)PublicFuction.CNullToDec(a.Attribute("buildArea").Value)));
                     }
 
                     //如果老旧小区不为否继续计算面积和项目数量
                     if (PublicFuction.CNullToInt(dtM.Rows[i]["IsOldResidentialArea"]).Equals(2))
                     {
                         IsOldResidentialArea4 += 1;
-                        IsOldResidentialAreaArea += (SonPropertyItems.Sum(a => float.Parse(a.Attribute("buildArea").Value)));
+                        IsOldResidentialAreaArea += (SonPropertyItems.Sum(a => (float)PublicFuction.CNullToDec(a.Attribute("buildArea").Value)));
                     }
 
                     //物业服务费收费标准
