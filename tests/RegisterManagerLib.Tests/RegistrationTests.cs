@@ -325,12 +325,17 @@ namespace RegisterManagerLib.Tests
             long r1, r2;
             Assert.Equal(100, room.Insert(new Hashtable { { "TrainingClassID", class2.ToString() }, { "ClassRoomName", "201教室" }, { "ClassRoomPlace", "" } }, out r1).Code);
             room.Insert(new Hashtable { { "TrainingClassID", class2.ToString() }, { "ClassRoomName", "202教室" }, { "SignInTime", "2026-07-01 08:30" } }, out r2);
+            long none;
+            Assert.Equal(-1, room.Insert(new Hashtable { { "TrainingClassID", class2.ToString() }, { "AMSignInTime", "上午八点" } }, out none).Code);
+            Assert.Equal(0L, none);
             Assert.Equal(100, room.Update(new Hashtable { { "ClassRoomPlace", "长江路1号" } }, r1).Code);
             DataRow got = One(room.Get(r1));
             Assert.Equal("长江路1号", got["ClassRoomPlace"]);
             Assert.Equal("二期班", got["TrainingClassName"]);
             int total;
             Assert.Equal("202教室", One(room.GetByQuery(1, 1, " and a.TrainingClassID=" + class2, "a.ID", out total))["ClassRoomName"]);
+            Assert.Equal(2, total);
+            Assert.Single(room.GetByQuery(1, 0, " and b.TrainingClassName='二期班'", "", out total).Rows);
             Assert.Equal(2, total);
             Assert.Equal(2, room.GetByQuery(10, 0, " and b.TrainingClassName='二期班'", null).Rows.Count);
             Assert.Equal(2, room.GetByQueryCount(" and b.TrainingClassName='二期班'"));

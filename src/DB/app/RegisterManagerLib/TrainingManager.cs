@@ -140,7 +140,7 @@ from Register_TrainingClass A
                 IDictionaryEnumerator etr = ht.GetEnumerator();
                 while(etr.MoveNext())
                 {
-                    sbFieldList.Append("[" + PublicFuction.CStrToSqlStr(etr.Key.ToString()).Replace(" ","") + "],");
+                    sbFieldList.Append("[" + etr.Key.ToString().Replace(" ","").Replace("]", "]]") + "],");
 
                     if (!etr.Value.ToString().Equals(""))
                     {
@@ -236,13 +236,13 @@ from Register_TrainingClass A
                 {
                     if (flagTemp == 0)
                     {
-                        updatePros += TrainingClassArray[0];
+                        updatePros += "[" + TrainingClassArray[0].Replace("]", "]]") + "]";
                         updateVals += TrainingClassArray[1].Equals(string.Empty) ? "Null" : "'" + TrainingClassArray[1].Replace("'", "''") + "'";
                         flagTemp++;
                     }
                     else
                     {
-                        updatePros = updatePros + "," + TrainingClassArray[0];
+                        updatePros = updatePros + ",[" + TrainingClassArray[0].Replace("]", "]]") + "]";
                         updateVals = updateVals + "," + (TrainingClassArray[1].Equals(string.Empty) ? "Null" : "'" + TrainingClassArray[1].Replace("'", "''") + "'");
                     }
                 }
@@ -276,17 +276,17 @@ from Register_TrainingClass A
                         if (flagTemp == 0)
                         {
                             if (string.IsNullOrEmpty(TrainingClassArray[1]))
-                                SetEp.Append(TrainingClassArray[0] + " = null");
+                                SetEp.Append("[" + TrainingClassArray[0].Replace("]", "]]") + "] = null");
                             else
-                                SetEp.Append(TrainingClassArray[0] + " = '" + TrainingClassArray[1].Replace("'", "''") + "'");
+                                SetEp.Append("[" + TrainingClassArray[0].Replace("]", "]]") + "] = '" + TrainingClassArray[1].Replace("'", "''") + "'");
                             flagTemp++;
                         }
                         else
                         {
                             if (string.IsNullOrEmpty(TrainingClassArray[1]))
-                                SetEp.Append("," + TrainingClassArray[0] + " = null");
+                                SetEp.Append(",[" + TrainingClassArray[0].Replace("]", "]]") + "] = null");
                             else
-                                SetEp.Append("," + TrainingClassArray[0] + " = '" + TrainingClassArray[1].Replace("'", "''") + "'");
+                                SetEp.Append(",[" + TrainingClassArray[0].Replace("]", "]]") + "] = '" + TrainingClassArray[1].Replace("'", "''") + "'");
                         }
                     }
                 }
@@ -491,7 +491,7 @@ from Register_MemberRegister a
             StringBuilder values = new StringBuilder();
             while (etr.MoveNext())
             {
-                keys.Append("[" + PublicFuction.CStrToSqlStr(etr.Key.ToString()).Replace(" ", "") + "],");
+                keys.Append("[" + etr.Key.ToString().Replace(" ", "").Replace("]", "]]") + "],");
                 if (!etr.Value.ToString().Equals(""))
                 {
                     values.Append("'" + PublicFuction.CStrToSqlStr(etr.Value.ToString()) + "',");
@@ -515,7 +515,7 @@ from Register_MemberRegister a
             }
             DataTable dt = new DataTable(); 
             ReturnCode rc=COSystemLib.DataSource.Query(str.ToString(), null,dt);
-            id = PublicFuction.CNullToInt64(dt.Rows[0][0]);
+            id = dt.Rows.Count > 0 ? PublicFuction.CNullToInt64(dt.Rows[0][0]) : 0;
             return rc;
         }
         public ReturnCode Update(Hashtable ht,long id)
@@ -528,7 +528,7 @@ from Register_MemberRegister a
             {
                 if (flag > 1) str.Append(",");
                 else flag++;
-                str.Append("[" + etr.Key.ToString() + "]=");
+                str.Append("[" + etr.Key.ToString().Replace("]", "]]") + "]=");
                 if (!etr.Value.ToString().Trim().Equals(""))
                 {
                     str.Append("'" + etr.Value.ToString().Replace("'", "''") + "'");
@@ -603,7 +603,7 @@ from Register_MemberRegister a
             str.AppendLine(") mail");
             str.AppendLine("where mail.rowIndex between " + (pageSize * currentPage + 1) + " and  " + (pageSize * (currentPage + 1)));
             str.AppendLine("");
-            str.AppendLine("select COUNT(*) from Register_TrainingClassRoom a where 1=1 " + condition);
+            str.AppendLine("select COUNT(*) from Register_TrainingClassRoom a left join Register_TrainingClass b on a.TrainingClassID=b.ID where 1=1 " + condition);
 
             DataSet ds = new DataSet();
             COSystemLib.DataSource.Query(str.ToString(), ds);
