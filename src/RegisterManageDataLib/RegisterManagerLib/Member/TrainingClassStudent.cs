@@ -71,7 +71,7 @@ where 1=1 ";
             {
                 toReturn += GetOneStudentUpdateInsert(MemberRegisterTrainingClassID, student, dbTableName);
             }
-            return "Begin Transaction \n " + toReturn + " Commit Transaction";
+            return "begin try begin tran \n " + toReturn + " commit tran end try begin catch rollback tran declare @mess nvarchar(4000) set @mess = error_message() raiserror(@mess,16,1) end catch";
         }
 
         private string GetOneStudentUpdateInsert(string MemberRegisterTrainingClassID, string student, string dbTableName)
@@ -96,19 +96,20 @@ where 1=1 ";
                 {
                     if (loopCount == 0)
                     {
-                        toReturnFields += fieldValue[0];
+                        toReturnFields += "[" + fieldValue[0].Replace("]", "]]") + "]";
                         toReturnValues += "'" + fieldValue[1].Replace("'", "''") + "'";
                         loopCount++;
                     }
                     else
                     {
-                        toReturnFields += "," + fieldValue[0];
+                        toReturnFields += ",[" + fieldValue[0].Replace("]", "]]") + "]";
                         toReturnValues += ",'" + fieldValue[1].Replace("'", "''") + "'";
                     }
                 }
             }
             if (!string.IsNullOrEmpty(toReturnFields))
             {
+                MemberRegisterTrainingClassID = COSystemLib.Base.PublicFuction.CNullToInt64(MemberRegisterTrainingClassID).ToString();
                 return "insert into " + dbTableName + " (" + toReturnFields + ") " +
                         "values(" + toReturnValues + ")  \n" +
                         "insert into Register_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values( " + MemberRegisterTrainingClassID + ",SCOPE_IDENTITY()) \n" +
@@ -134,17 +135,17 @@ where 1=1 ";
                 {
                     if (fieldValue[0].ToLower() == "id")
                     {
-                        toReturnIDWhere.Append(" id= " + fieldValue[1]);
+                        toReturnIDWhere.Append(" id= " + COSystemLib.Base.PublicFuction.CNullToInt64(fieldValue[1]));
                         continue;
                     }
                     if (loopCount == 0)
                     {
-                        toReturnFieldValue1.Append(fieldValue[0] + " = '" + fieldValue[1].Replace("'", "''") + "'");
+                        toReturnFieldValue1.Append("[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
                         loopCount++;
                     }
                     else
                     {
-                        toReturnFieldValue1.Append("," + fieldValue[0] + " = '" + fieldValue[1].Replace("'", "''") + "'");
+                        toReturnFieldValue1.Append(",[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
                     }
                 }
             }
