@@ -37,7 +37,9 @@ where 1=1 ";
             string sqlTexts = GetAllStudentUpdateInsert(MemberRegisterTrainingClassID, students, "Register_Member");
             try
             {
-                rc = COSystemLib.DataSource.Execute(sqlTexts, null);
+                COSystemLib.Base.ParameterList parameterList = new COSystemLib.Base.ParameterList();
+                parameterList.addParameter("@MemberRegisterTrainingClassID", System.Data.SqlDbType.BigInt, 8, MemberRegisterTrainingClassID);
+                rc = COSystemLib.DataSource.Execute(sqlTexts, parameterList);
             }
             catch (Exception ex)
             {
@@ -109,11 +111,10 @@ where 1=1 ";
             }
             if (!string.IsNullOrEmpty(toReturnFields))
             {
-                MemberRegisterTrainingClassID = COSystemLib.Base.PublicFuction.CNullToInt64(MemberRegisterTrainingClassID).ToString();
                 return "insert into " + dbTableName + " (" + toReturnFields + ") " +
                         "values(" + toReturnValues + ")  \n" +
-                        "insert into Register_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values( " + MemberRegisterTrainingClassID + ",SCOPE_IDENTITY()) \n" +
-                        "\n update Register_MemberRegisterTrainingClass set Amount = (select count(*) from Register_TrainingClassStudent where MemberRegisterTrainingClassID=" + MemberRegisterTrainingClassID + ")  where ID=" + MemberRegisterTrainingClassID;
+                        "insert into Register_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values( @MemberRegisterTrainingClassID,SCOPE_IDENTITY()) \n" +
+                        "\n update Register_MemberRegisterTrainingClass set Amount = (select count(*) from Register_TrainingClassStudent where MemberRegisterTrainingClassID=@MemberRegisterTrainingClassID)  where ID=@MemberRegisterTrainingClassID";
 
             }
             else
