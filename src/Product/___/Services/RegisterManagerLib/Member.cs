@@ -24,9 +24,11 @@ namespace RegisterManagerLib
         /// <returns>DataTable table</returns>
         public DataTable GetMemberById(string ID)
         {
-            string sql = "select * from Register_Member where ID=" + ID;
+            string sql = "select * from Register_Member where ID=@ID";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", PublicFuction.CNullToStr(ID));
             DataTable table = new DataTable();
-            DataSource.Query(sql, null, table);
+            DataSource.Query(sql, pl, table);
             return table;
         }
         #endregion
@@ -148,6 +150,7 @@ namespace RegisterManagerLib
             pl.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderBy);
             DataSet ds = new DataSet();
             ReturnCode rc = DataSource.RunProc("Register_Member_GetByQuery", pl, ds);
+            if (ds.Tables.Count < 2) { count = 0; return null; }
             count = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
             return ds.Tables[0];
         }
@@ -174,8 +177,10 @@ namespace RegisterManagerLib
                                                         From Register_Member A 
                                                         join Register_TrainingClassStudent A2 on a.ID=A2.MemberID
                                                         join Register_MemberRegisterTrainingClass A3 on A2.MemberRegisterTrainingClassID=A3.ID	 
-                                                        Where 1=1  and A3.MemberRegisterID={0}   ", MemberRegisterID);
-            DataSource.Query(sql.ToString(), null, dt);
+                                                        Where 1=1  and A3.MemberRegisterID=@MemberRegisterID   ");
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@MemberRegisterID", PublicFuction.CNullToStr(MemberRegisterID));
+            DataSource.Query(sql.ToString(), pl, dt);
             return dt;
         }
         /// <summary>
@@ -233,7 +238,8 @@ namespace RegisterManagerLib
         /// <returns>string rString</returns>
         public string Del(string ID)
         {
-            string sql1 = "select count(1) from Register_CompanyMember_Status where memberid=" + ID;
+            ID = IdList(ID);
+            string sql1 = "select count(1) from Register_CompanyMember_Status where memberid in (" + ID + ")";
             DataTable check = new DataTable();
             DataSource.Query(sql1, null, check);
             if (check.Rows[0][0].ToString() != "0")
@@ -409,7 +415,7 @@ namespace RegisterManagerLib
                 IDictionaryEnumerator id = ht.GetEnumerator();//转化成可枚举接口
                 while (id.MoveNext())
                 {
-                    sbField.Append("[" + PublicFuction.CStrToSqlStr(id.Key.ToString()).Replace(" ", "") + "],");
+                    sbField.Append("[" + PublicFuction.CStrToSqlStr(id.Key.ToString()).Replace(" ", "").Replace("]", "]]") + "],");
                     if (!id.Value.ToString().Equals(""))
                     {
                         sbValue.Append("'" + PublicFuction.CStrToSqlStr(id.Value.ToString()) + "',");
@@ -473,7 +479,7 @@ namespace RegisterManagerLib
             IDictionaryEnumerator id= ht.GetEnumerator();//转化成可枚举接口
             while (id.MoveNext())
             {
-                sbField.Append("\n [" + id.Key + "]=");
+                sbField.Append("\n [" + id.Key.ToString().Replace("]", "]]") + "]=");
                 if (!id.Value.ToString().Trim().Equals(""))
                 {
                     sbField.Append("'" + id.Value.ToString().Replace("'", "''") + "',");
@@ -485,10 +491,12 @@ namespace RegisterManagerLib
             }
             if (!sbField.ToString().Equals(""))
             {
-                sql += sbField.ToString().Substring(0, sbField.ToString().Length - 1) + " \n Where ID=" + ID + " \n";
+                sql += sbField.ToString().Substring(0, sbField.ToString().Length - 1) + " \n Where ID=@ID \n";
             }
             sql += "Commit Transaction";
-            ReturnCode rc = DataSource.Execute(sql, null);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", PublicFuction.CNullToStr(ID));
+            ReturnCode rc = DataSource.Execute(sql, pl);
             if (rc.Code > 0 && ht["MemberName"] != null && HttpContext.Current.Session["UserID"] != null)
                 new SystemOperationLog().add("修改会员注册信息:" + ht["MemberName"].ToString() + ",学习班编号:" + ID); //记录操作日志
             return rc;
@@ -527,7 +535,7 @@ namespace RegisterManagerLib
                 }
                 else
                 {
-                    sbField.Append("\n [" + id.Key + "]=");
+                    sbField.Append("\n [" + id.Key.ToString().Replace("]", "]]") + "]=");
                     if (!id.Value.ToString().Trim().Equals(""))
                     {
                         sbField.Append("'" + id.Value.ToString().Replace("'", "''") + "',");
@@ -541,10 +549,12 @@ namespace RegisterManagerLib
             }
             if (!sbField.ToString().Equals(""))
             {
-                sql += sbField.ToString().Substring(0, sbField.ToString().Length - 1) + " \n Where ID=" + ID + " \n";
+                sql += sbField.ToString().Substring(0, sbField.ToString().Length - 1) + " \n Where ID=@ID \n";
             }
             sql += "Commit Transaction";
-            ReturnCode rc = DataSource.Execute(sql, null);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", PublicFuction.CNullToStr(ID));
+            ReturnCode rc = DataSource.Execute(sql, pl);
             if (rc.Code > 0 && ht["MemberName"] != null && HttpContext.Current.Session["UserID"] != null)
                 new SystemOperationLog().add("修改会员注册信息:" + ht["MemberName"].ToString() + ",学习班编号:" + ID); //记录操作日志
             return rc;
@@ -578,7 +588,7 @@ namespace RegisterManagerLib
                 while (id.MoveNext())
                 {
                     if (id.Key.ToString() != "ID")
-                        sql += " [" + id.Key + "]='" + id.Value.ToString().Replace("'", "''") + "',";
+                        sql += " [" + id.Key.ToString().Replace("]", "]]") + "]='" + id.Value.ToString().Replace("'", "''") + "',";
                 }
                 sql = sql.TrimEnd(',') + " Where ID=" + ID + " \n";
                 sql += "Commit Transaction";
@@ -595,7 +605,7 @@ namespace RegisterManagerLib
                     while (id.MoveNext())
                     {
                         if (id.Key.ToString() != "ID")
-                            sql += " [" + id.Key + "]='" + id.Value.ToString().Replace("'", "''") + "',";
+                            sql += " [" + id.Key.ToString().Replace("]", "]]") + "]='" + id.Value.ToString().Replace("'", "''") + "',";
                     }
                     sql = sql.TrimEnd(',') + " Where ID=" + PublicFuction.CNullToInt(cTable.Rows[0]["ID"]) + " \n";
                     sql += "Commit Transaction";
@@ -608,7 +618,7 @@ namespace RegisterManagerLib
                     {
                         if (id.Key.ToString() != "ID")
                         {
-                            fieldStr += " [" + id.Key + "],";
+                            fieldStr += " [" + id.Key.ToString().Replace("]", "]]") + "],";
                             valStr += "'" + id.Value.ToString().Replace("'", "''") + "',";
                         }
                     }
@@ -633,7 +643,7 @@ namespace RegisterManagerLib
         public ReturnCode PassWord(string oldpassword, string password)
         {
             ReturnCode rc = new ReturnCode();
-            DataTable dt = Query(" And A.ID=" + HttpContext.Current.Session["WEBUserID"].ToString() );
+            DataTable dt = Query(" And A.ID=" + PublicFuction.CNullToInt64(HttpContext.Current.Session["WEBUserID"]));
             if (dt.Rows.Count <= 0)
             {
                 rc.Code = -10;
@@ -659,7 +669,7 @@ namespace RegisterManagerLib
         {
             string Condition = string.Empty;
             if (!string.IsNullOrEmpty(ViewDept.Trim()))
-                Condition += "  and map.ViewDept = " + ViewDept.Trim() + " \n";
+                Condition += "  and map.ViewDept = " + PublicFuction.CNullToInt64(ViewDept) + " \n";
             if (!string.IsNullOrEmpty(Content.Trim()))
                 Condition += "  and e.Content like '%" + Content.Trim().Replace("'", "''") + "%' \n";
             if (!string.IsNullOrEmpty(EntAddress.Trim()))
@@ -669,9 +679,9 @@ namespace RegisterManagerLib
             if (EndRegisterDate != "")
                 Condition += " and e.RegisterDate <='" + EndRegisterDate.ToString().Replace("'", "''") + " 23:59:59' \n";
             if (TrainingClassIDs != "")
-                Condition += " and d.ID in (" + TrainingClassIDs + " ) \n";
+                Condition += " and d.ID in (" + IdList(TrainingClassIDs) + " ) \n";
             if (Status != "")
-                Condition += " and e.Status in (" + Status + ")\n";
+                Condition += " and e.Status in (" + IdList(Status) + ")\n";
             if (memberTypes != "")
             {
                 if (memberTypes == "1")
@@ -685,7 +695,7 @@ namespace RegisterManagerLib
                 }
             }
             if (isHotels != "")
-                Condition += " and a.IsHotel in(" + isHotels + ") \n";
+                Condition += " and a.IsHotel in(" + IdList(isHotels) + ") \n";
              
             string orderByStr=string.Empty;
             if (!string.IsNullOrEmpty(orderby))
@@ -876,5 +886,10 @@ namespace RegisterManagerLib
             return 0;
         }
 
+        /// <summary>逗号分隔的编号逐个转成数字（空为 0）</summary>
+        private static string IdList(string ids)
+        {
+            return string.Join(",", Array.ConvertAll(ids.Split(','), s => PublicFuction.CNullToInt64(s).ToString()));
+        }
     }
 }
