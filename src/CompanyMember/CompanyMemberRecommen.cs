@@ -119,6 +119,7 @@ namespace RegisterManager.CompanyMember
             parameterlist.addParameter("@OrderBy",SqlDbType.NVarChar,250,orderby);
             DataSet ds = new DataSet();
             ReturnCode result=DataSource.RunProc("Register_CompanyMemberRecommen_GetByQuery",parameterlist,ds);
+            if (ds.Tables.Count < 2) { totalCount = 0; return null; }
 
             totalCount =PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
@@ -137,8 +138,8 @@ namespace RegisterManager.CompanyMember
             ReturnCode result = DataSource.Execute(@"declare @MemberID bigint,@EexCouncilID bigint,@CouncilID bigint
                                                                         select @MemberID=MemberID from Register_CompanyMemberRecommen where ID = @ID
                                                                         delete from Register_CompanyMemberRecommen where ID = @ID
-                                                                        select @EexCouncilID=MAX(ID) from Register_CompanyMemberRecommen where MemberType=6 and status=7 and MemberID=@MemberID
-                                                                        select @CouncilID=MAX(ID) from Register_CompanyMemberRecommen where MemberType=5 and status=7 and MemberID=@MemberID
+                                                                        select @EexCouncilID=isnull(MAX(ID),0) from Register_CompanyMemberRecommen where MemberType=6 and status=7 and MemberID=@MemberID
+                                                                        select @CouncilID=isnull(MAX(ID),0) from Register_CompanyMemberRecommen where MemberType=5 and status=7 and MemberID=@MemberID
                                                                         if(@EexCouncilID>@CouncilID and @EexCouncilID>0)
                                                                         Begin
                                                                            update Register_CompanyMember_Status set GeneralStatus=1,CouncilID=0,EexCouncilID=@EexCouncilID where MemberID=@MemberID
@@ -146,7 +147,9 @@ namespace RegisterManager.CompanyMember
                                                                         else if(@EexCouncilID<@CouncilID and @CouncilID>0)
                                                                         Begin
                                                                            update Register_CompanyMember_Status set GeneralStatus=1,EexCouncilID=0,CouncilID=@CouncilID where MemberID=@MemberID
-                                                                        End", parameterlist);
+                                                                        End
+                                                                        else
+                                                                           update Register_CompanyMember_Status set EexCouncilID=0,CouncilID=0 where MemberID=@MemberID", parameterlist);
 
             return result;
         }
@@ -232,10 +235,10 @@ namespace RegisterManager.CompanyMember
                         continue;
                     }
 
-                    sb.Append(keyprefix + ",");
-                    sb2.Append("@" + keyprefix + ",");
+                    sb.Append("[" + keyprefix.ToString().Replace("]", "]]") + "],");
+                    sb2.Append("@p" + parameterlist.ParametersCount + ",");
                     //赋值
-                    parameterlist.addParameter("@" + keyprefix, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
+                    parameterlist.addParameter("@p" + parameterlist.ParametersCount, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
                 }
                 sb.Remove(sb.Length - 1, 1).Append(") values(").Append(sb2.Remove(sb2.Length - 1, 1)).Append(")");
                 sb.AppendLine(";select @ID  = SCOPE_IDENTITY();");
@@ -281,9 +284,9 @@ namespace RegisterManager.CompanyMember
                     {
                         continue;
                     }
-                    sb.Append(keyprefix + "=@" + keyprefix + ",");
+                    sb.Append("[" + keyprefix.ToString().Replace("]", "]]") + "]=@p" + parameterlist.ParametersCount + ",");
                     //赋值
-                    parameterlist.addParameter("@" + keyprefix, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
+                    parameterlist.addParameter("@p" + parameterlist.ParametersCount, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
                 }
                 sb.Remove(sb.Length - 1, 1).Append(" where ID= @ID;");
                 parameterlist.addParameter("@ID", ID.ToString());
