@@ -120,6 +120,7 @@ namespace RegisterManager.CompanyMember
 
             DataSet ds = new DataSet();
             ReturnCode result = DataSource.Query(sql.ToString(), ds);
+            if (ds.Tables.Count < 2) { totalCount = 0; return null; }
             totalCount = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
             return ds.Tables[0];
@@ -140,6 +141,7 @@ namespace RegisterManager.CompanyMember
 
             DataSet ds = new DataSet();
             ReturnCode result = DataSource.Query(sql.ToString(), ds);
+            if (ds.Tables.Count < 2) { totalCount = 0; return null; }
             totalCount = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
             return ds.Tables[0];
@@ -209,9 +211,9 @@ namespace RegisterManager.CompanyMember
                 foreach (object key in ht.Keys)
                 {
                     if (key.ToString() == "ID") continue;
-                    sql.Append(key + ",");
-                    sqlValues.Append("@" + key + ",");
-                    pl.addParameter("@" + key, PublicFuction.CNullToStr(ht[key]).Trim());
+                    sql.Append("[" + key.ToString().Replace("]", "]]") + "],");
+                    sqlValues.Append("@p" + pl.ParametersCount + ",");
+                    pl.addParameter("@p" + pl.ParametersCount, PublicFuction.CNullToStr(ht[key]).Trim());
                 }
 
                 sql.Remove(sql.Length - 1, 1).Append(") values(").Append(sqlValues.Remove(sqlValues.Length - 1, 1)).Append(")");
@@ -222,15 +224,15 @@ namespace RegisterManager.CompanyMember
                 foreach (object key in ht.Keys)
                 {
                     if (key.ToString() == "ID") continue;
-                    sql.Append(key + "=@" + key + ",");
+                    sql.Append("[" + key.ToString().Replace("]", "]]") + "]=@p" + pl.ParametersCount + ",");
                     if (key.ToString() == "Remark")
                     {
                         string v = PublicFuction.CNullToStr(ht[key]).Trim();
-                        pl.addParameter("@" + key, SqlDbType.NVarChar, v.Length + 10, v);
+                        pl.addParameter("@p" + pl.ParametersCount, SqlDbType.NVarChar, v.Length + 10, v);
                     }
                     else
                     {
-                        pl.addParameter("@" + key, PublicFuction.CNullToStr(ht[key]).Trim());
+                        pl.addParameter("@p" + pl.ParametersCount, PublicFuction.CNullToStr(ht[key]).Trim());
                     }
                 }
 
@@ -265,13 +267,13 @@ namespace RegisterManager.CompanyMember
                 {
                     if (key.ToString() == "ID") continue;
 
-                    sql.Append(key + ",");
-                    sqlValues.Append("@" + key + ",");
+                    sql.Append("[" + key.ToString().Replace("]", "]]") + "],");
+                    sqlValues.Append("@p" + pl.ParametersCount + ",");
 
                     if (key.ToString() == "BookList" || key.ToString() == "BillList")
-                        pl.addParameter("@" + key, SqlDbType.VarChar, 100000, PublicFuction.CNullToStr(ht[key]).Trim());
+                        pl.addParameter("@p" + pl.ParametersCount, SqlDbType.VarChar, 100000, PublicFuction.CNullToStr(ht[key]).Trim());
                     else
-                        pl.addParameter("@" + key, PublicFuction.CNullToStr(ht[key]).Trim());
+                        pl.addParameter("@p" + pl.ParametersCount, PublicFuction.CNullToStr(ht[key]).Trim());
                 }
 
                 sql.Append("TradeNo,");
@@ -286,12 +288,12 @@ namespace RegisterManager.CompanyMember
                 {
                     if (key.ToString() == "ID") continue;
 
-                    sql.Append(key + "=@" + key + ",");
+                    sql.Append("[" + key.ToString().Replace("]", "]]") + "]=@p" + pl.ParametersCount + ",");
 
                     if (key.ToString() == "BookList" || key.ToString() == "BillList")
-                        pl.addParameter("@" + key, SqlDbType.VarChar, 100000, PublicFuction.CNullToStr(ht[key]).Trim());
+                        pl.addParameter("@p" + pl.ParametersCount, SqlDbType.VarChar, 100000, PublicFuction.CNullToStr(ht[key]).Trim());
                     else
-                        pl.addParameter("@" + key, PublicFuction.CNullToStr(ht[key]).Trim());
+                        pl.addParameter("@p" + pl.ParametersCount, PublicFuction.CNullToStr(ht[key]).Trim());
                 }
 
                 sql.Remove(sql.Length - 1, 1).Append(" where ID= @ID");
@@ -332,7 +334,8 @@ namespace RegisterManager.CompanyMember
         public ReturnCode DelBooks(string IDs)
         {
             ParameterList pl = new ParameterList();
-            ReturnCode result = DataSource.Execute("delete from Register_ExpressRecord where ID in(" + AddIdParameters(IDs, pl) + ")  ;", pl);
+            string ids = AddIdParameters(IDs, pl);
+            ReturnCode result = DataSource.Execute("delete from Register_ExpressRecord where ID in(select  ExpressID from Register_MaterialOrderBook where ID in(" + ids + "))  ;delete from Register_MaterialOrderBook where ID in(" + ids + ");", pl);
             return result;
         }
 
@@ -520,6 +523,7 @@ namespace RegisterManager.CompanyMember
 
             DataSet ds = new DataSet();
             ReturnCode result = DataSource.Query(sql.ToString(), ds);
+            if (ds.Tables.Count < 2) { totalCount = 0; return null; }
             totalCount = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
             return ds.Tables[0];
