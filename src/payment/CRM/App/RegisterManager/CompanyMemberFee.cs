@@ -434,6 +434,7 @@ namespace RegisterManager.CompanyMember
         public List<CompanyMemberFeeEntity> GetListByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
             DataTable dt = GetByQuery(pageSize, currentPage, condition, orderby, out totalCount);
+            if (dt == null) return null;
 
             List<CompanyMemberFeeEntity> list = new List<CompanyMemberFeeEntity>();
             CompanyMemberFeeEntity entity;
@@ -454,7 +455,7 @@ namespace RegisterManager.CompanyMember
             StringBuilder sqlStr2 = new StringBuilder();
             while (iht.MoveNext())
             {
-                sqlStr1.Append("[" + PublicFuction.CStrToSqlStr(iht.Key.ToString()).Replace(" ", "") + "],");
+                sqlStr1.Append("[" + PublicFuction.CStrToSqlStr(iht.Key.ToString()).Replace(" ", "").Replace("]", "]]") + "],");
                 if (!iht.Value.ToString().Equals(""))
                 {
                     sqlStr2.Append("'" + PublicFuction.CStrToSqlStr(iht.Value.ToString()) + "',");
@@ -480,7 +481,7 @@ namespace RegisterManager.CompanyMember
 
             DataTable dt = new DataTable();
             ReturnCode result = COSystemLib.DataSource.Query(sqlStr.ToString(), null, dt);
-            id = PublicFuction.CNullToInt64(dt.Rows[0][0]);
+            id = dt.Rows.Count > 0 ? PublicFuction.CNullToInt64(dt.Rows[0][0]) : 0;
 
             return result;
         }
@@ -501,7 +502,7 @@ namespace RegisterManager.CompanyMember
                 {
                     i++;
                 }
-                sqlStr.Append("[" + iht.Key.ToString() + "]=");
+                sqlStr.Append("[" + iht.Key.ToString().Replace("]", "]]") + "]=");
                 if (!iht.Value.ToString().Trim().Equals(""))
                 {
                     sqlStr.Append("'" + iht.Value.ToString().Replace("'", "''") + "'");
@@ -622,6 +623,7 @@ namespace RegisterManager.CompanyMember
 
             DataSet ds = new DataSet();
             ReturnCode result = COSystemLib.DataSource.RunProc("Register_CompanyMemberFee_GetByQuery", pl, ds);
+            if (ds.Tables.Count < 2) { totalCount = 0; return null; }
 
             totalCount = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
