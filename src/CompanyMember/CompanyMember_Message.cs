@@ -59,6 +59,7 @@ namespace RegisterManager.CompanyMember
 
             DataSet ds = new DataSet();
             ReturnCode result = DataSource.Query(strSql.ToString(), ds);
+            if (ds.Tables.Count < 2) { totalCount = 0; return null; }
             totalCount = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
             return ds.Tables[0];
@@ -89,10 +90,10 @@ namespace RegisterManager.CompanyMember
                     {
                         continue;
                     }
-                    sb.Append(keyprefix + ",");
-                    sb2.Append("@" + keyprefix + ",");
+                    sb.Append("[" + keyprefix.ToString().Replace("]", "]]") + "],");
+                    sb2.Append("@p" + parameterlist.ParametersCount + ",");
                     //赋值
-                    parameterlist.addParameter("@" + keyprefix, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
+                    parameterlist.addParameter("@p" + parameterlist.ParametersCount, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
                 }
                 sb.Remove(sb.Length - 1, 1).Append(") values(").Append(sb2.Remove(sb2.Length - 1, 1)).Append(")");
             }
@@ -107,9 +108,9 @@ namespace RegisterManager.CompanyMember
                     {
                         continue;
                     }
-                    sb.Append(keyprefix + "=@" + keyprefix + ",");
+                    sb.Append("[" + keyprefix.ToString().Replace("]", "]]") + "]=@p" + parameterlist.ParametersCount + ",");
                     //赋值
-                    parameterlist.addParameter("@" + keyprefix, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
+                    parameterlist.addParameter("@p" + parameterlist.ParametersCount, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
                 }
                 sb.Remove(sb.Length - 1, 1).Append(" where ID= @ID");
                 parameterlist.addParameter("@ID", ID.ToString());
