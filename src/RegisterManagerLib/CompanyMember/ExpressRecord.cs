@@ -54,6 +54,7 @@ namespace RegisterManager.CompanyMember
 
             DataSet ds = new DataSet();
             ReturnCode rc= DataSource.Query(sbSql.ToString(), ds);
+            if (ds.Tables.Count < 2) { totalCount = 0; return null; }
             totalCount = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
             return ds.Tables[0];
         }
@@ -73,7 +74,7 @@ namespace RegisterManager.CompanyMember
 
         public string GetExpressIDs(string type)
         {
-            string sql = "select id  from Register_ExpressRecord where RecordType in(" + type + ")";
+            string sql = "select id  from Register_ExpressRecord where RecordType in(" + IdList(type) + ")";
             DataTable dc = new DataTable();
             DataSource.Query(sql, null, dc);
             string ids = "";
@@ -108,17 +109,18 @@ namespace RegisterManager.CompanyMember
 
             sbSql.AppendFormat(" where list.rowIndex between " + (pageSize * currentPage + 1) + " and  " + pageSize * (currentPage + 1));
 
-            sbSql.AppendFormat(" ;select count(A.ID) from Register_ExpressRecord A inner join Register_MaterialOrderBook B on patindex('%,'+CONVERT(varchar(20),A.ID)+',%',','+CONVERT(varchar(200),B.ExpressID)+',') > 0   {0} ", string.IsNullOrEmpty(condition) ? "" : "where 1 = 1 " + condition);
+            sbSql.AppendFormat(" ;select count(A.ID) from Register_ExpressRecord A inner join Register_MaterialOrderBook B on patindex('%,'+CONVERT(varchar(20),A.ID)+',%',','+CONVERT(varchar(200),B.ExpressID)+',') > 0 inner join Register_MaterialOrder C on C.ID=B.MaterialOrderID   {0} ", string.IsNullOrEmpty(condition) ? "" : "where 1 = 1 " + condition);
 
             DataSet ds = new DataSet();
             ReturnCode rc = DataSource.Query(sbSql.ToString(), ds);
+            if (ds.Tables.Count < 2) { totalCount = 0; return null; }
             totalCount = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
             return ds.Tables[0];
         }
 
         public DataTable GetExpressRecordDetail(string id)
         {
-            string sql = "select *  from Register_ExpressRecord where id in ("+id+")  order by CreateDate desc";
+            string sql = "select *  from Register_ExpressRecord where id in (" + IdList(id) + ")  order by CreateDate desc";
 
             DataTable dc = new DataTable();
             DataSource.Query(sql, null, dc);
@@ -127,7 +129,7 @@ namespace RegisterManager.CompanyMember
 
         public DataTable GetExRecordDetailZzs(string id)
         {
-            string sql = "select *  from Register_ExpressRecordZzs where OrderBookID in (" + id + ") and ExpressState=1 order by SendDate desc";
+            string sql = "select *  from Register_ExpressRecordZzs where OrderBookID in (" + IdList(id) + ") and ExpressState=1 order by SendDate desc";
 
             DataTable dc = new DataTable();
             DataSource.Query(sql, null, dc);
@@ -136,7 +138,7 @@ namespace RegisterManager.CompanyMember
 
         public DataTable GetExpressRecordDetails(string id)
         {
-            string sql = "select *  from Register_ExpressRecord where id in("+id+")";
+            string sql = "select *  from Register_ExpressRecord where id in(" + IdList(id) + ")";
 
             DataTable dc = new DataTable();
             DataSource.Query(sql, null, dc);
@@ -168,9 +170,9 @@ namespace RegisterManager.CompanyMember
                 foreach (object key in ht.Keys)
                 {
                     if (key.ToString() == "ID") continue;
-                    sbStart.Append(key + ",");
-                    sbEnd.Append("@" + key + ",");
-                    parameterList.addParameter("@" + key, PublicFuction.CNullToStr(ht[key]).Trim());
+                    sbStart.Append("[" + key.ToString().Replace("]", "]]") + "],");
+                    sbEnd.Append("@p" + parameterList.ParametersCount + ",");
+                    parameterList.addParameter("@p" + parameterList.ParametersCount, PublicFuction.CNullToStr(ht[key]).Trim());
                 }
                 sbStart.Remove(sbStart.Length - 1, 1).Append(") values(").Append(sbEnd.Remove(sbEnd.Length - 1, 1)).Append(")");
                 sbStart.Append(";select SCOPE_IDENTITY() as ID;");
@@ -181,8 +183,8 @@ namespace RegisterManager.CompanyMember
                 foreach (object key in ht.Keys)
                 {
                     if (key.ToString() == "ID") continue;
-                    sbStart.Append(key + "=@" + key + ",");
-                    parameterList.addParameter("@" + key, PublicFuction.CNullToStr(ht[key]).Trim());
+                    sbStart.Append("[" + key.ToString().Replace("]", "]]") + "]=@p" + parameterList.ParametersCount + ",");
+                    parameterList.addParameter("@p" + parameterList.ParametersCount, PublicFuction.CNullToStr(ht[key]).Trim());
                 }
                 sbStart.Remove(sbStart.Length - 1, 1).Append(" where ID= @ID");
                 parameterList.addParameter("@ID", id.ToString());
@@ -229,17 +231,24 @@ namespace RegisterManager.CompanyMember
             sbStart.Append("update Register_ExpressRecordZzs set ");
             foreach (object key in ht.Keys)
             {
+                string p = key.ToString() == "ID" ? "@ID" : "@p" + parameterList.ParametersCount;
                 if (key.ToString() != "ID")
-                    sbStart.Append(key + "=@" + key + ",");
+                    sbStart.Append("[" + key.ToString().Replace("]", "]]") + "]=" + p + ",");
                 if (key.ToString() == "SendDate" && PublicFuction.CNullToStr(ht[key]).Trim() == "")
-                    parameterList.addParameter("@" + key, null);
+                    parameterList.addParameter(p, null);
                 else
-                    parameterList.addParameter("@" + key, PublicFuction.CNullToStr(ht[key]).Trim());
+                    parameterList.addParameter(p, PublicFuction.CNullToStr(ht[key]).Trim());
             }
             sbStart.Remove(sbStart.Length - 1, 1).Append(" where ID= @ID");
             DataSet ds = new DataSet();
             ReturnCode rc = DataSource.Query(sbStart.ToString(), parameterList, ds);
             return rc;
+        }
+
+        /// <summary>逗号分隔的编号逐个转成数字（空为 0）</summary>
+        private static string IdList(string ids)
+        {
+            return string.Join(",", Array.ConvertAll(ids.Split(','), s => PublicFuction.CNullToInt64(s).ToString()));
         }
     }
 }
