@@ -156,7 +156,7 @@ namespace RegisterManagerLib
                 DataRow dataRow = dt.NewRow();
                 foreach (PropertyInfo propertyInfo in typeof(T).GetProperties())
                 {
-                    dataRow[propertyInfo.Name] = propertyInfo.GetValue(model, null);
+                    dataRow[propertyInfo.Name] = propertyInfo.GetValue(model, null) ?? DBNull.Value;
                 }
                 dt.Rows.Add(dataRow);
             }
@@ -173,7 +173,7 @@ namespace RegisterManagerLib
             DataTable dataTable = new DataTable(typeof(T).Name);
             foreach (PropertyInfo propertyInfo in typeof(T).GetProperties())
             {
-                dataTable.Columns.Add(new DataColumn(propertyInfo.Name, propertyInfo.PropertyType));
+                dataTable.Columns.Add(new DataColumn(propertyInfo.Name, Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType));
             }
             return dataTable;
         }
