@@ -77,7 +77,7 @@ namespace RegisterManagerLib
             sb.AppendLine("(");
             sb.AppendLine("	    select row_number()over (order by " + orderby + ") rowIndex,");
             sb.AppendLine("         a.*");
-            sb.AppendLine("     from Activity_PlanArrangement a");
+            sb.AppendLine("     from Register_BasicInfoSetting a");
             sb.AppendLine("     where 1=1 " + condition);
             sb.AppendLine(") mail");
             sb.AppendLine("where mail.rowIndex between " + (pageSize * currentPage + 1) + " and  " + (pageSize * (currentPage + 1)) + "");
@@ -97,7 +97,7 @@ namespace RegisterManagerLib
         public int GetByQueryCount(string condition)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine("select COUNT(*) from Activity_PlanArrangement a where 1=1 " + condition);
+            sb.AppendLine("select COUNT(*) from Register_BasicInfoSetting a where 1=1 " + condition);
 
             DataSet ds = new DataSet();
             DataSource.Query(sb.ToString(), ds);
@@ -113,11 +113,10 @@ namespace RegisterManagerLib
         {
             DataTable dt = new DataTable();
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine("select     a.*,c.Kind as ActivityKind ,c.Type, c.Theme as ActivityTheme,c.DateBegin as ActivityDateBegin,c.DateEnd as ActivityDateEnd,c.Month as ActivityMonth,b.DepartmentName,b.AncestorName as DepartmentAncestorName,d.UserName as CreateUserName");
-            sb.AppendLine("from Activity_PlanArrangement a");
-            sb.AppendLine("         left join System_Department b on a.DepartmentID =b.DepartmentID");
-            sb.AppendLine("         left join Activity_Plan c on c.ID=a.PlanID");
-            sb.AppendLine("         left join System_Users d on d.UserID=a.CreateUserID");
+            sb.AppendLine("select     a.*,su.UserName as CreateUserName,su1.UserName as UpdateUserName");
+            sb.AppendLine("from Register_BasicInfoSetting a");
+            sb.AppendLine("         left join System_Users su on su.UserID=a.CreatID");
+            sb.AppendLine("         left join System_Users su1 on su1.UserID=a.UpdateID");
             sb.AppendLine("where a.Id=" + id);
             COSystemLib.DataSource.Query(sb.ToString(), null, dt);
             return dt;
