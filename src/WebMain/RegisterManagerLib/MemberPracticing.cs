@@ -99,10 +99,10 @@ namespace RegisterManagerLib
 
             DataSource.Query(strSql, practParas, dtMemberID);
 
-            Train[] allTrain = JsonConvert.DeserializeObject<Train[]>(Train);
-            Contest[] allContest = JsonConvert.DeserializeObject<Contest[]>(Contest);
-            Honor[] allHonor = JsonConvert.DeserializeObject<Honor[]>(Honor);
-            BadNews[] allBadNews = JsonConvert.DeserializeObject<BadNews[]>(BadNews);
+            Train[] allTrain = JsonConvert.DeserializeObject<Train[]>(Train ?? "") ?? new Train[0];
+            Contest[] allContest = JsonConvert.DeserializeObject<Contest[]>(Contest ?? "") ?? new Contest[0];
+            Honor[] allHonor = JsonConvert.DeserializeObject<Honor[]>(Honor ?? "") ?? new Honor[0];
+            BadNews[] allBadNews = JsonConvert.DeserializeObject<BadNews[]>(BadNews ?? "") ?? new BadNews[0];
 
             ParameterList insertParas = new ParameterList();
             insertParas.addParameter("@PractID", PublicFuction.CNullToStr(PractID));
