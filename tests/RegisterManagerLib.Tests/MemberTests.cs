@@ -35,6 +35,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(PublicFuction.Encrypt("old") + "|li|1|AAA|127.0.0.1", V(m.GetMemberById(id).Rows[0], "PassWord", "CardID", "IsMember", "MAC", "IP"));
             Assert.Equal(rc.Code, m.ChkMember("li"));
             Assert.Equal("-10 已经存在账号li", Rc(m.Add(H("RegisterID", "li"))));
+            Assert.Equal("-10 用户已超时,请重新登录!", Rc(m.PassWord("old", "new"))); // 会话中已没有 WEBUserID
 
             WebSession("UserID", 9L, "WEBUserID", id);
             Assert.Equal("-20 旧密码不正确!", Rc(m.PassWord("wrong", "new")));
@@ -47,9 +48,9 @@ namespace RegisterManagerLib.Tests
 
             Sql("insert into Register_CompanyMember_Status(MemberID,status) values(" + id + ",1)");
             Assert.StartsWith("-100#", m.Del(id));
-            Sql("delete from Register_CompanyMember_Status");
-            Assert.StartsWith("100#", m.Del(id));
-            Assert.Equal(-1, m.ChkMember("li"));
+            Sql("delete from Register_CompanyMember_Status insert into Register_Member(RegisterID) values('wu')");
+            Assert.StartsWith("100#", m.Del(id + "," + m.ChkMember("wu")));
+            Assert.Equal(new[] { -1, -1 }, new[] { m.ChkMember("li"), m.ChkMember("wu") });
         }
 
         [Fact]
@@ -248,6 +249,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("已完成", o.GetPayStatusName(o.GetMaterialOrderBookByID("1").Rows[0]["PayStatus"]));
             Assert.Equal(100, o.DelBook("2").Code);
             Assert.Single(o.GetMaterialOrderBooks("1", "").Rows);
+            Assert.Equal(100, o.DelBooks("1").Code);
+            Assert.Empty(o.GetMaterialOrderBooks("1", "").Rows);
         }
 
         [Fact]
@@ -306,6 +309,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(new[] { "SF1" }, Col(e.GetOrderExpressRecords(1, 1, "", "", out total), "ExpressNo"));
             Assert.Equal(2, total);
             Assert.Equal(new[] { "SF1|2", "SF2|2" }, e.GetOrderBookRecordByQuery(5, 0, "", "A.ID", out total).Rows.Cast<DataRow>().Select(r => V(r, "ExpressNo", "PostType")));
+            Assert.Single(e.GetOrderBookRecordByQuery(1, 1, " and C.PostType=2", "A.ID", out total).Rows);
+            Assert.Equal(2, total);
             Assert.Equal(2, e.GetERDPostType("2"));
             Assert.Equal(100, e.Del("1").Code);
             Assert.Equal(new[] { "SF2" }, Col(e.GetExpressRecordDetail("1,2"), "ExpressNo"));

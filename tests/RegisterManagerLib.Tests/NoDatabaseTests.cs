@@ -44,5 +44,15 @@ namespace RegisterManagerLib.Tests
             empty.Tables.Add(dt.Clone());
             Assert.Null(ConvertHelper<WebResourcePractitionersInfoDetailEntity>.FillModel(empty));
         }
+
+        public class WithNullable { public int? Count { get; set; } }
+
+        [Fact]
+        public void ConvertHelper_fills_a_table_from_nullable_properties()
+        {
+            DataTable t = ConvertHelper<WithNullable>.FillDataTable(new List<WithNullable> { new WithNullable { Count = 5 }, new WithNullable() });
+            Assert.Equal(typeof(int), t.Columns["Count"].DataType);
+            Assert.Equal(new object[] { 5, System.DBNull.Value }, new[] { t.Rows[0]["Count"], t.Rows[1]["Count"] });
+        }
     }
 }
