@@ -248,7 +248,7 @@ namespace RegisterManager.CompanyMember
         /// <summary>逗号分隔的编号逐个转成数字（空为 0）</summary>
         private static string IdList(string ids)
         {
-            return string.Join(",", Array.ConvertAll(ids.Split(','), s => PublicFuction.CNullToInt64(s).ToString()));
+            return string.Join(",", Array.ConvertAll((ids ?? "").Split(','), s => PublicFuction.CNullToInt64(s).ToString()));
         }
     }
 }
