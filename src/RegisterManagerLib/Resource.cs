@@ -200,7 +200,7 @@ left join Register_CompanyMember_Status member on member.MemberID=@MemberID
         public string Del(string ID)
         {
             StringBuilder StrSql = new StringBuilder();
-            StrSql.Append(" Delete From Register_Member Where ID = @ID");
+            StrSql.Append(" Delete From WEB_Resource Where ID = @ID");
             ParameterList param = new ParameterList();
             param.addParameter("@ID", SqlDbType.NVarChar, 50, (object)ID ?? DBNull.Value);
             ReturnCode RC = DataSource.Execute(StrSql.ToString(), param);

@@ -146,13 +146,13 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void Del_deletes_the_member_with_that_id_as_written()
+        public void Del_deletes_the_resource_with_that_id()
         {
-            Sql(@"insert into Register_Member(MemberName) values('甲')
-                  insert into Register_Member(MemberName) values('乙')");
-            long first = System.Convert.ToInt64(Rows("select min(ID) from Register_Member where MemberName in ('甲','乙')").Rows[0][0]);
-            Assert.StartsWith("100#", new Resource().Del(first.ToString()));
-            Assert.Equal(new[] { "乙" }, Rows("select MemberName from Register_Member where MemberName in ('甲','乙')").Rows.Cast<DataRow>().Select(r => (string)r[0]));
+            Sql(@"insert into WEB_Resource(KindID,Title) values('10600103','A'),('10600103','B')
+                  insert into Register_Member(MemberName) values('甲')");   // 甲 ID=2（ID=1 为库中的临时帐号）
+            Assert.StartsWith("100#", new Resource().Del("2"));
+            Assert.Equal(new[] { "A" }, Titles(Rows("select Title from WEB_Resource")));
+            Assert.Single(Rows("select ID from Register_Member where MemberName='甲'").Rows);
         }
     }
 
