@@ -56,6 +56,10 @@ namespace RegisterManagerLib.Tests
             List<WebResourcePractitionersInfoDetailEntity> list = d.GetWebResourcePractitionersInfoDetailList("2");
             Assert.Equal(new[] { 125m, 8m, 3m, 120m }, list.Take(4).Select(x => x.EmployeeNum));
             Assert.Equal("2021", list[3].Year);
+            string first = "1";   // 后台修改（无会员编号、无用户编号）也结转人数
+            var edit = new NameValueCollection { { "resourceID", "1" }, { "InfoContactName", "张" }, { "JobTitle", "经理" }, { "ContactNumber", "139" }, { "CompanyInfoFile", "info.pdf" }, { "EmployeeNum_0", "130" }, { "EmployeeNum_1", "1" } };
+            Assert.Equal(100, d.Save(edit, ref first, 1, "", "").Code);
+            Assert.StartsWith("135|", Q(counts));
         }
 
         [Fact]
@@ -159,6 +163,17 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(new[] { "湖北", "湖南" }, Col(c.GetProvinces(), "Province").OrderBy(x => x));
             Assert.Equal(new[] { "宜昌", "武汉" }, Col(c.GetCitys("湖北"), "City").OrderBy(x => x));
             Assert.Equal(new[] { 1, 1 }, new[] { c.GetProjectError("12").Rows.Count, c.CopyUpProject("12").Rows.Count });
+        }
+
+        [Fact]
+        public void CompanyDeveloperInfo_project_remarks_keep_quotes_and_short_or_empty_properties_save()
+        {
+            string a = Filing("1");
+            Project(a, "", "阳光小区", "武汉", "", "1#1000#2.5#2020#2.8#\"A&B\"<调价>#500");
+            Project(a, "", "长江大厦", "宜昌", "", "");
+            Project(a, "", "新苑", "武汉", "", "2#800");
+            Assert.Equal("2|1800|2|1800", Q("select ManagerProjectNum,ManagerProjectArea,HouseProjectNum,HouseProjectArea from Register_CompanyDeveloperInfo where ID=" + a));
+            Assert.Equal("\"A&B\"<调价>", System.Xml.Linq.XElement.Parse(Q("select SonProperty from Register_CompanyProject where ID=1")).Element("Item").Attribute("AdjustRemark").Value);
         }
 
         [Fact]

@@ -179,7 +179,7 @@ namespace RegisterManager.Activity
             if (saveType == -1 || saveType == 1)
             {
                 var uMemID = !string.IsNullOrWhiteSpace(memberID) ? memberID : "0";
-                var uuserID = !string.IsNullOrWhiteSpace(memberID) ? "''" : userID;
+                var uuserID = !string.IsNullOrWhiteSpace(memberID) ? "" : userID;
                 Update_MemberInfo(memberID, id, uMemID, uuserID, data["resourceID"].ToString());
             }
             return result;
@@ -403,7 +403,7 @@ begin
     ']变为['+CONVERT(varchar(10),@Current_OutEmployeeNum)+']；';
     
     insert into Register_CompanyMember_Logs (MemberID ,CompanyLogs,Remark,LogType,CreateUserID,CreateUserName,CreateDate)
-    values(@MemberID,@CompanyLogs,'',1,@InUserID,{3},GETDATE())
+    values(@MemberID,@CompanyLogs,'',1,@InUserID,@InUserName,GETDATE())
     
     update Register_CompanyMember 
     set
@@ -418,6 +418,7 @@ end
             param.addParameter("@InMemberID", memberID ?? string.Empty);
             param.addParameter("@InPInfoID", id ?? string.Empty);
             param.addParameter("@InUserID", userID);
+            param.addParameter("@InUserName", userName ?? string.Empty);
             param.addParameter("@InResourceID", resourceID ?? string.Empty);
             var code = DataSource.Execute(sqlView.ToString(), param);
             return code;

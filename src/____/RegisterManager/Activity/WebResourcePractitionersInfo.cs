@@ -149,7 +149,7 @@ where a.MemberID=@MemberID ");
                 if (long.TryParse(item.Trim(), out value))
                     idList.Add(value.ToString());
             }
-            string safeIds = string.Join(",", idList);
+            string safeIds = idList.Count > 0 ? string.Join(",", idList) : "0";
             ReturnCode rc = new ReturnCode();
             rc = DataSource.Execute(@"
                 Delete from Register_WebResourcePractitionersInfoDetail where WebResourcePractitionersInfoID in("+safeIds+@")

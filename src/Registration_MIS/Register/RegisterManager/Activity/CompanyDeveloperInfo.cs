@@ -83,7 +83,7 @@ namespace RegisterManager.Activity
             left join System_Users a6 on B.EndCheckerUserID=a6.UserID";
 
             if (!string.IsNullOrEmpty(ids)) {
-                strSql += " where A.WebResourceActivityID in (" + ids + ")";
+                strSql += " where A.WebResourceActivityID in (" + ToIdList(ids) + ")";
             }
 
             strSql += " order by A.ID desc";
@@ -104,7 +104,7 @@ namespace RegisterManager.Activity
 
             if (!string.IsNullOrEmpty(ids))
             {
-                strSql += " where A.WebResourceActivityID in (" + ids + ")";
+                strSql += " where A.WebResourceActivityID in (" + ToIdList(ids) + ")";
             }
 
             DataTable Dtemp = new DataTable();
@@ -296,11 +296,13 @@ namespace RegisterManager.Activity
                 if (item.Key == "SonProperty")
                 {
                     StringBuilder strLst = new StringBuilder(@"<Root>");
-                    string[] lst = item.Value.Split('|');
+                    string[] lst = item.Value.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string xmlbyte in lst)
                     {
                         string tempXmlbyte = xmlbyte;
                         string[] xmlItem = tempXmlbyte.Split('#');
+                        Array.Resize(ref xmlItem, Math.Max(xmlItem.Length, 7));
+                        xmlItem = Array.ConvertAll(xmlItem, System.Security.SecurityElement.Escape);
                         strLst.AppendFormat("<Item PropertyType=\"{0}\" buildArea=\"{1}\" CostStandard=\"{2}\" AdjustYear=\"{3}\" AdjustCost=\"{4}\" AdjustRemark=\"{5}\" HouseFold=\"{6}\"/>", xmlItem[0], xmlItem[1], xmlItem[2], xmlItem[3], xmlItem[4], xmlItem[5], xmlItem[6]);
                     }
                     strLst.Append(@"</Root>");
@@ -334,7 +336,7 @@ namespace RegisterManager.Activity
 
             if (isNew)
             {
-                if (null != ds && null != ds.Tables && null != ds.Tables[0].Rows)
+                if (null != ds && null != ds.Tables && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
                     id = PublicFuction.CNullToStr(ds.Tables[0].Rows[0][0]);
                 }
@@ -370,6 +372,7 @@ namespace RegisterManager.Activity
                     foreach (DataRow dr in dt.Rows)
                     {
                         string xml = PublicFuction.CNullToStr(dr["SonProperty"]);
+                        if (xml == "") continue;
                         XElement xele = XElement.Parse(xml);
                         var xeles = xele.Elements();
                         if (null != xeles)
@@ -536,6 +539,14 @@ namespace RegisterManager.Activity
             return retcode;
         }
 
+        /// <summary>
+        /// 逗号分隔的编号逐个转成数字
+        /// </summary>
+        private static string ToIdList(string ids)
+        {
+            return string.Join(",", Array.ConvertAll(ids.Split(','), s => PublicFuction.CNullToInt64(s).ToString()));
+        }
+
         public static string CStrToDecimal(string objValue)
         {
             try
@@ -587,7 +598,7 @@ namespace RegisterManager.Activity
         public DataTable GetByResourceId(string id)
         {
             string strSql = @"select mtype.ParamValueName MemberTypeName,A.*,B.[status],B.MemberID from Register_CompanyDeveloperInfo A   left join System_ParamValue mtype on mtype.ParamTypeID='105513' and mtype.ParamValueid=CONVERT(varchar(20), a.MemberType)
- inner join Register_WebResourceActivity B on A.WebResourceActivityID = B.ID where 1=1 " + (string.IsNullOrEmpty(id.Trim()) ? "" : "and  A.WebResourceActivityID in (" + id + ")");
+ inner join Register_WebResourceActivity B on A.WebResourceActivityID = B.ID where 1=1 " + (string.IsNullOrEmpty(id.Trim()) ? "" : "and  A.WebResourceActivityID in (" + ToIdList(id) + ")");
 
             DataSet ds = new DataSet();
             DataTable Dtemp = null;
@@ -627,7 +638,7 @@ namespace RegisterManager.Activity
         {
             string SQLWhere ="";
             if (ids.Trim()!="")
-                SQLWhere ="  where A.WebResourceActivityID in ("+ids+")  ";
+                SQLWhere ="  where A.WebResourceActivityID in ("+ToIdList(ids)+")  ";
 
             string strSql = string.Format(@"select ISNULL(F.YearCapital,0) YearCapital2,ISNULL(F.ManagerProjectNum,0) ManagerProjectNum2,ISNULL(F.ManagerProjectArea,0) ManagerProjectArea2
                                                         ,A.ID,A.CompanyName,A.MemberType,A.CompanyProvince,A.CompanyCity,A.RegisterType,A.ConstructionQuality
