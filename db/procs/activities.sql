@@ -43,7 +43,7 @@ GO
 
 -- 资质申报公示类：把审核后的申报（Register_CompanyDeveloperInfo）中的在管项目数量与面积写入会员单位资料
 CREATE PROCEDURE dbo.Register_WebResourceActivity_UpRalvarioInfo
-    @ActivityIDs nvarchar(50)
+    @ActivityIDs nvarchar(max)
 AS
 BEGIN
     UPDATE c SET

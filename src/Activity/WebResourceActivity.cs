@@ -380,7 +380,7 @@ namespace RegisterManager.Activity
         public ReturnCode AuditRalvarioInfo(string ids)
         {
             ParameterList param = new ParameterList();
-            param.addParameter("@ActivityIDs", SqlDbType.NVarChar, 50, ids);
+            param.addParameter("@ActivityIDs", SqlDbType.NVarChar, -1, ids);
             
             DataSet ds = new DataSet();
             ReturnCode rs = DataSource.RunProc("Register_WebResourceActivity_UpRalvarioInfo", param, ds);
@@ -457,7 +457,7 @@ namespace RegisterManager.Activity
 
             DataTable dt = new DataTable();
             ReturnCode rs = DataSource.Query(strSQL.ToString(), null, dt);
-            id = PublicFuction.CNullToInt64(dt.Rows[0][0]);
+            id = dt.Rows.Count > 0 ? PublicFuction.CNullToInt64(dt.Rows[0][0]) : 0;
 
             return rs;
         }
@@ -680,7 +680,7 @@ left join Register_CompanyMember com on com.memberid=b.id
                     }
                 }
             }
-            return string.Join(",", list.ToArray());
+            return list.Count > 0 ? string.Join(",", list.ToArray()) : "0";
         }
 
 

@@ -131,6 +131,16 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
+        public void Theme_items_keep_quotes_ampersands_and_commas_and_missing_values_are_empty()
+        {
+            var theme = new ThemeActivity("Register_ThemeActivity");
+            long id = 0;
+            var ht = new Hashtable { { "CompanyName", "A" }, { "ResourceID", "3" }, { "ItemID", "," }, { "City", "SH,HZ" }, { "Content", new[] { "\"B&B\" <一>", "第二,第三" } }, { "Telephone", "1" } };
+            Assert.Equal(1, theme.Save(ht, ref id, 0).Code);
+            Assert.Equal(new[] { "SH|\"B&B\" <一>|1", "HZ|第二,第三|" }, theme.GetActivityItem(id.ToString()).Rows.Cast<DataRow>().Select(r => r["City"] + "|" + r["Content"] + "|" + r["Telephone"]));
+        }
+
+        [Fact]
         public void WebResourceActivity_keeps_pages_and_deletes_entries()
         {
             string today = DateTime.Today.ToString("yyyyMMdd");
@@ -191,7 +201,7 @@ namespace RegisterManagerLib.Tests
             Ok(activity.SaveCertificate("2", 1, "sent"));
             Assert.Equal("1|sent", get(2, "IsBulletin,BulletinRemark"));
             Ok(activity.AuditMemberInfo("1"));
-            Assert.Equal(1, activity.AuditRalvarioInfo("1").Code);
+            Assert.Equal(1, activity.AuditRalvarioInfo(string.Join(",", Enumerable.Range(100, 15)) + ",1").Code);
             Assert.Equal("new|12|3400.5|2", Row("select CompanyName,HouseProjectNum,HouseProjectArea,OfficeNum from Register_CompanyMember"));
         }
 
@@ -232,6 +242,10 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("10", level.GetStarRating_LevelAssessmentHonor("9", lid, 1).Rows.Cast<DataRow>().Single()["HonorScore"]);
             Assert.Single(level.GetStarRating_HonorByLevelAssessmentID(lid, 1).Rows);
             Assert.Equal("2|15|S", level.GetSRRInfoByQureyNew(" and A.ID=" + lid).Rows[0]["FileCount"] + "|" + level.GetTopDays(" and a.ID=9").Rows[0]["TopDays"] + "|" + level.GetStarRatingTitle().Rows[0]["Title"]);
+            Assert.Empty(comprehensive.GetInfoByResourceActivityID("").Rows);
+            string blank = "";
+            Ok(comprehensive.SRCSave(new Hashtable { { "resourceid", "9" }, { "CompanyName", "B" } }, ref blank, "", 0));
+            Assert.Equal("0", One("select MemberID from Register_WebResourceActivity_StarRating_Comprehensive where ID=" + blank).ToString());
         }
 
         [Fact]
@@ -255,6 +269,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("审核失败", level.ReverseAudit("4").Summary);
             Ok(level.Audit("2", 1, "ok", "8"));
             Assert.Equal(new[] { "五星级物业服务企业", "四星级物业服务企业", "三星级物业服务企业" }, Col(Rows("select CreditRating from Register_WebResourceActivity_LevelAssessment"), "CreditRating"));
+            Assert.Equal("审核失败", level.Audit("1", 1, "again", "7").Summary);
+            Assert.Equal("5|ok", Row("select Status,FinalAuditReamrk from Register_WebResourceActivity_LevelAssessment where ID=1"));
             Ok(level.Publish("1", "9"));
             Assert.Equal("发布失败", level.Publish("4", "9").Summary);
             Assert.Equal(new[] { "A" }, Col(level.GetStarRating("", "", "", "", "", 1), "CompanyName"));

@@ -114,11 +114,11 @@ namespace RegisterManager.Activity
         }
         public override DataTable GetInfoByResourceActivityID(string WebResourceActivityID)
         {
-            return GetInfoByQurey(" and A.ID=" + WebResourceActivityID);
+            return GetInfoByQurey(" and A.ID=" + PublicFuction.CNullToInt64(WebResourceActivityID));
         }
         public DataTable GetInfoByResourceActivityIDNew(string WebResourceActivityID)
         {
-            return GetInfoByQureyNew(" and A.ID=" + WebResourceActivityID);
+            return GetInfoByQureyNew(" and A.ID=" + PublicFuction.CNullToInt64(WebResourceActivityID));
         }
 
         public DataTable GetReportInfoByQurey(string condition)
@@ -140,7 +140,7 @@ namespace RegisterManager.Activity
         }
         public DataTable GetReportInfoByQureyByID(string ID)
         {
-            return GetReportInfoByQurey(" and A.ID=" + ID);
+            return GetReportInfoByQurey(" and A.ID=" + PublicFuction.CNullToInt64(ID));
         }
         //获取3A评定表的荣誉
         public DataTable GetStarRating_LevelAssessmentHonor(string resourceID, string LevelAssessmentlID, int type)
@@ -225,7 +225,7 @@ namespace RegisterManager.Activity
                 builder.AppendFormat(@"begin try
                                        begin tran    
                                            declare @StarRatingID bigint,@MemberID bigint;
-                                           select @MemberID= " + memberID + @" 
+                                           select @MemberID=@InMemberID 
                                            set @StarRatingID=isnull((select ID from Register_WebResourceActivity_StarRating with(nolock) where ResourceID=@resourceid and MemberID=@MemberID),0)
                                            if(@StarRatingID=0)
                                            begin
@@ -236,6 +236,7 @@ namespace RegisterManager.Activity
                 builderValue.Append("@resourceid,@MemberID,@status,");
                 _parameterList.addParameter("@resourceid", PublicFuction.CNullToStr(ht["resourceid"]));
                 _parameterList.addParameter("@status", _status);
+                _parameterList.addParameter("@InMemberID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(memberID));
                 string str = "";
                 foreach (object o in ht.Keys)
                 {
@@ -321,7 +322,7 @@ namespace RegisterManager.Activity
                 builder.AppendFormat(@"begin try
                                        begin tran    
                                            declare @StarRatingID bigint,@MemberID bigint,@ResidentialID bigint;
-                                           select @MemberID= " + memberID + @" 
+                                           select @MemberID=@InMemberID 
                                            set @StarRatingID=isnull((select ID from Register_WebResourceActivity_StarRating with(nolock) where ResourceID=@resourceid and MemberID=@MemberID),0)
                                            if(@StarRatingID=0)
                                            begin
@@ -332,6 +333,7 @@ namespace RegisterManager.Activity
                 builderValue.Append("@resourceid,@MemberID,@status,");
                 _parameterList.addParameter("@resourceid", PublicFuction.CNullToStr(ht["resourceid"]));
                 _parameterList.addParameter("@status", _status);
+                _parameterList.addParameter("@InMemberID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(memberID));
                 string str = "";
                 foreach (object o in ht.Keys)
                 {
@@ -498,12 +500,13 @@ namespace RegisterManager.Activity
                 builder.AppendFormat(@"begin try
                                        begin tran    
                                            declare @MemberID bigint,@LevelAssessmentlID bigint;
-                                           select @MemberID= " + memberID + @" 
+                                           select @MemberID=@InMemberID 
                                            ");
                 builder.Append("insert into " + this.TableName + "(ResourceID,MemberID,Status,");
                 builderValue.Append("@resourceid,@MemberID,@status,");
                 _parameterList.addParameter("@resourceid", PublicFuction.CNullToStr(ht["resourceid"]));
                 _parameterList.addParameter("@status", _status);
+                _parameterList.addParameter("@InMemberID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(memberID));
                 string str = "";
                 foreach (object o in ht.Keys)
                 {
@@ -790,7 +793,7 @@ namespace RegisterManager.Activity
             _queryList.addParameter("@ID", id);
             DataTable dt = new DataTable();
             DataSource.Query(strSQL, _queryList, dt);
-            if (dt.Rows.Count == 0 || PublicFuction.CNullToInt(dt.Rows[0][0]) < 2)
+            if (dt.Rows.Count == 0 || PublicFuction.CNullToInt(dt.Rows[0][0]) < 2 || PublicFuction.CNullToInt(dt.Rows[0][0]) > 3)
             {
                 _rc.Code = 0;
                 _rc.Summary = "审核失败";
@@ -955,7 +958,7 @@ namespace RegisterManager.Activity
             }
             DataTable _dt = new DataTable();
             ReturnCode rc = DataSource.Query(query.ToString(), null, _dt);
-            id = PublicFuction.CNullToInt64(_dt.Rows[0][0]);
+            id = _dt.Rows.Count > 0 ? PublicFuction.CNullToInt64(_dt.Rows[0][0]) : 0;
             return rc;
         }
         public ReturnCode UpdateCityAudit(Hashtable ht, long id)
@@ -995,7 +998,7 @@ namespace RegisterManager.Activity
         public ReturnCode DeleteCityAudit(string IDs)
         {
             System.Text.StringBuilder query = new System.Text.StringBuilder();
-            query.AppendLine("delete from Register_City_Audit where ID in(" + IDs + ");"); ;
+            query.AppendLine("delete from Register_City_Audit where ID in(" + string.Join(",", Array.ConvertAll((IDs ?? "").Split(','), s => PublicFuction.CNullToInt64(s).ToString())) + ");"); ;
             COSystemLib.Base.ReturnCode rc = DataSource.Execute(query.ToString(), null);
             return rc;
         }

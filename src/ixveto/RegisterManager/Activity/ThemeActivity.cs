@@ -76,7 +76,23 @@ namespace RegisterManager.Activity
                 if (long.TryParse(part.Trim().Trim('\''), out value))
                     idList.Add(value.ToString());
             }
-            return string.Join(",", idList);
+            return idList.Count > 0 ? string.Join(",", idList) : "0";
+        }
+
+        /// <summary>
+        /// 明细字段的各条值：string[]（值中可含逗号）或逗号分隔的字符串
+        /// </summary>
+        private static string[] Values(object value)
+        {
+            return value as string[] ?? PublicFuction.CNullToStr(value).Split(new char[] { ',' });
+        }
+
+        /// <summary>
+        /// 第 i 条值（XML 转义），没有时为空
+        /// </summary>
+        private static string Item(string[] values, int i)
+        {
+            return i < values.Length ? System.Security.SecurityElement.Escape(values[i]) : "";
         }
 
         /// <summary>
@@ -120,15 +136,15 @@ namespace RegisterManager.Activity
             paraList.addParameter("@CreateUserID", SqlDbType.BigInt, 64, PublicFuction.CNullToInt64(updateUserId));
 
             //change xml to string
-            string[] itemIDValue = PublicFuction.CNullToStr(ht["ItemID"]).Split(new char[] { ',' });
-            string[] cityValue = PublicFuction.CNullToStr(ht["City"]).Split(new char[] { ',' });
-            string[] areaValue = PublicFuction.CNullToStr(ht["AreaName"]).Split(new char[] { ',' });
-            string[] contentValue = PublicFuction.CNullToStr(ht["Content"]).Split(new char[] { ',' });
-            string[] contentDateValue = PublicFuction.CNullToStr(ht["ContentDate"]).Split(new char[] { ',' });
-            string[] otherUnitValue = PublicFuction.CNullToStr(ht["OtherUnit"]).Split(new char[] { ',' });
-            string[] itemTypeValue = PublicFuction.CNullToStr(ht["ItemType"]).Split(new char[] { ',' });
-            string[] contacterValue = PublicFuction.CNullToStr(ht["Contacter"]).Split(new char[] { ',' });
-            string[] telephoneValues = PublicFuction.CNullToStr(ht["Telephone"]).Split(new char[] { ',' });
+            string[] itemIDValue = Values(ht["ItemID"]);
+            string[] cityValue = Values(ht["City"]);
+            string[] areaValue = Values(ht["AreaName"]);
+            string[] contentValue = Values(ht["Content"]);
+            string[] contentDateValue = Values(ht["ContentDate"]);
+            string[] otherUnitValue = Values(ht["OtherUnit"]);
+            string[] itemTypeValue = Values(ht["ItemType"]);
+            string[] contacterValue = Values(ht["Contacter"]);
+            string[] telephoneValues = Values(ht["Telephone"]);
             StringBuilder strItemBuilder = new StringBuilder("<?xml version=\"1.0\"  encoding=\"utf-16\" ?><root>");
             if (itemIDValue != null)
             {
@@ -136,15 +152,15 @@ namespace RegisterManager.Activity
                 for (; i < itemIDValue.Length; i++)
                 {
                     strItemBuilder.Append("<item");
-                    strItemBuilder.AppendFormat(" ID=\"{0}\" ", itemIDValue[i]);
-                    strItemBuilder.AppendFormat(" City=\"{0}\" ", cityValue[i]);
-                    strItemBuilder.AppendFormat(" AreaName=\"{0}\" ", areaValue[i]);
-                    strItemBuilder.AppendFormat(" Content=\"{0}\" ", contentValue[i]);
-                    strItemBuilder.AppendFormat(" ContentDate=\"{0}\"", contentDateValue[i]);
-                    strItemBuilder.AppendFormat(" OtherUnit=\"{0}\" ", otherUnitValue[i]);
-                    strItemBuilder.AppendFormat(" ItemType=\"{0}\" ", itemTypeValue[i]);
-                    strItemBuilder.AppendFormat(" Contacter=\"{0}\" ", contacterValue[i]);
-                    strItemBuilder.AppendFormat(" Telephone=\"{0}\" />", telephoneValues[i]);
+                    strItemBuilder.AppendFormat(" ID=\"{0}\" ", Item(itemIDValue, i));
+                    strItemBuilder.AppendFormat(" City=\"{0}\" ", Item(cityValue, i));
+                    strItemBuilder.AppendFormat(" AreaName=\"{0}\" ", Item(areaValue, i));
+                    strItemBuilder.AppendFormat(" Content=\"{0}\" ", Item(contentValue, i));
+                    strItemBuilder.AppendFormat(" ContentDate=\"{0}\"", Item(contentDateValue, i));
+                    strItemBuilder.AppendFormat(" OtherUnit=\"{0}\" ", Item(otherUnitValue, i));
+                    strItemBuilder.AppendFormat(" ItemType=\"{0}\" ", Item(itemTypeValue, i));
+                    strItemBuilder.AppendFormat(" Contacter=\"{0}\" ", Item(contacterValue, i));
+                    strItemBuilder.AppendFormat(" Telephone=\"{0}\" />", Item(telephoneValues, i));
                 }
             }
             strItemBuilder.Append("</root>");
