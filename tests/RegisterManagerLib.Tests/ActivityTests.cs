@@ -149,9 +149,10 @@ namespace RegisterManagerLib.Tests
                   delete from System_ParamValue where ParamTypeID='10403015' and ParamValueID='3'
                   insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','3','http://127.0.0.1/')");
             var activity = new WebResourceActivity();
-            long id1, id2;
+            long id1, id2, bad;
             Ok(activity.Insert(new WebResourceActivityEntity { ResourceID = 1, MemberID = 42, status = 2, CreateDate = DateTime.Today, CheckerUserID = 7, CheckerDate = DateTime.Today }, out id1));
             Ok(activity.Insert(new Hashtable { { "ResourceID", "1" }, { "MemberID", "42" }, { "status", "1" }, { "AcceptNo", today + "004" } }, out id2));
+            Assert.Equal(-1, activity.Insert(new Hashtable { { "ResourceID", "1" }, { "CreateDate", "2026-02-30" } }, out bad).Code + bad);   // 日期有误
             WebResourceActivityEntity entity = activity.GetEntity(id1);
             entity.status = 3;
             Ok(activity.Update(entity));
@@ -284,9 +285,10 @@ namespace RegisterManagerLib.Tests
 
             // 市级审核记录
             Sql(@"insert into Register_CompanyMember_Status(MemberID,MemberType,status) values(42,2,6) insert into System_Users(UserID,UserName) values(7,'city')");
-            long a1, a2;
+            long a1, a2, bad;
             Ok(level.InsertCityAudit(new Hashtable { { "MemberID", "42" }, { "StartDate", "2026-01-01" }, { "EndDate", "" }, { "CreateUserID", "7" } }, out a1));
             Ok(level.InsertCityAudit(new Hashtable { { "MemberID", "43" }, { "StartDate", "2026-02-01" } }, out a2));
+            Assert.Equal(-1, level.InsertCityAudit(new Hashtable { { "MemberID", "44" }, { "StartDate", "2026-02-30" } }, out bad).Code + bad);   // 日期有误
             Ok(level.UpdateCityAudit(new Hashtable { { "EndDate", "2026-12-31" }, { "UpdateUserID", "7" } }, a1));
             DataRow row = level.GetCityAuditByQuery(10, 0, " and a.MemberID=42", "order by a.ID", out total).Rows[0];
             Assert.Equal("A|1|会员单位|2026-01-01|2026-12-31|city|1", string.Join("|", row["CompanyMemberName"], row["IsMember"], row["MemberTypeName"], row["StartDateStr"], row["EndDateStr"], row["UpdateUserName"], total));
