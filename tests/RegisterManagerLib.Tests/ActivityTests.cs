@@ -131,13 +131,13 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
-        public void Theme_items_keep_quotes_ampersands_and_commas_and_missing_values_are_empty()
+        public void Theme_items_keep_quotes_and_ampersands_and_missing_values_are_empty()
         {
             var theme = new ThemeActivity("Register_ThemeActivity");
             long id = 0;
-            var ht = new Hashtable { { "CompanyName", "A" }, { "ResourceID", "3" }, { "ItemID", "," }, { "City", "SH,HZ" }, { "Content", new[] { "\"B&B\" <一>", "第二,第三" } }, { "Telephone", "1" } };
+            var ht = new Hashtable { { "CompanyName", "A" }, { "ResourceID", "3" }, { "ItemID", "," }, { "City", "SH,HZ" }, { "Content", "\"B&B\" <一>" }, { "Telephone", "1" } };
             Assert.Equal(1, theme.Save(ht, ref id, 0).Code);
-            Assert.Equal(new[] { "SH|\"B&B\" <一>|1", "HZ|第二,第三|" }, theme.GetActivityItem(id.ToString()).Rows.Cast<DataRow>().Select(r => r["City"] + "|" + r["Content"] + "|" + r["Telephone"]));
+            Assert.Equal(new[] { "SH|\"B&B\" <一>|1", "HZ||" }, theme.GetActivityItem(id.ToString()).Rows.Cast<DataRow>().Select(r => r["City"] + "|" + r["Content"] + "|" + r["Telephone"]));
         }
 
         [Fact]

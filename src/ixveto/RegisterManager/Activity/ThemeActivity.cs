@@ -80,14 +80,6 @@ namespace RegisterManager.Activity
         }
 
         /// <summary>
-        /// 明细字段的各条值：string[]（值中可含逗号）或逗号分隔的字符串
-        /// </summary>
-        private static string[] Values(object value)
-        {
-            return value as string[] ?? PublicFuction.CNullToStr(value).Split(new char[] { ',' });
-        }
-
-        /// <summary>
         /// 第 i 条值（XML 转义），没有时为空
         /// </summary>
         private static string Item(string[] values, int i)
@@ -136,15 +128,15 @@ namespace RegisterManager.Activity
             paraList.addParameter("@CreateUserID", SqlDbType.BigInt, 64, PublicFuction.CNullToInt64(updateUserId));
 
             //change xml to string
-            string[] itemIDValue = Values(ht["ItemID"]);
-            string[] cityValue = Values(ht["City"]);
-            string[] areaValue = Values(ht["AreaName"]);
-            string[] contentValue = Values(ht["Content"]);
-            string[] contentDateValue = Values(ht["ContentDate"]);
-            string[] otherUnitValue = Values(ht["OtherUnit"]);
-            string[] itemTypeValue = Values(ht["ItemType"]);
-            string[] contacterValue = Values(ht["Contacter"]);
-            string[] telephoneValues = Values(ht["Telephone"]);
+            string[] itemIDValue = PublicFuction.CNullToStr(ht["ItemID"]).Split(new char[] { ',' });
+            string[] cityValue = PublicFuction.CNullToStr(ht["City"]).Split(new char[] { ',' });
+            string[] areaValue = PublicFuction.CNullToStr(ht["AreaName"]).Split(new char[] { ',' });
+            string[] contentValue = PublicFuction.CNullToStr(ht["Content"]).Split(new char[] { ',' });
+            string[] contentDateValue = PublicFuction.CNullToStr(ht["ContentDate"]).Split(new char[] { ',' });
+            string[] otherUnitValue = PublicFuction.CNullToStr(ht["OtherUnit"]).Split(new char[] { ',' });
+            string[] itemTypeValue = PublicFuction.CNullToStr(ht["ItemType"]).Split(new char[] { ',' });
+            string[] contacterValue = PublicFuction.CNullToStr(ht["Contacter"]).Split(new char[] { ',' });
+            string[] telephoneValues = PublicFuction.CNullToStr(ht["Telephone"]).Split(new char[] { ',' });
             StringBuilder strItemBuilder = new StringBuilder("<?xml version=\"1.0\"  encoding=\"utf-16\" ?><root>");
             if (itemIDValue != null)
             {
