@@ -131,6 +131,16 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
+        public void Theme_items_keep_quotes_and_ampersands_and_missing_values_are_empty()
+        {
+            var theme = new ThemeActivity("Register_ThemeActivity");
+            long id = 0;
+            var ht = new Hashtable { { "CompanyName", "A" }, { "ResourceID", "3" }, { "ItemID", "," }, { "City", "SH,HZ" }, { "Content", "\"B&B\" <一>" }, { "Telephone", "1" } };
+            Assert.Equal(1, theme.Save(ht, ref id, 0).Code);
+            Assert.Equal(new[] { "SH|\"B&B\" <一>|1", "HZ||" }, theme.GetActivityItem(id.ToString()).Rows.Cast<DataRow>().Select(r => r["City"] + "|" + r["Content"] + "|" + r["Telephone"]));
+        }
+
+        [Fact]
         public void WebResourceActivity_keeps_pages_and_deletes_entries()
         {
             string today = DateTime.Today.ToString("yyyyMMdd");
@@ -139,9 +149,10 @@ namespace RegisterManagerLib.Tests
                   delete from System_ParamValue where ParamTypeID='10403015' and ParamValueID='3'
                   insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValue) values('10403015','3','http://127.0.0.1/')");
             var activity = new WebResourceActivity();
-            long id1, id2;
+            long id1, id2, bad;
             Ok(activity.Insert(new WebResourceActivityEntity { ResourceID = 1, MemberID = 42, status = 2, CreateDate = DateTime.Today, CheckerUserID = 7, CheckerDate = DateTime.Today }, out id1));
             Ok(activity.Insert(new Hashtable { { "ResourceID", "1" }, { "MemberID", "42" }, { "status", "1" }, { "AcceptNo", today + "004" } }, out id2));
+            Assert.Equal(-1, activity.Insert(new Hashtable { { "ResourceID", "1" }, { "CreateDate", "2026-02-30" } }, out bad).Code + bad);   // 日期有误
             WebResourceActivityEntity entity = activity.GetEntity(id1);
             entity.status = 3;
             Ok(activity.Update(entity));
@@ -191,7 +202,7 @@ namespace RegisterManagerLib.Tests
             Ok(activity.SaveCertificate("2", 1, "sent"));
             Assert.Equal("1|sent", get(2, "IsBulletin,BulletinRemark"));
             Ok(activity.AuditMemberInfo("1"));
-            Assert.Equal(1, activity.AuditRalvarioInfo("1").Code);
+            Assert.Equal(1, activity.AuditRalvarioInfo(string.Join(",", Enumerable.Range(100, 15)) + ",1").Code);
             Assert.Equal("new|12|3400.5|2", Row("select CompanyName,HouseProjectNum,HouseProjectArea,OfficeNum from Register_CompanyMember"));
         }
 
@@ -232,6 +243,10 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("10", level.GetStarRating_LevelAssessmentHonor("9", lid, 1).Rows.Cast<DataRow>().Single()["HonorScore"]);
             Assert.Single(level.GetStarRating_HonorByLevelAssessmentID(lid, 1).Rows);
             Assert.Equal("2|15|S", level.GetSRRInfoByQureyNew(" and A.ID=" + lid).Rows[0]["FileCount"] + "|" + level.GetTopDays(" and a.ID=9").Rows[0]["TopDays"] + "|" + level.GetStarRatingTitle().Rows[0]["Title"]);
+            Assert.Empty(comprehensive.GetInfoByResourceActivityID("").Rows);
+            string blank = "";
+            Ok(comprehensive.SRCSave(new Hashtable { { "resourceid", "9" }, { "CompanyName", "B" } }, ref blank, "", 0));
+            Assert.Equal("0", One("select MemberID from Register_WebResourceActivity_StarRating_Comprehensive where ID=" + blank).ToString());
         }
 
         [Fact]
@@ -255,6 +270,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("审核失败", level.ReverseAudit("4").Summary);
             Ok(level.Audit("2", 1, "ok", "8"));
             Assert.Equal(new[] { "五星级物业服务企业", "四星级物业服务企业", "三星级物业服务企业" }, Col(Rows("select CreditRating from Register_WebResourceActivity_LevelAssessment"), "CreditRating"));
+            Assert.Equal("审核失败", level.Audit("1", 1, "again", "7").Summary);
+            Assert.Equal("5|ok", Row("select Status,FinalAuditReamrk from Register_WebResourceActivity_LevelAssessment where ID=1"));
             Ok(level.Publish("1", "9"));
             Assert.Equal("发布失败", level.Publish("4", "9").Summary);
             Assert.Equal(new[] { "A" }, Col(level.GetStarRating("", "", "", "", "", 1), "CompanyName"));
@@ -268,9 +285,10 @@ namespace RegisterManagerLib.Tests
 
             // 市级审核记录
             Sql(@"insert into Register_CompanyMember_Status(MemberID,MemberType,status) values(42,2,6) insert into System_Users(UserID,UserName) values(7,'city')");
-            long a1, a2;
+            long a1, a2, bad;
             Ok(level.InsertCityAudit(new Hashtable { { "MemberID", "42" }, { "StartDate", "2026-01-01" }, { "EndDate", "" }, { "CreateUserID", "7" } }, out a1));
             Ok(level.InsertCityAudit(new Hashtable { { "MemberID", "43" }, { "StartDate", "2026-02-01" } }, out a2));
+            Assert.Equal(-1, level.InsertCityAudit(new Hashtable { { "MemberID", "44" }, { "StartDate", "2026-02-30" } }, out bad).Code + bad);   // 日期有误
             Ok(level.UpdateCityAudit(new Hashtable { { "EndDate", "2026-12-31" }, { "UpdateUserID", "7" } }, a1));
             DataRow row = level.GetCityAuditByQuery(10, 0, " and a.MemberID=42", "order by a.ID", out total).Rows[0];
             Assert.Equal("A|1|会员单位|2026-01-01|2026-12-31|city|1", string.Join("|", row["CompanyMemberName"], row["IsMember"], row["MemberTypeName"], row["StartDateStr"], row["EndDateStr"], row["UpdateUserName"], total));

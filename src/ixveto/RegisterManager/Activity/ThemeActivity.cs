@@ -76,7 +76,15 @@ namespace RegisterManager.Activity
                 if (long.TryParse(part.Trim().Trim('\''), out value))
                     idList.Add(value.ToString());
             }
-            return string.Join(",", idList);
+            return idList.Count > 0 ? string.Join(",", idList) : "0";
+        }
+
+        /// <summary>
+        /// 第 i 条值（XML 转义），没有时为空
+        /// </summary>
+        private static string Item(string[] values, int i)
+        {
+            return i < values.Length ? System.Security.SecurityElement.Escape(values[i]) : "";
         }
 
         /// <summary>
@@ -136,15 +144,15 @@ namespace RegisterManager.Activity
                 for (; i < itemIDValue.Length; i++)
                 {
                     strItemBuilder.Append("<item");
-                    strItemBuilder.AppendFormat(" ID=\"{0}\" ", itemIDValue[i]);
-                    strItemBuilder.AppendFormat(" City=\"{0}\" ", cityValue[i]);
-                    strItemBuilder.AppendFormat(" AreaName=\"{0}\" ", areaValue[i]);
-                    strItemBuilder.AppendFormat(" Content=\"{0}\" ", contentValue[i]);
-                    strItemBuilder.AppendFormat(" ContentDate=\"{0}\"", contentDateValue[i]);
-                    strItemBuilder.AppendFormat(" OtherUnit=\"{0}\" ", otherUnitValue[i]);
-                    strItemBuilder.AppendFormat(" ItemType=\"{0}\" ", itemTypeValue[i]);
-                    strItemBuilder.AppendFormat(" Contacter=\"{0}\" ", contacterValue[i]);
-                    strItemBuilder.AppendFormat(" Telephone=\"{0}\" />", telephoneValues[i]);
+                    strItemBuilder.AppendFormat(" ID=\"{0}\" ", Item(itemIDValue, i));
+                    strItemBuilder.AppendFormat(" City=\"{0}\" ", Item(cityValue, i));
+                    strItemBuilder.AppendFormat(" AreaName=\"{0}\" ", Item(areaValue, i));
+                    strItemBuilder.AppendFormat(" Content=\"{0}\" ", Item(contentValue, i));
+                    strItemBuilder.AppendFormat(" ContentDate=\"{0}\"", Item(contentDateValue, i));
+                    strItemBuilder.AppendFormat(" OtherUnit=\"{0}\" ", Item(otherUnitValue, i));
+                    strItemBuilder.AppendFormat(" ItemType=\"{0}\" ", Item(itemTypeValue, i));
+                    strItemBuilder.AppendFormat(" Contacter=\"{0}\" ", Item(contacterValue, i));
+                    strItemBuilder.AppendFormat(" Telephone=\"{0}\" />", Item(telephoneValues, i));
                 }
             }
             strItemBuilder.Append("</root>");
