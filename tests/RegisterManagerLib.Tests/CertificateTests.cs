@@ -165,15 +165,15 @@ namespace RegisterManagerLib.Tests
         {
             ClassWithPermits();
             var score = new MemberExamScore();
-            Assert.Equal(100, score.Insert("1", "2", "结业考试", "88", "2026-05-01", "一次通过", "7").Code);
-            Assert.Equal(100, score.InsertMore("1", new long[] { 3, 4 }, "结业考试", "50", "2026-05-01", "", "7").Code);
-            Assert.Equal(100, score.Update("2", "1", "3", "结业考试", "65", "2026-05-02", "复核", "7").Code);
+            Assert.Equal(100, score.Insert("1", "2", "结业考试", "88", "2026-05-01", "一次'通过", "7").Code);
+            Assert.Equal(100, score.InsertMore("1", new long[] { 3, 4 }, "结业考试", "50", "2026-05-01", "补'考", "7").Code);
+            Assert.Equal(100, score.Update("2", "1", "3", "结业考试", "65", "2026-05-02", "复'核", "7").Code);
 
             DataTable all = score.Query(" and a.TrainingClassID=1");
             Assert.Equal(new object[] { 3L, 2L, 1L }, Col(all, "ID"));
             Assert.Equal("物业经理班", all.Rows[0]["TrainingClassName"]);
             Assert.Equal(new object[] { 88m, 65m, 50m }, Col(score.Query(" and a.TrainingClassID=1", "a.ExamScore desc"), "ExamScore"));
-            Assert.Equal("复核", score.Query(" and a.ID=2", null).Rows[0]["Remark"]);
+            Assert.Equal("复'核", score.Query(" and a.ID=2", null).Rows[0]["Remark"]);
 
             DataRow sum = score.GetSummary(1L).Rows[0];
             Assert.Equal("结业考试", sum["ExamName"]);
@@ -184,6 +184,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(new object[] { "结业考试" }, Col(score.GetExamName(1), "ExamName"));
             Assert.True(score.ExamNameExist("结业考试", "2"));
             Assert.False(score.ExamNameExist("结业考试", "1"));
+            Assert.False(score.ExamNameExist("张'三的考试", "2"));
 
             Assert.Equal(100, score.DeleteMore("1,2").Code);
             Assert.Equal(new object[] { 3L }, Col(Rows("select ID from Register_MemberExamScore"), "ID"));
@@ -215,14 +216,16 @@ namespace RegisterManagerLib.Tests
             ClassWithPermits();
             Sql("insert into System_ParamValue(ParamTypeID,ParamValueID,ParamValueName) values('10604501','1','岗位证书'),('10604501','2','培训证书')");
             var mc = new MemberCertificate();
-            Assert.Equal(100, mc.Insert("2", "物业管理员证", "WY0001", "1", "物业管理行业协会", "2026-01-01", "2029-12-31", "").Code);
-            Assert.Equal(100, mc.InsertMore(new long[] { 3, 4 }, "物业经理证", "", "2", "物业管理行业协会", "2026-02-01", "2030-01-31", "批量").Code);
-            Assert.Equal(100, mc.Update("2", "3", "物业经理证", "WY0002", "2", "物业管理行业协会", "2026-02-01", "2030-01-31", "已发").Code);
+            Assert.Equal(100, mc.Insert("2", "物业管理员证", "WY0001", "1", "物业管理行业协会", "2026-01-01", "2029-12-31", "张'三").Code);
+            Assert.Equal(100, mc.InsertMore(new long[] { 3, 4 }, "物业经理证", "", "2", "物业管理行业协会", "2026-02-01", "2030-01-31", "批'量").Code);
+            Assert.Equal(100, mc.Update("2", "3", "物业经理证", "WY0002", "2", "物业管理行业协会", "2026-02-01", "2030-01-31", "已'发").Code);
 
             DataTable all = mc.Query(" and a.CertifyingAuthority='物业管理行业协会'");
             Assert.Equal(new object[] { 3L, 2L, 1L }, Col(all, "ID"));
             Assert.Equal(new object[] { "培训证书", "培训证书", "岗位证书" }, Col(all, "CertificateTypeName"));
             Assert.Equal(new object[] { "王五", "李四", "张三" }, Col(all, "MemberName"));
+            Assert.Equal(new object[] { "批'量", "已'发", "张'三" }, Col(all, "Remark"));
+            Assert.Equal(3, mc.Query(" and a.TermStudentID is null").Rows.Count);
             DataTable two = mc.Query(" and a.ID=2", "a.ID");
             Assert.Equal("WY0002", two.Rows[0]["CertificateID"]);
             Assert.Equal(new DateTime(2030, 1, 31), two.Rows[0]["EffectEndDate"]);
@@ -240,7 +243,7 @@ namespace RegisterManagerLib.Tests
                   insert into Register_TrainingClassRoom(TrainingClassID,ClassRoomName,ClassRoomPlace) values(1,'301室','协会三楼'),(1,'302室','协会三楼')
                   insert into Register_Member(MemberName,CardID,WorkCompany) values('张三','310101199001011234','甲物业'),('李四','310101199202022345','乙物业')");
             var permit = new MemberClassPermit();
-            Assert.Equal(100, permit.InsertMore("2,3", "1", 1, "第一批").Code);
+            Assert.Equal(100, permit.InsertMore("2,3", "1", 1, "第'一批").Code);
             string year = DateTime.Now.ToString("yyyy");
             DataTable all = permit.Query(" and a.TrainingClassID=1");
             Assert.Equal(new object[] { year + "00002", year + "00001" }, Col(all, "StudentID"));
@@ -250,10 +253,10 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(2, Rows("select CurrentSerial from System_CodeRule where RuleID='10602501'").Rows[0][0]);
 
             Sql("update Register_MemberClassPermit set QRCodeImageName=null where ID=2");
-            Assert.Equal(100, permit.Update("2", "3", "1", 2, "换教室").Code);
+            Assert.Equal(100, permit.Update("2", "3", "1", 2, "换'教室").Code);
             DataRow changed = permit.Query(" and a.ID=2", "a.ID").Rows[0];
             Assert.Equal("302室", changed["ClassRoomName"]);
-            Assert.Equal("换教室", changed["Remark"]);
+            Assert.Equal("换'教室", changed["Remark"]);
             Assert.Equal("乙物业", changed["EntName"]);
             Assert.EndsWith(".jpg", (string)changed["QRCodeImageName"]);
         }
@@ -268,6 +271,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(-10, refused.Code);
             Assert.Equal("学员已经存在考勤信息，不能删除", refused.Summary);
             Assert.Equal(3, Rows("select * from Register_MemberClassPermit").Rows.Count);
+            Assert.Equal(100, permit.DeleteMore("").Code);   // 未选学员
 
             Assert.Equal(100, permit.DeleteMore("2,3").Code);
             Assert.Equal(new object[] { 1L }, Col(Rows("select ID from Register_MemberClassPermit"), "ID"));

@@ -14,7 +14,7 @@ namespace RegisterManagerLib
         {
             string queryString = "Select distinct a.*,x.StudentNo,y.TermName,z.TrainingName,b.MemberName,b.MemberID as B_MemberID ,c.ParamValueName as CertificateTypeName \n from Register_MemberCertificate a \n left join Register_Member b on a.MemberID = b.ID \n Left Join System_ParamValue c on a.CertificateType = c.ParamValueID and c.ParamTypeID = '10604501'\nleft join Register_TrainingTermStudent x  on a.TermStudentID=x.ID \nleft join Register_TrainingTerm y on x.TermID=y.ID \nleft join Register_TrainingCategory z on y.TrainingCategoryID=z.ID \n Where 1=1 \n";
             if (Conditon != null)
-                queryString = queryString + Conditon + "order by a.id desc";
+                queryString = queryString + Conditon + " order by a.id desc";
             DataTable retTable=new DataTable();
             DataSource.Query(queryString, null, retTable);
             return retTable;
@@ -45,14 +45,23 @@ namespace RegisterManagerLib
         {
             string strSql = "insert into "
                           + "Register_MemberCertificate ( MemberID, CertificateName, CertificateID, CertificateType,CertifyingAuthority, EffectBeginDate,EffectEndDate, Remark)"
-                          + "values(" + MemberID + ",'" + CertificateName + "','" + CertificateID + "'," + CertificateType + ",'" + CertifyingAuthority + "','" + EffectBeginDate + "','" + EffectEndDate + "','" + Remark + "')";
+                          + "values(@MemberID,@CertificateName,@CertificateID,@CertificateType,@CertifyingAuthority,@EffectBeginDate,@EffectEndDate,@Remark)";
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@CertificateName", CertificateName);
+            pList.addParameter("@CertificateID", CertificateID);
+            pList.addParameter("@CertificateType", CertificateType);
+            pList.addParameter("@CertifyingAuthority", CertifyingAuthority);
+            pList.addParameter("@EffectBeginDate", EffectBeginDate);
+            pList.addParameter("@EffectEndDate", EffectEndDate);
+            pList.addParameter("@Remark", Remark);
+            pList.addParameter("@MemberID", MemberID);
             ReturnCode returnCode = new ReturnCode();
 
             try
             {
                 if (string.IsNullOrEmpty(strSql.ToString()))
                     return returnCode;
-                returnCode = DataSource.Execute(strSql.ToString(), null);
+                returnCode = DataSource.Execute(strSql.ToString(), pList);
             }
             catch (Exception e)
             {
@@ -71,15 +80,25 @@ namespace RegisterManagerLib
         public ReturnCode Update(string ID, string MemberID, string CertificateName, string CertificateID, string CertificateType, string CertifyingAuthority, string EffectBeginDate, string EffectEndDate, string Remark)
         {
             string strSql = "update  Register_MemberCertificate set "
-                          + "MemberID= "+MemberID+",CertificateName='"+CertificateName+"',CertificateID='"+CertificateID+"',CertificateType="+CertificateType+",CertifyingAuthority='"+CertifyingAuthority+"',EffectBeginDate='"+EffectBeginDate+"',EffectEndDate='"+EffectEndDate+"',Remark='"+Remark+"'"
-                          + "where ID="+ID;
+                          + "MemberID=@MemberID,CertificateName=@CertificateName,CertificateID=@CertificateID,CertificateType=@CertificateType,CertifyingAuthority=@CertifyingAuthority,EffectBeginDate=@EffectBeginDate,EffectEndDate=@EffectEndDate,Remark=@Remark"
+                          + " where ID=@ID";
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@CertificateName", CertificateName);
+            pList.addParameter("@CertificateID", CertificateID);
+            pList.addParameter("@CertificateType", CertificateType);
+            pList.addParameter("@CertifyingAuthority", CertifyingAuthority);
+            pList.addParameter("@EffectBeginDate", EffectBeginDate);
+            pList.addParameter("@EffectEndDate", EffectEndDate);
+            pList.addParameter("@Remark", Remark);
+            pList.addParameter("@MemberID", MemberID);
+            pList.addParameter("@ID", ID);
             ReturnCode returnCode = new ReturnCode();
 
             try
             {
                 if (string.IsNullOrEmpty(strSql.ToString()))
                     return returnCode;
-                returnCode = DataSource.Execute(strSql.ToString(), null);
+                returnCode = DataSource.Execute(strSql.ToString(), pList);
             }
             catch (Exception e)
             {
@@ -99,15 +118,23 @@ namespace RegisterManagerLib
             foreach (long MemberID in MemberIDCollection)
             {
                 strSql.AppendLine(strAdd1);
-                strSql.AppendLine("values(" + MemberID + ",'" + CertificateName + "','" + CertificateID + "'," + CertificateType + ",'" + CertifyingAuthority + "','" + EffectBeginDate + "','" + EffectEndDate + "','" + Remark + "')");
+                strSql.AppendLine("values(" + MemberID + ",@CertificateName,@CertificateID,@CertificateType,@CertifyingAuthority,@EffectBeginDate,@EffectEndDate,@Remark)");
             }
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@CertificateName", CertificateName);
+            pList.addParameter("@CertificateID", CertificateID);
+            pList.addParameter("@CertificateType", CertificateType);
+            pList.addParameter("@CertifyingAuthority", CertifyingAuthority);
+            pList.addParameter("@EffectBeginDate", EffectBeginDate);
+            pList.addParameter("@EffectEndDate", EffectEndDate);
+            pList.addParameter("@Remark", Remark);
             ReturnCode returnCode = new ReturnCode();
 
             try
             {
                 if (string.IsNullOrEmpty(strSql.ToString()))
                     return returnCode;
-                returnCode = DataSource.Execute(strSql.ToString(), null);
+                returnCode = DataSource.Execute(strSql.ToString(), pList);
             }
             catch (Exception e)
             {
@@ -121,7 +148,7 @@ namespace RegisterManagerLib
 
         public ReturnCode DeleteMore(string IDCollection)
         {
-            string strSql = "delete from Register_MemberCertificate where ID in (" + IDCollection + ")";
+            string strSql = "delete from Register_MemberCertificate where ID in (" + string.Join(",", Array.ConvertAll(IDCollection.Split(','), s => PublicFuction.CNullToInt64(s).ToString())) + ")";
 
             ReturnCode returnCode = new ReturnCode();
 

@@ -53,16 +53,19 @@ namespace RegisterManagerLib
                 if (long.TryParse(str,out MemberID))
                 {
                     strSql.AppendLine("insert into Register_MemberClassPermit (MemberID,TrainingClassID,StudentID,TrainingClassRoomID,Remark,QRCodeImageName)");
-                    strSql.AppendLine("values (" + MemberID + "," + TrainingClassID + ",'" + fixCode + "'," + TrainingClassRoomID + ",'" + Remark+"','"+Guid.NewGuid().ToString()+".jpg')");
+                    strSql.AppendLine("values (" + MemberID + ",@TrainingClassID,'" + fixCode + "'," + TrainingClassRoomID + ",@Remark,'"+Guid.NewGuid().ToString()+".jpg')");
                 } 
             }
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@TrainingClassID", TrainingClassID);
+            pList.addParameter("@Remark", Remark);
             ReturnCode returnCode = new ReturnCode();
 
             try
             {
                 if (string.IsNullOrEmpty(strSql.ToString()))
                     return returnCode;
-                returnCode = DataSource.Execute(strSql.ToString(), null);
+                returnCode = DataSource.Execute(strSql.ToString(), pList);
             }
             catch (Exception e)
             {
@@ -84,7 +87,7 @@ namespace RegisterManagerLib
             }
             else
             {
-                string strSql = "delete from Register_MemberClassPermit where ID in (" + IDCollection + ")";
+                string strSql = "delete from Register_MemberClassPermit where ID in (" + string.Join(",", Array.ConvertAll(IDCollection.Split(','), s => PublicFuction.CNullToInt64(s).ToString())) + ")";
 
                 returnCode = COSystemLib.DataSource.Execute(strSql.ToString(), null);
                
@@ -94,7 +97,7 @@ namespace RegisterManagerLib
 
         public bool InAttendance(string ids)
         {
-            string sql = " select count(*) from  Register_StudentAttendance a where a.MemberClassPermitID in(" + ids + ")";
+            string sql = " select count(*) from  Register_StudentAttendance a where a.MemberClassPermitID in(" + string.Join(",", Array.ConvertAll(ids.Split(','), s => PublicFuction.CNullToInt64(s).ToString())) + ")";
             DataTable retTable = new DataTable();
             COSystemLib.DataSource.Query(sql, null, retTable);
 
@@ -105,14 +108,19 @@ namespace RegisterManagerLib
             ReturnCode returnCode=new ReturnCode();
             StringBuilder strSql = new StringBuilder();
             strSql.AppendLine("Update Register_MemberClassPermit set ");
-            strSql.AppendLine("MemberID=" + MemberID + ",TrainingClassID=" + TrainingClassID+ ",TrainingClassRoomID=" + TrainingClassRoomID + ",Remark='" + Remark + "'");
-            strSql.AppendLine("where Id="+Id);
-            strSql.AppendLine("Update Register_MemberClassPermit Set QRCodeImageName=convert(varchar(100),newid())+'.jpg' where id=" + Id + " and isnull(QRCodeImageName,'')='' and isnull(CHARINDEX('.jpg', QRCodeImageName),0)<=0");
+            strSql.AppendLine("MemberID=@MemberID,TrainingClassID=@TrainingClassID,TrainingClassRoomID=" + TrainingClassRoomID + ",Remark=@Remark");
+            strSql.AppendLine("where Id=@Id");
+            strSql.AppendLine("Update Register_MemberClassPermit Set QRCodeImageName=convert(varchar(100),newid())+'.jpg' where id=@Id and isnull(QRCodeImageName,'')='' and isnull(CHARINDEX('.jpg', QRCodeImageName),0)<=0");
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@MemberID", MemberID);
+            pList.addParameter("@TrainingClassID", TrainingClassID);
+            pList.addParameter("@Remark", Remark);
+            pList.addParameter("@Id", Id);
             try
             {
                 if (string.IsNullOrEmpty(strSql.ToString()))
                     return returnCode;
-                returnCode = DataSource.Execute(strSql.ToString(), null);
+                returnCode = DataSource.Execute(strSql.ToString(), pList);
             }
             catch (Exception e)
             {

@@ -41,7 +41,7 @@ namespace RegisterManagerLib
 
         public ReturnCode DeleteMore(string IDCollection)
         {
-            string strSql = "delete from Register_MemberExamScore where ID in (" + IDCollection + ")";
+            string strSql = "delete from Register_MemberExamScore where ID in (" + string.Join(",", Array.ConvertAll(IDCollection.Split(','), s => PublicFuction.CNullToInt64(s).ToString())) + ")";
 
             ReturnCode returnCode = new ReturnCode();
 
@@ -63,14 +63,22 @@ namespace RegisterManagerLib
         public ReturnCode Insert(string TrainingClassID, string MemberID, string ExamName, string ExamScore, string ExamDate, string Remark,string UserID)
         {
             string strSql = "insert into Register_MemberExamScore (MemberID,TrainingClassID,ExamName,ExamScore,ExamDate,UserID,Remark)"
-                          + "values(" + MemberID + "," + TrainingClassID + ",'" + ExamName + "'," + ExamScore + ",'" + ExamDate + "','" + UserID + "','" + Remark + "')";
+                          + "values(@MemberID,@TrainingClassID,@ExamName,@ExamScore,@ExamDate,@UserID,@Remark)";
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@TrainingClassID", TrainingClassID);
+            pList.addParameter("@ExamName", ExamName);
+            pList.addParameter("@ExamScore", ExamScore);
+            pList.addParameter("@ExamDate", ExamDate);
+            pList.addParameter("@UserID", UserID);
+            pList.addParameter("@Remark", Remark);
+            pList.addParameter("@MemberID", MemberID);
             ReturnCode returnCode = new ReturnCode();
 
             try
             {
                 if (string.IsNullOrEmpty(strSql.ToString()))
                     return returnCode;
-                returnCode = DataSource.Execute(strSql.ToString(), null);
+                returnCode = DataSource.Execute(strSql.ToString(), pList);
             }
             catch (Exception e)
             {
@@ -89,15 +97,22 @@ namespace RegisterManagerLib
             foreach (long MemberID in MemberIDCollection)
             {
                 strSql.AppendLine(strAdd1);
-                strSql.AppendLine("values(" + MemberID + "," + TrainingClassID + ",'" + ExamName + "'," + ExamScore + ",'" + ExamDate + "','" + UserID + "','" + Remark + "')");
+                strSql.AppendLine("values(" + MemberID + ",@TrainingClassID,@ExamName,@ExamScore,@ExamDate,@UserID,@Remark)");
             }
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@TrainingClassID", TrainingClassID);
+            pList.addParameter("@ExamName", ExamName);
+            pList.addParameter("@ExamScore", ExamScore);
+            pList.addParameter("@ExamDate", ExamDate);
+            pList.addParameter("@UserID", UserID);
+            pList.addParameter("@Remark", Remark);
             ReturnCode returnCode = new ReturnCode();
 
             try
             {
                 if (string.IsNullOrEmpty(strSql.ToString()))
                     return returnCode;
-                returnCode = DataSource.Execute(strSql.ToString(), null);
+                returnCode = DataSource.Execute(strSql.ToString(), pList);
             }
             catch (Exception e)
             {
@@ -112,14 +127,23 @@ namespace RegisterManagerLib
         public ReturnCode Update(string ID, string TrainingClassID, string MemberID, string ExamName, string ExamScore, string ExamDate, string Remark, string UserID)
         {
             string strSql = "Update  Register_MemberExamScore  set  "
-                          + " MemberID=" + MemberID + ",TrainingClassID=" + TrainingClassID + ",ExamName='" + ExamName + "',ExamScore=" + ExamScore + ",ExamDate='" + ExamDate + "',UserID='" + UserID + "',Remark='" + Remark + "' \nwhere ID=" + ID;
+                          + " MemberID=@MemberID,TrainingClassID=@TrainingClassID,ExamName=@ExamName,ExamScore=@ExamScore,ExamDate=@ExamDate,UserID=@UserID,Remark=@Remark \nwhere ID=@ID";
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@TrainingClassID", TrainingClassID);
+            pList.addParameter("@ExamName", ExamName);
+            pList.addParameter("@ExamScore", ExamScore);
+            pList.addParameter("@ExamDate", ExamDate);
+            pList.addParameter("@UserID", UserID);
+            pList.addParameter("@Remark", Remark);
+            pList.addParameter("@MemberID", MemberID);
+            pList.addParameter("@ID", ID);
             ReturnCode returnCode = new ReturnCode();
 
             try
             {
                 if (string.IsNullOrEmpty(strSql.ToString()))
                     return returnCode;
-                returnCode = DataSource.Execute(strSql.ToString(), null);
+                returnCode = DataSource.Execute(strSql.ToString(), pList);
             }
             catch (Exception e)
             {
@@ -195,10 +219,13 @@ namespace RegisterManagerLib
         /// <returns></returns>
         public bool ExamNameExist(string examName,string trainingClassID)
         {
-            string queryString = "select count(*) from Register_MemberExamScore where ExamName='" + examName + "' and trainingClassID<>"+trainingClassID;
+            string queryString = "select count(*) from Register_MemberExamScore where ExamName=@ExamName and trainingClassID<>@TrainingClassID";
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@ExamName", examName);
+            pList.addParameter("@TrainingClassID", trainingClassID);
 
             DataTable retTable = new DataTable();
-            COSystemLib.DataSource.Query(queryString.ToString(), null, retTable);
+            COSystemLib.DataSource.Query(queryString.ToString(), pList, retTable);
             return int.Parse(retTable.Rows[0][0].ToString()) > 0;
         }
  
