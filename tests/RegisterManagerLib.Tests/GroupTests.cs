@@ -273,6 +273,8 @@ insert into Register_TrainingEval(TermStudentID,EvalKind,IsEval,EvalRemark) valu
             entity.ID = id3; entity.EvalRemark = "已通知";
             Assert.Equal(100, evals.Update(entity).Code);
             Assert.Equal(100, evals.Update(new Hashtable { { "EvalRemark", "建议增加案例" } }, id4).Code);
+            long bad;
+            Assert.True(evals.Insert(new Hashtable { { "TermStudentID", "1" }, { "IsEval", "是" } }, out bad).Code < 0);
             TrainingEvalEntity e = evals.GetEntity(id3);
             Assert.Equal(new object[] { 3L, (byte)2, "已通知", now }, new object[] { e.TermStudentID, e.EvalKind, e.EvalRemark, e.EvalDate });
             Assert.Equal("建议增加案例", evals.Get(id4).Rows[0]["EvalRemark"]);
@@ -349,6 +351,7 @@ insert into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoo
             Assert.Equal(100, evals.Insert(new Hashtable { { "PermitID", "1" }, { "EvaluationLevel", "1" } }, out id1).Code);
             evals.Insert(new Hashtable { { "PermitID", "3" }, { "EvaluationLevel", "3" } }, out id2);
             Assert.Equal(100, evals.Update(new Hashtable { { "EvaluationLevel", "2" } }, id1).Code);
+            Assert.True(evals.Insert(new Hashtable { { "PermitID", "1" }, { "EvaluationLevel", "良" } }, out id3).Code < 0);
             Assert.Equal(2, Convert.ToInt32(evals.Get(id1).Rows[0]["EvaluationLevel"]));
 
             int total;

@@ -389,6 +389,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("一期班,二期班", both["ClassName"]);
             users.Insert("9", class2.ToString());
             Assert.Equal("二期班", One(users.GetClasses(" and a.UserID=9"))["TrainingClassName"]);
+            Assert.Equal(100, users.Insert("9", "").Code);    // 未选培训班：清空
+            Assert.Empty(users.GetClasses(" and a.UserID=9").Rows);
             Assert.False(users.IsShowConfig());
             Sql("update System_ParamValue set ParamValue='1' where ParamTypeID='90104010'");
             Assert.True(users.IsShowConfig());
@@ -434,6 +436,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(100, feedback.Insert(new Hashtable { { "MemberID", zhang.ToString() }, { "Title", "报名咨询" }, { "Content", "一期班何时开课？" }, { "Isreply", "0" } }, out f1).Code);
             feedback.Insert(new Hashtable { { "MemberID", company.ToString() }, { "Title", "发票" }, { "Content", "请开专票" }, { "Isreply", "0" } }, out f2);
             Assert.Equal(100, feedback.Update(new Hashtable { { "Isreply", "1" }, { "ReplyUserID", "9" }, { "ReplyContent", "6月1日开课" } }, f1).Code);
+            long bad;
+            Assert.True(feedback.Insert(new Hashtable { { "Title", "咨询" }, { "Isreply", "否" } }, out bad).Code < 0);
             Assert.Equal("6月1日开课", One(feedback.Get(f1))["ReplyContent"]);
             int total;
             DataRow replied = One(feedback.GetByQuery(10, 0, " and a.Isreply=1", "", out total));

@@ -20,10 +20,7 @@ namespace RegisterManagerLib
        {
            ParameterList pl = new ParameterList();
            pl.addParameter("@UserID", SqlDbType.NVarChar, 50, userID);
-           if (classIds != null)
-           {
-               classIds = string.Join(",", classIds.Split(',').Where(s => { long n; return long.TryParse(s.Trim(), out n); }));
-           }
+           classIds = string.Join(",", Array.ConvertAll((classIds ?? "").Split(','), s => PublicFuction.CNullToInt64(s).ToString()));
            string sql = " delete from Register_ClassSystemUser where userId=@UserID\r\n";
                   sql += "  insert into Register_ClassSystemUser (UserID,ClassID)  \r\n";
                    sql += "  select @UserID, id from Register_TrainingClass where ID in("+classIds+") ";

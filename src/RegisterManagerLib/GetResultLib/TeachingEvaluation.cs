@@ -57,7 +57,7 @@ namespace RegisterManagerLib
             }
             DataTable dsIdentity = new DataTable();
             ReturnCode rc = DataSource.Query(oSqlComm.ToString(), (ParameterList)null, dsIdentity);
-            id = PublicFuction.CNullToInt64(dsIdentity.Rows[0][0]);
+            id = dsIdentity.Rows.Count > 0 ? PublicFuction.CNullToInt64(dsIdentity.Rows[0][0]) : 0;
             return rc;
         }
         /// <summary>

@@ -96,7 +96,7 @@ namespace RegisterManagerLib.Training
 
             DataTable dt = new DataTable();
             ReturnCode rtn = DataSource.Query(insStr.ToString(), p, dt);
-            id = PublicFuction.CNullToInt64(dt.Rows[0][0]);
+            id = dt.Rows.Count > 0 ? PublicFuction.CNullToInt64(dt.Rows[0][0]) : 0;
             return rtn;
 
         }
@@ -221,7 +221,7 @@ namespace RegisterManagerLib.Training
         public TrainingEvalEntity GetEntity(long id)
         {
             DataTable dt = Get(id);
-            return ConvertEntity(dt.Rows[0]);
+            return dt.Rows.Count > 0 ? ConvertEntity(dt.Rows[0]) : null;
         }
 
         /// <summary>
