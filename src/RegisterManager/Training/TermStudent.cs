@@ -284,7 +284,7 @@ namespace RegisterManager.Training
         public DataTable Get(long ID)
         {
             string commandText = @"select a.*, b1.TrainingName+'('+b.TermName+')' TermName,c.MemberName ,
-                        CONVERT(varchar(10),b.TermBeginDate,120),CONVERT(varchar(10),b.TermEndDate,120)  TermDate
+                        CONVERT(varchar(10),b.TermBeginDate,120)+'至'+CONVERT(varchar(10),b.TermEndDate,120)  TermDate
                         from Register_TrainingTermStudent a
                         left join Register_TrainingTerm b on a.TermID=b.ID
                         left join Register_TrainingCategory b1 on b1.ID=b.TrainingCategoryID
