@@ -153,7 +153,7 @@ namespace RegisterManagerLib.Training
                 }
             }
             ReturnCode returnCode = new ReturnCode();
-            returnCode=DataSource.Execute("Delete from Register_TrainingCourse where id in("+safeIds.ToString()+")", null);
+            returnCode=DataSource.Execute("Delete from Register_TrainingCourse where id in("+(safeIds.Length > 0 ? safeIds.ToString() : "0")+")", null);
             return returnCode;
         }
         /// <summary>

@@ -23,7 +23,7 @@ namespace RegisterManagerLib
         {
             get
             {
-                return HttpContext.Current.Session["IsLocal"].ToString().Equals("1");
+                return PublicFuction.CNullToStr(HttpContext.Current.Session["IsLocal"]).Equals("1");
             }
         }
 

@@ -95,7 +95,7 @@ namespace RegisterManagerLib.Training
         public TrainingGroupEntity GetEntity(long id)
         {
             DataTable dt = Get(id);
-            return ConvertEntity(dt.Rows[0]);
+            return dt.Rows.Count > 0 ? ConvertEntity(dt.Rows[0]) : null;
         }
         /// <summary>
         /// 取实体表

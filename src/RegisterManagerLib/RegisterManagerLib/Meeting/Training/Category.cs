@@ -46,9 +46,11 @@ namespace RegisterManager.Training
         {
 
             StringBuilder sqlStr = new StringBuilder();
+            if (string.IsNullOrEmpty(orderby))
+                orderby = "A.TrainingCode desc, A.CreateDate desc";
 
-            sqlStr.AppendFormat(@"select * from (select row_number() over(order by A.TrainingCode desc, A.CreateDate desc) rowIndex, A.* from Register_TrainingCategory A  {0}) list ",
-                 string.IsNullOrEmpty(condition) ? "" : "where 1 = 1 " + condition
+            sqlStr.AppendFormat(@"select * from (select row_number() over(order by {1}) rowIndex, A.* from Register_TrainingCategory A  {0}) list ",
+                 string.IsNullOrEmpty(condition) ? "" : "where 1 = 1 " + condition, orderby
                 );
             sqlStr.AppendFormat("where list.rowIndex between " + (pageSize * currentPage + 1) + " and  " + pageSize * (currentPage + 1) + "");
             sqlStr.AppendFormat("select count(A.ID)   from Register_TrainingCategory A  {0} ",

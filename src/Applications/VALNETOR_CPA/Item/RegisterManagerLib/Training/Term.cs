@@ -56,8 +56,10 @@ namespace RegisterManager.Training
         public DataTable GetByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat(@"select * from (select row_number() over(order by  A.TermNo desc, A.ID desc) rowIndex, A.*, B.TrainingCode,B.TrainingName  from Register_TrainingTerm A left join 
-            Register_TrainingCategory B on A.TrainingCategoryID = B.ID {0}) list", string.IsNullOrEmpty(condition) ? "" : "where 1 = 1 " + condition);
+            if (string.IsNullOrEmpty(orderby))
+                orderby = "A.TermNo desc, A.ID desc";
+            sb.AppendFormat(@"select * from (select row_number() over(order by  {1}) rowIndex, A.*, B.TrainingCode,B.TrainingName  from Register_TrainingTerm A left join 
+            Register_TrainingCategory B on A.TrainingCategoryID = B.ID {0}) list", string.IsNullOrEmpty(condition) ? "" : "where 1 = 1 " + condition, orderby);
             sb.AppendFormat(" where list.rowIndex between {0} and  {1}", pageSize * currentPage + 1, pageSize * (currentPage + 1));
             sb.AppendFormat(" select count(A.ID) from Register_TrainingTerm A left join  Register_TrainingCategory B on A.TrainingCategoryID = B.ID {0} ", string.IsNullOrEmpty(condition) ? "" : "where 1 = 1 " + condition);
 
