@@ -23,7 +23,7 @@ namespace RegisterManagerLib
         {
             get
             {
-                return PublicFuction.CNullToStr(HttpContext.Current.Session["IsLocal"]).Equals("1");
+                return HttpContext.Current.Session["IsLocal"] == null || HttpContext.Current.Session["IsLocal"].ToString().Equals("1");
             }
         }
 
