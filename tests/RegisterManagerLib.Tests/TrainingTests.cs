@@ -257,8 +257,9 @@ namespace RegisterManagerLib.Tests
             var para = new ParameterList();
             para.addParameter("@TermID", SqlDbType.BigInt, 8, 1);
             Assert.Equal(3, students.GetStudentByQuery("select * from Register_TrainingTermStudent where TermID = @TermID", para).Rows.Count);
+            Sql("update Register_TrainingTerm set TermBeginDate='2026-03-01',TermEndDate='2026-03-20' where ID=1");
             DataRow one = students.Get(2).Rows[0];
-            Assert.Equal("物业管理员(第1期)", one["TermName"]);
+            Assert.Equal("物业管理员(第1期)|2026-03-01至2026-03-20", one["TermName"] + "|" + one["TermDate"]);
             Assert.Equal("李四", one["MemberName"]);
             Assert.Equal(new[] { "0002" }, Col(students.GetStusNoByTermId_CanPrint("1"), "StudentNO"));
         }
