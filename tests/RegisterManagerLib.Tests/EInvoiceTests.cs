@@ -82,6 +82,15 @@ namespace RegisterManagerLib.Tests
         }
 
         [Fact]
+        public void A_buyer_name_with_an_ampersand_is_invoiced_as_written()
+        {
+            Settings(platform.ServiceUrl, ContentKey);
+            XElement reply = XDocument.Parse(new dzfpHelper().ForZWXKP("91310115MA1H000001", "甲&乙物业公司", "100", "", "1", "培训费")).Root;
+            Assert.Equal("0000", (string)reply.Element("returnStateInfo").Element("returnCode"));
+            Assert.Equal("甲&乙物业公司", (string)platform.Received.Single().Element("GMF_MC"));
+        }
+
+        [Fact]
         public void ForZWXKP_issues_a_meeting_fee_invoice_through_doJsonService()
         {
             Settings(platform.JsonServiceUrl, ContentKey);

@@ -35,7 +35,7 @@ namespace RegisterManagerLib.Meeting
         {
             StringBuilder RemainContent = new StringBuilder();
             RemainContent.Append("<REQUEST_COMMON_FPKCCX class=\"REQUEST_COMMON_FPKCCX\">");
-            RemainContent.Append("<NSRSBH>" + nsrsbh + "</NSRSBH>");
+            RemainContent.Append("<NSRSBH>" + System.Security.SecurityElement.Escape(nsrsbh) + "</NSRSBH>");
             RemainContent.Append("</REQUEST_COMMON_FPKCCX>");
             return RemainContent.ToString();
         }
@@ -51,10 +51,10 @@ namespace RegisterManagerLib.Meeting
         {
             StringBuilder DownloadAddrContent = new StringBuilder();
             DownloadAddrContent.Append("<REQUEST_COMMON_FPXZDZCX class=\"REQUEST_COMMON_FPXZDZCX\">");
-            DownloadAddrContent.Append("<NSRSBH>" + nsrsbh + "</NSRSBH>");
-            DownloadAddrContent.Append("<FPQQLSH>" + fpqqlsh + "</FPQQLSH>");
-            DownloadAddrContent.Append("<FP_DM>" + fpdm + "</FP_DM>");
-            DownloadAddrContent.Append("<FP_HM>" + fphm + "</FP_HM>");
+            DownloadAddrContent.Append("<NSRSBH>" + System.Security.SecurityElement.Escape(nsrsbh) + "</NSRSBH>");
+            DownloadAddrContent.Append("<FPQQLSH>" + System.Security.SecurityElement.Escape(fpqqlsh) + "</FPQQLSH>");
+            DownloadAddrContent.Append("<FP_DM>" + System.Security.SecurityElement.Escape(fpdm) + "</FP_DM>");
+            DownloadAddrContent.Append("<FP_HM>" + System.Security.SecurityElement.Escape(fphm) + "</FP_HM>");
             DownloadAddrContent.Append("</REQUEST_COMMON_FPXZDZCX>");
             return DownloadAddrContent.ToString();
         }
@@ -99,8 +99,8 @@ namespace RegisterManagerLib.Meeting
             result.Append("<XSF_DZDH>" + XSF_DZDH + "</XSF_DZDH>");
             result.Append("<XSF_YHZH>" + XSF_YHZH + "</XSF_YHZH>");
 
-            result.Append("<GMF_NSRSBH>" + GMF_NSRSBH + "</GMF_NSRSBH>");
-            result.Append("<GMF_MC>" + GMF_MC + "</GMF_MC>");
+            result.Append("<GMF_NSRSBH>" + System.Security.SecurityElement.Escape(GMF_NSRSBH) + "</GMF_NSRSBH>");
+            result.Append("<GMF_MC>" + System.Security.SecurityElement.Escape(GMF_MC) + "</GMF_MC>");
             result.Append("<GMF_DZDH/>");
             result.Append("<GMF_YHZH/>");
 
@@ -116,7 +116,7 @@ namespace RegisterManagerLib.Meeting
             result.Append("<BZ></BZ>");
 
             result.Append("<GMF_SJH></GMF_SJH>");
-            result.Append("<GMF_DZYX>" + GMF_DZYX + "</GMF_DZYX>");
+            result.Append("<GMF_DZYX>" + System.Security.SecurityElement.Escape(GMF_DZYX) + "</GMF_DZYX>");
             result.Append("<FPT_ZH></FPT_ZH>");
             result.Append("<HYLX>0</HYLX>");
             result.Append("<BY1></BY1>");
@@ -133,7 +133,7 @@ namespace RegisterManagerLib.Meeting
             result.Append("<COMMON_FPKJ_XMXX>");
             result.Append("<FPHXZ>0</FPHXZ>");
             result.Append("<SPBM>" + SPBM + "</SPBM>");
-            result.Append("<XMMC>" + SPMC + "</XMMC>");
+            result.Append("<XMMC>" + System.Security.SecurityElement.Escape(SPMC) + "</XMMC>");
             result.Append("<GGXH></GGXH>");
             result.Append("<DW></DW>");
             result.Append("<XMSL>" + XMSL + "</XMSL>");
@@ -165,8 +165,8 @@ namespace RegisterManagerLib.Meeting
             StringBuilder SearchContent = new StringBuilder();
 
             SearchContent.Append("<REQUEST_COMMON_FPCX class='REQUEST_COMMON_FPCX'>");
-            SearchContent.Append("<FPQQLSH>" + fpqqlsh + "</FPQQLSH>");
-            SearchContent.Append("<XSF_NSRSBH>" + nsrsbh + "</XSF_NSRSBH>");
+            SearchContent.Append("<FPQQLSH>" + System.Security.SecurityElement.Escape(fpqqlsh) + "</FPQQLSH>");
+            SearchContent.Append("<XSF_NSRSBH>" + System.Security.SecurityElement.Escape(nsrsbh) + "</XSF_NSRSBH>");
             SearchContent.Append("</REQUEST_COMMON_FPCX>");
             return SearchContent.ToString();
         }
