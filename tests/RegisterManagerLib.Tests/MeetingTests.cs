@@ -435,6 +435,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(1, st.Delete(zhang).Code);
             Assert.Equal("孙八|1|0", Col(M.QueryByMemberRegisterID(r.ToString()), "MemberName") + "|" + Val("select Amount,(select count(*) from Register_Meeting_HotelList) from Register_Meeting_MemberRegisterTrainingClass"));
             Assert.Equal(-1, st.Delete(zhang).Code);
+            Assert.Equal(100, st.SaveStudents(g, "MemberName∝O'Neil№ID∝3§WorkCompany∝D'Arcy物业").Code);
+            Assert.Equal("D'Arcy物业|1", Val("select WorkCompany,(select count(*) from Register_Member where MemberName='O''Neil') from Register_Member where ID=3"));
         }
     }
 }

@@ -31,10 +31,11 @@ where 1=1 ";
         public ReturnCode SaveStudents(string MemberRegisterTrainingClassID, string students)
         {
             ReturnCode result = new ReturnCode();
-            string sql = GetAllStudentUpdateInsert(MemberRegisterTrainingClassID, students, "Register_Member");
+            ParameterList ps = new ParameterList();
+            string sql = GetAllStudentUpdateInsert(MemberRegisterTrainingClassID, students, "Register_Member", ps);
             try
             {
-                result = COSystemLib.DataSource.Execute(sql, null);
+                result = COSystemLib.DataSource.Execute(sql, ps);
 
             }
             catch (Exception ex)
@@ -48,10 +49,11 @@ where 1=1 ";
         public ReturnCode SaveInvoices(string MemberRegisterTrainingClassID, string students)
         {
             ReturnCode result = new ReturnCode();
-            string sql = GetAllStudentUpdateInsert(MemberRegisterTrainingClassID, students, "Register_Invoice");
+            ParameterList ps = new ParameterList();
+            string sql = GetAllStudentUpdateInsert(MemberRegisterTrainingClassID, students, "Register_Invoice", ps);
             try
             {
-                result = COSystemLib.DataSource.Execute(sql, null);
+                result = COSystemLib.DataSource.Execute(sql, ps);
 
             }
             catch (Exception ex)
@@ -104,29 +106,30 @@ where 1=1 ";
             }
             return result;
         }
-        private string GetAllStudentUpdateInsert(string MemberRegisterTrainingClassID, string students, string dbTableName)
+        private string GetAllStudentUpdateInsert(string MemberRegisterTrainingClassID, string students, string dbTableName, ParameterList ps)
         {
             string sqlResult = string.Empty;
+            ps.addParameter("@MemberRegisterTrainingClassID", MemberRegisterTrainingClassID);
             string[] trainingClassArray = students.Split('№');
             foreach (string trainingClass in trainingClassArray)
             {
-                sqlResult += GetOneStudentUpdateInsert(MemberRegisterTrainingClassID, trainingClass, dbTableName);
+                sqlResult += GetOneStudentUpdateInsert(MemberRegisterTrainingClassID, trainingClass, dbTableName, ps);
             }
-            return "Begin Transaction \n " + sqlResult + " Commit Transaction";
+            return "begin try begin tran \n " + sqlResult + " commit tran end try begin catch rollback tran; declare @mess nvarchar(2000); set @mess = error_message(); raiserror(@mess,16,1) end catch";
         }
-        private string GetOneStudentUpdateInsert(string MemberRegisterTrainingClassID, string student, string dbTableName)
+        private string GetOneStudentUpdateInsert(string MemberRegisterTrainingClassID, string student, string dbTableName, ParameterList ps)
         {
             if (student.ToLower().IndexOf("id∝") == 0)
             {
-                return ConvertToOneUpdateSql(student, dbTableName);
+                return ConvertToOneUpdateSql(student, dbTableName, ps);
             }
             else
             {
-                return ConvertToOneInsertSql(MemberRegisterTrainingClassID, student, dbTableName);
+                return ConvertToOneInsertSql(MemberRegisterTrainingClassID, student, dbTableName, ps);
             }
         }
 
-        private string ConvertToOneInsertSql(string MemberRegisterTrainingClassID, string trainingClass, string dbTableName)
+        private string ConvertToOneInsertSql(string MemberRegisterTrainingClassID, string trainingClass, string dbTableName, ParameterList ps)
         {
             string[] kvArray = trainingClass.Split('§');
             string sqlFields = string.Empty;
@@ -139,28 +142,29 @@ where 1=1 ";
                 {
                     if (i == 0)
                     {
-                        sqlFields += kvSimpleArray[0];
-                        sqlFieldValues += "'" + kvSimpleArray[1] + "'";
+                        sqlFields += "[" + kvSimpleArray[0].Replace("]", "]]") + "]";
+                        sqlFieldValues += "@v" + ps.ParametersCount;
                         i++;
                     }
                     else
                     {
-                        sqlFields += "," + kvSimpleArray[0];
-                        sqlFieldValues += ",'" + kvSimpleArray[1] + "'";
+                        sqlFields += ",[" + kvSimpleArray[0].Replace("]", "]]") + "]";
+                        sqlFieldValues += ",@v" + ps.ParametersCount;
                     }
+                    ps.addParameter("@v" + ps.ParametersCount, kvSimpleArray[1]);
                 }
             }
             if (!string.IsNullOrEmpty(sqlFields))
             {
                 return "insert into " + dbTableName + " (" + sqlFields + ") values(" + sqlFieldValues + ")  \n" + (dbTableName != "Register_Member" ? "" : @"
-insert into Register_Meeting_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values( " + MemberRegisterTrainingClassID + @",SCOPE_IDENTITY()) 
+insert into Register_Meeting_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values( @MemberRegisterTrainingClassID,SCOPE_IDENTITY()) 
 
- update Register_Meeting_MemberRegisterTrainingClass set Amount = (select count(*) from Register_Meeting_TrainingClassStudent where MemberRegisterTrainingClassID=" + MemberRegisterTrainingClassID + @")  where ID=" + MemberRegisterTrainingClassID);
+ update Register_Meeting_MemberRegisterTrainingClass set Amount = (select count(*) from Register_Meeting_TrainingClassStudent where MemberRegisterTrainingClassID=@MemberRegisterTrainingClassID)  where ID=@MemberRegisterTrainingClassID ");
             }
             else { return ""; }
 
         }
-        private string ConvertToOneUpdateSql(string trainingClass, string dbTableName)
+        private string ConvertToOneUpdateSql(string trainingClass, string dbTableName, ParameterList ps)
         {
             string[] kvArray = trainingClass.Split('§');
             StringBuilder updateFields = new StringBuilder("Update " + dbTableName + " set ");
@@ -174,20 +178,21 @@ insert into Register_Meeting_TrainingClassStudent(MemberRegisterTrainingClassID,
                 {
                     if (kvSimpleArray[0].ToLower() == "id")
                     {
-                        whereCondition.Append(" id= " + kvSimpleArray[1]);
+                        whereCondition.Append(" id= @v" + ps.ParametersCount + " \n");
                     }
                     else
                     {
                         if (i == 0)
                         {
-                            updateFieldValues.Append(kvSimpleArray[0] + " = '" + kvSimpleArray[1] + "'");
+                            updateFieldValues.Append("[" + kvSimpleArray[0].Replace("]", "]]") + "] = @v" + ps.ParametersCount);
                             i++;
                         }
                         else
                         {
-                            updateFieldValues.Append("," + kvSimpleArray[0] + " = '" + kvSimpleArray[1] + "'");
+                            updateFieldValues.Append(",[" + kvSimpleArray[0].Replace("]", "]]") + "] = @v" + ps.ParametersCount);
                         }
                     }
+                    ps.addParameter("@v" + ps.ParametersCount, kvSimpleArray[1]);
                 }
             }
             updateFields.Append(updateFieldValues.ToString() + " where " + whereCondition.ToString());
