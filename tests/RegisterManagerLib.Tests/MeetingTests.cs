@@ -409,10 +409,12 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(100, tc.InsertUpdateMore("ResourceID∝1§TrainingClassName∝晚宴§Price∝50§Status∝0№ID∝2§TrainingClassName∝分会场B").Code);
             Assert.Equal("主会场,分会场B,闭幕式,晚宴", Val("select TrainingClassName from Register_Meeting_TrainingClass order by ID"));
             Assert.Equal("100#", tc.DeleteMore("3,4"));
+            Assert.Equal("100#", tc.DeleteMore("")); // 没有选中的场次
             Sql("insert into Register_Resource_MeetPlaces(HotelName,StandRoomSum,SingRoomSum,TrainingClassID) values('锦江饭店',10,5,1),('和平饭店',8,4,2)");
             Assert.Equal(2, tc.GetMeetHotel("1").Rows.Count);
             Assert.Equal("和平饭店", Col(tc.GetMeetHotel("1", "2"), "HotelName"));
             Sql("update WEB_Resource set FileID='F1' insert into System_File(FileID,FileName) values('F1','议程.pdf') insert into Register_ReportPrintMap(ResourceID,PrintPaged) values(700,1)");
+            Assert.Equal("100#", tc.DeleteResourceAndTraining(""));
             Assert.Equal("100#", tc.DeleteResourceAndTraining("1"));
             Assert.Equal("0", Val("select (select count(*) from Register_Meeting_TrainingClass)+(select count(*) from WEB_Resource)+(select count(*) from System_File)+(select count(*) from Register_ReportPrintMap)"));
         }

@@ -77,7 +77,7 @@ from Register_Meeting_TrainingClass A
 
         public string DeleteMore(string IDList)
         {
-            string sql = " Delete From Register_Meeting_TrainingClass Where ID in (" + IDList + ")";
+            string sql = " Delete From Register_Meeting_TrainingClass Where ID in (" + string.Join(",", Array.ConvertAll((IDList ?? "").Split(','), s => PublicFuction.CNullToInt64(s).ToString())) + ")";
             ReturnCode code = COSystemLib.DataSource.Execute(sql, null);
             return code.Code.ToString() + "#" + code.Summary;
         }
@@ -111,6 +111,7 @@ from Register_Meeting_TrainingClass A
         public string DeleteResourceAndTraining(string web_resourceIdList)
         {
             ReturnCode result = new ReturnCode();
+            web_resourceIdList = string.Join(",", Array.ConvertAll((web_resourceIdList ?? "").Split(','), s => PublicFuction.CNullToInt64(s).ToString()));
             StringBuilder sql = new StringBuilder();
             sql.AppendLine("Begin Transaction ");
             sql.AppendLine("Delete  from Register_Meeting_TrainingClass where resourceId in (" + web_resourceIdList + " ) ");
