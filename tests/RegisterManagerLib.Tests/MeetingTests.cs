@@ -289,9 +289,10 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("2|", Col(M.GetMeetHotel("1", ""), "StandRoomSup") + "|" + Col(M.GetMeetHotel("1", r1.ToString()), "StandRoomSup"));
             Assert.Equal("8,8", Col(M.GetSupMeetHotel("1", ""), "StandRoomSup"));
             Assert.Equal("主会场", Col(M.GetMemberHotel("1", 2), "TrainingClassName"));
+            Sql("insert into Register_Resource_MeetPlaces(HotelName,TrainingClassID,OrderID) values('国际饭店',1,'3')");
             DataSet page = M.SeachMeetPlacesList(1, 1, " and a.TrainingClassID=1");
-            Assert.Equal("锦江饭店|2", Col(page.Tables[0], "HotelName") + "|" + Col(page.Tables[1]));
-            Assert.Equal(100, M.DelMeetPlaces("2").Code);
+            Assert.Equal("和平饭店|3", Col(page.Tables[0], "HotelName") + "|" + Col(page.Tables[1]));
+            Assert.Equal(100, M.DelMeetPlaces("2,3").Code);
             Assert.Equal("1", Val("select ID from Register_Resource_MeetPlaces"));
 
             // 按日期的住宿（酒店、日期、房间数）与各报名的住宿记录

@@ -1865,7 +1865,7 @@ namespace RegisterManagerLib
                                                         ) order by a.ID desc,a.OrderID asc  ;
                                                         select count(1) from  Register_Resource_MeetPlaces a
                                                         left join Register_Meeting_TrainingClass b on b.ID=a.TrainingClassID
-                                                        where 1=1 {2}  ", ((curPage + 1) * pageSize), (curPage * pageSize), Conditon); ;
+                                                        where 1=1 {2}  ", pageSize, (curPage * pageSize), Conditon); ;
 
             DataSet ds = new DataSet();
             COSystemLib.DataSource.Query(strSQL.ToString(), ds);
