@@ -74,9 +74,9 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("2", Val("select Amount from Register_Meeting_MemberRegisterTrainingClass"));
 
             // 没有场次则报该会议全部正常场次；没有参会人员则本人参会
-            long two = Register("MemberID", "5", "ResourceID", "1");
+            long two = Register("MemberID", "5", "ResourceID", "1", "MainLinkName", "O'Neil Li");
             Assert.Equal("1,2", Val("select TrainingClassID from Register_Meeting_MemberRegisterTrainingClass where MemberRegisterID=" + two + " order by 1"));
-            Assert.Equal("500", Val("select convert(int,ShouldBalance) from Register_Meeting_MemberRegister where ID=" + two));
+            Assert.Equal("500|O'Neil Li", Val("select convert(int,ShouldBalance),ContactName from Register_Meeting_MemberRegister where ID=" + two));
 
             // 规则：报名人、会议、停止报名、重复报名、参会人员
             Assert.Equal(-1, Register("", out dt, "MemberID", "99", "TrainingClassID", "1").Code);

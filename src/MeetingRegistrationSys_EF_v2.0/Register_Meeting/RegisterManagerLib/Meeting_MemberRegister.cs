@@ -1187,7 +1187,7 @@ namespace RegisterManagerLib
                 IDictionaryEnumerator d = ht.GetEnumerator();
                 while (d.MoveNext())
                 {
-                    pl.addParameter(COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Key.ToString()).Replace(" ", ""), System.Data.SqlDbType.VarChar, 0, COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Value.ToString()).Replace(" ", ""));
+                    pl.addParameter(COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Key.ToString()).Replace(" ", ""), System.Data.SqlDbType.VarChar, 0, d.Value.ToString());
                 }
                 rc = DataSource.RunProc("Register_Meeting_TrainingClassRegister", pl, dt);
                 pl.clareParameters();
@@ -1239,7 +1239,7 @@ namespace RegisterManagerLib
                 IDictionaryEnumerator d = ht.GetEnumerator();
                 while (d.MoveNext())
                 {
-                    pl.addParameter(COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Key.ToString()).Replace(" ", ""), System.Data.SqlDbType.VarChar, 0, COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Value.ToString()).Replace(" ", ""));
+                    pl.addParameter(COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Key.ToString()).Replace(" ", ""), System.Data.SqlDbType.VarChar, 0, d.Value.ToString());
                 }
                 rc = DataSource.RunProc("Register_Meeting_ZzsCheckRegister", pl, dt);
                 pl.clareParameters();
@@ -1264,7 +1264,7 @@ namespace RegisterManagerLib
                 IDictionaryEnumerator d = ht.GetEnumerator();
                 while (d.MoveNext())
                 {
-                    pl.addParameter(COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Key.ToString()).Replace(" ", ""), System.Data.SqlDbType.VarChar, 0, COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Value.ToString()).Replace(" ", ""));
+                    pl.addParameter(COSystemLib.Base.PublicFuction.CStrToSqlStr(d.Key.ToString()).Replace(" ", ""), System.Data.SqlDbType.VarChar, 0, d.Value.ToString());
                 }
                 rc = DataSource.RunProc("Register_Meeting_mRegister", pl, dt);
                 pl.clareParameters();
