@@ -214,6 +214,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("data:image/png;base64,AAA", Val("select SignImg from Register_Meeting_TrainingClassStudent where ID=" + s[1]));
             M.BatchSign(g[0] + "," + g[1]);
             Assert.Equal("1,1,1", Flags("IsSign"));
+            Assert.Equal(100, M.BatchSign("").Code); // 没有选中的报名
             M.BatchUnSign(g[1]);
             Assert.Equal("1,1,0", Flags("IsSign"));
             M.BatchNewUnSign(s[0] + "," + s[1]);
@@ -330,6 +331,10 @@ namespace RegisterManagerLib.Tests
             pl.addParameter("ID", inv.Rows[1]["ID"]);
             Assert.Equal(100, M.AddOrUpdInvoiceByID(pl).Code);
             Assert.Equal("甲物业公司|,乙有限公司|工行 001", Val("select BillCompanyName,BillBank from Register_Invoice order by ID"));
+            pl = new ParameterList();
+            pl.addParameter("BillCompanyName", "O'Neil 物业");
+            pl.addParameter("ID", inv.Rows[0]["ID"]);
+            Assert.Equal("100|O'Neil 物业", M.AddOrUpdInvoiceByID(pl).Code + "|" + Val("select BillCompanyName from Register_Invoice where ID=" + inv.Rows[0]["ID"]));
         }
 
         [Fact]

@@ -24,25 +24,25 @@ namespace RegisterManagerLib
         /// <returns></returns>
         public ReturnCode AddOrUpdInvoiceByID(ParameterList ht)
         {
-            string ID="";
+            ParameterList pl = new ParameterList();
                string strsql = "update register_invoice set  ";
                for (int i = 0; i < ht.ParametersCount; i++)
                {
 
                    if (ht.getParameter(i).ParameterName != "ID")
                    {
-                       strsql = strsql + ht.getParameter(i).ParameterName + "='" + ht.getParameter(i).Value + "',";
-                     
+                       strsql = strsql + "[" + ht.getParameter(i).ParameterName.Replace("]", "]]") + "]=@v" + i + ",";
+                       pl.addParameter("@v" + i, ht.getParameter(i).Value);
 
                    }
                    else
                    {
-                       ID = ht.getParameter(i).Value.ToString();
+                       pl.addParameter("@ID", ht.getParameter(i).Value);
                    }
                }
                strsql = strsql.Substring(0, strsql.Length - 1);
-               strsql = strsql +"  where id="+ID;
-               return COSystemLib.DataSource.Execute(strsql, null);
+               strsql = strsql +"  where id=@ID";
+               return COSystemLib.DataSource.Execute(strsql, pl);
         }
       
         #endregion
@@ -151,9 +151,11 @@ namespace RegisterManagerLib
         {
 
             string strSQL = "";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", stuID);
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=getdate() where id =" + stuID;
-            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=getdate() where id =@ID";
+            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
             return rc;
@@ -169,9 +171,11 @@ namespace RegisterManagerLib
         {
 
             string strSQL = "";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", stuID);
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='0',SignDate=null where id =" + stuID;
-            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='0',SignDate=null where id =@ID";
+            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
             return rc;
@@ -186,7 +190,7 @@ namespace RegisterManagerLib
 
             string strSQL = "";
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=getdate() where MemberRegistertrainingclassid in (" + stuIDs + ")";
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=getdate() where MemberRegistertrainingclassid in (" + Ids(stuIDs) + ")";
             ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
 
 
@@ -204,7 +208,7 @@ namespace RegisterManagerLib
 
             string strSQL = "";
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='0',SignDate=null where MemberRegistertrainingclassid in (" + stuIDs + ")";
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='0',SignDate=null where MemberRegistertrainingclassid in (" + Ids(stuIDs) + ")";
             ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
 
 
@@ -227,8 +231,9 @@ namespace RegisterManagerLib
             string strSQL = "";
             ParameterList pl = new ParameterList();
             pl.addParameter("@img", SqlDbType.VarChar, 0, img ?? "");
+            pl.addParameter("@ID", stuID);
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=getdate(),SignImg=@img where id =" + stuID;
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=getdate(),SignImg=@img where id =@ID";
             ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
@@ -246,7 +251,7 @@ namespace RegisterManagerLib
 
             string strSQL = "";
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=getdate() where ID in (" + stuIDs + ")";
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='1',SignDate=getdate() where ID in (" + Ids(stuIDs) + ")";
             ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
 
 
@@ -264,7 +269,7 @@ namespace RegisterManagerLib
 
             string strSQL = "";
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='0',SignDate=null where ID in (" + stuIDs + ")";
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsSign='0',SignDate=null where ID in (" + Ids(stuIDs) + ")";
             ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
 
 
@@ -287,7 +292,7 @@ namespace RegisterManagerLib
 
             string strSQL = "";
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsRece=1 where ID in (" + stuIDs + ")";
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsRece=1 where ID in (" + Ids(stuIDs) + ")";
             ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
 
 
@@ -305,7 +310,7 @@ namespace RegisterManagerLib
 
             string strSQL = "";
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsRece=0 where ID in (" + stuIDs + ")";
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsRece=0 where ID in (" + Ids(stuIDs) + ")";
             ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
 
 
@@ -353,9 +358,11 @@ namespace RegisterManagerLib
         {
 
             string strSQL = "";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", stuID);
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsRece=1 where id =" + stuID;
-            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsRece=1 where id =@ID";
+            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
             return rc;
@@ -371,9 +378,11 @@ namespace RegisterManagerLib
         {
 
             string strSQL = "";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", stuID);
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsRece=0 where id =" + stuID;
-            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsRece=0 where id =@ID";
+            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
             return rc;
@@ -387,9 +396,11 @@ namespace RegisterManagerLib
         {
 
             string strSQL = "";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", stuID);
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsCancel=1 where id =" + stuID;
-            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsCancel=1 where id =@ID";
+            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
             return rc;
@@ -403,9 +414,11 @@ namespace RegisterManagerLib
         {
 
             string strSQL = "";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", stuID);
 
-            strSQL = "update Register_Meeting_TrainingClassStudent set IsCancel=0 where id =" + stuID;
-            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
+            strSQL = "update Register_Meeting_TrainingClassStudent set IsCancel=0 where id =@ID";
+            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
             return rc;
@@ -864,8 +877,13 @@ namespace RegisterManagerLib
         /// <returns></returns>
         public ReturnCode InfoSend(string c,string m,string s,string cid)
         {
-            string strsql = "update Register_Meeting_MemberRegisterTrainingClass set IsCertificate=" + c + ", IsMeetingMaterial=" + m + ",IsSouvenir=" + s + " where id=" + cid;
-            ReturnCode rt = COSystemLib.DataSource.Execute(strsql, null);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@c", c);
+            pl.addParameter("@m", m);
+            pl.addParameter("@s", s);
+            pl.addParameter("@cid", cid);
+            string strsql = "update Register_Meeting_MemberRegisterTrainingClass set IsCertificate=@c, IsMeetingMaterial=@m,IsSouvenir=@s where id=@cid";
+            ReturnCode rt = COSystemLib.DataSource.Execute(strsql, pl);
             return rt;
         }
         /// <summary>
@@ -1044,9 +1062,11 @@ namespace RegisterManagerLib
             strSQL.AppendLine("select f.* from Register_Meeting_TrainingClass A");
             strSQL.AppendLine("     left join WEB_Resource e on e.id=A.ResourceID");
             strSQL.AppendLine("     left join Register_ReportPrintMap f on e.ResourceID=f.ResourceId");
-            strSQL.AppendLine("where a.ID=" + TrainingClassID);
+            strSQL.AppendLine("where a.ID=@TrainingClassID");
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@TrainingClassID", TrainingClassID);
             DataTable dt = new DataTable();
-            COSystemLib.DataSource.Query(strSQL.ToString(), null, dt);
+            COSystemLib.DataSource.Query(strSQL.ToString(), pl, dt);
             return dt;
         }
         /// <summary>
@@ -1355,12 +1375,14 @@ namespace RegisterManagerLib
             ReturnCode rc = new ReturnCode();
             try
             {
+                ParameterList pl = new ParameterList();
+                pl.addParameter("@ID", MemberRegisterTrainingClassID);
                 string strSQL = " Declare @MemberRegisterID bigint \n " +
-                          " select @MemberRegisterID= MemberRegisterID from Register_Meeting_MemberRegisterTrainingClass where  ID =" + MemberRegisterTrainingClassID + "\n" +
-                          "delete from  Register_Meeting_TrainingClassStudent where MemberRegisterTrainingClassID =" + MemberRegisterTrainingClassID + "\n" +
-                          "delete from Register_Meeting_MemberRegisterTrainingClass where ID =" + MemberRegisterTrainingClassID + "\n" +
+                          " select @MemberRegisterID= MemberRegisterID from Register_Meeting_MemberRegisterTrainingClass where  ID =@ID\n" +
+                          "delete from  Register_Meeting_TrainingClassStudent where MemberRegisterTrainingClassID =@ID\n" +
+                          "delete from Register_Meeting_MemberRegisterTrainingClass where ID =@ID\n" +
                           "update Register_Meeting_MemberRegister set ShouldBalance = (select sum(ShouldBalance) from Register_Meeting_MemberRegisterTrainingClass where  MemberRegisterID =@MemberRegisterID) where ID =@MemberRegisterID";
-                rc = COSystemLib.DataSource.Execute(strSQL, null);
+                rc = COSystemLib.DataSource.Execute(strSQL, pl);
             }
             catch (Exception ex) { rc.Code = -999; rc.Summary = ex.Message; }
             return rc;
@@ -1392,14 +1414,20 @@ namespace RegisterManagerLib
             pl.addParameter("@inDate", SqlDbType.VarChar, 0, inDate ?? "");
             pl.addParameter("@outDate", SqlDbType.VarChar, 0, outDate ?? "");
             string strSQL = string.Empty;
-            strSQL = GetRetTrainClassUpdate(RegisterTrainingClassIDAndShouldBalance) +
+            pl.addParameter("@IsHotel", isHotel);
+            pl.addParameter("@Id", Id);
+            pl.addParameter("@Status", Status);
+            pl.addParameter("@BuyBook", BuyBook);
+            pl.addParameter("@ReceiveBookWay", ReceiveBookWay);
+            pl.addParameter("@ReceiveReceiptWay", ReceiveReceiptWay);
+            strSQL = GetRetTrainClassUpdate(RegisterTrainingClassIDAndShouldBalance, pl) +
                      "declare  @ShouldBalance decimal(13,2) ,@RegisterFee decimal(13,2),@HotelFee decimal(13,2),@LunchFee decimal(13,2) \r\n" +
                      "select @ShouldBalance=sum(ShouldBalance),@RegisterFee =SUM(RegisterFee),@HotelFee=SUM(HotelFee),@LunchFee=SUM(LunchFee) \r\n" +
-                     "  from Register_Meeting_MemberRegisterTrainingClass where  MemberRegisterID =" + Id + "   \r\n" +
-                     "update Register_Meeting_MemberRegister set status=" + Status + ",Remark=@Remark,RemarkForAdmin=@RemarkForAdmin ,RegisterID=@RegisterID \r\n" +
-                     ",BuyBook=" + BuyBook + ",ReceiveBookWay=" + ReceiveBookWay + ",PayMode=" + PayMode + ",ReceiveReceiptWay=" + ReceiveReceiptWay + ",IsHotel=" + isHotel + ",Indate=@inDate,outDate=@outDate,agencyId=" + agencyId + ",studentType=" + studentType + "  \r\n" +
+                     "  from Register_Meeting_MemberRegisterTrainingClass where  MemberRegisterID =@Id   \r\n" +
+                     "update Register_Meeting_MemberRegister set status=@Status,Remark=@Remark,RemarkForAdmin=@RemarkForAdmin ,RegisterID=@RegisterID \r\n" +
+                     ",BuyBook=@BuyBook,ReceiveBookWay=@ReceiveBookWay,PayMode=" + PayMode + ",ReceiveReceiptWay=@ReceiveReceiptWay,IsHotel=@IsHotel,Indate=@inDate,outDate=@outDate,agencyId=" + agencyId + ",studentType=" + studentType + "  \r\n" +
                      ",ShouldBalance = @ShouldBalance,RegisterFee=@RegisterFee,HotelFee=@HotelFee,lunchFee=@LunchFee \r\n" +
-                     "where ID =" + Id;
+                     "where ID =@Id";
             try
             {
                 rc = COSystemLib.DataSource.Execute(strSQL, pl);
@@ -1437,14 +1465,19 @@ namespace RegisterManagerLib
             pl.addParameter("@inDate", SqlDbType.VarChar, 0, inDate ?? "");
             pl.addParameter("@outDate", SqlDbType.VarChar, 0, outDate ?? "");
             string strSQL = string.Empty;
-            strSQL = GetRetTrainClassUpdate(RegisterTrainingClassIDAndShouldBalance) +
+            pl.addParameter("@Id", Id);
+            pl.addParameter("@Status", Status);
+            pl.addParameter("@BuyBook", BuyBook);
+            pl.addParameter("@ReceiveBookWay", ReceiveBookWay);
+            pl.addParameter("@ReceiveReceiptWay", ReceiveReceiptWay);
+            strSQL = GetRetTrainClassUpdate(RegisterTrainingClassIDAndShouldBalance, pl) +
                      "declare  @ShouldBalance decimal(13,2) ,@RegisterFee decimal(13,2),@HotelFee decimal(13,2),@LunchFee decimal(13,2) \r\n" +
                      "select @ShouldBalance=sum(ShouldBalance),@RegisterFee =SUM(RegisterFee),@HotelFee=SUM(HotelFee),@LunchFee=SUM(LunchFee) \r\n" +
-                     "  from Register_Meeting_MemberRegisterTrainingClass where  MemberRegisterID =" + Id + "   \r\n" +
-                     "update Register_Meeting_MemberRegister set status=" + Status + ",ContactPhone=@ContactPhone,ContactName=@ContactName,Remark=@Remark,RemarkForAdmin=@RemarkForAdmin ,RegisterID=@RegisterID \r\n" +
-                     ",BuyBook=" + BuyBook + ",ReceiveBookWay=" + ReceiveBookWay + ",PayMode=" + PayMode + ",ReceiveReceiptWay=" + ReceiveReceiptWay + ",Indate=@inDate,outDate=@outDate,agencyId=" + agencyId + ",studentType=" + studentType + "  \r\n" +
+                     "  from Register_Meeting_MemberRegisterTrainingClass where  MemberRegisterID =@Id   \r\n" +
+                     "update Register_Meeting_MemberRegister set status=@Status,ContactPhone=@ContactPhone,ContactName=@ContactName,Remark=@Remark,RemarkForAdmin=@RemarkForAdmin ,RegisterID=@RegisterID \r\n" +
+                     ",BuyBook=@BuyBook,ReceiveBookWay=@ReceiveBookWay,PayMode=" + PayMode + ",ReceiveReceiptWay=@ReceiveReceiptWay,Indate=@inDate,outDate=@outDate,agencyId=" + agencyId + ",studentType=" + studentType + "  \r\n" +
                      ",ShouldBalance = @ShouldBalance,RegisterFee=@RegisterFee,HotelFee=@HotelFee,lunchFee=@LunchFee \r\n" +
-                     "where ID =" + Id;
+                     "where ID =@Id";
             try
             {
                 rc = COSystemLib.DataSource.Execute(strSQL, pl);
@@ -1462,7 +1495,8 @@ namespace RegisterManagerLib
         {
             ParameterList pl = new ParameterList();
             pl.addParameter("@RegisterID", SqlDbType.VarChar, 0, RegisterID ?? "");
-            string strSQL = "select count(*) from Register_Meeting_MemberRegister where RegisterID=@RegisterID and Id <> " + Id;
+            pl.addParameter("@Id", Id);
+            string strSQL = "select count(*) from Register_Meeting_MemberRegister where RegisterID=@RegisterID and Id <> @Id";
             DataTable dt = new DataTable();
             COSystemLib.DataSource.Query(strSQL, pl, dt);
             return int.Parse(dt.Rows[0][0].ToString());
@@ -1472,7 +1506,7 @@ namespace RegisterManagerLib
         /// </summary>
         /// <param name="RegisterTrainingClassIDAndShouldBalance">修改Register_MemberRegisterTrainingClass属性的一串字符例如："ID|ShouldBalance|RegisterFee|HotelFee|LunchFee|*ID|ShouldBalance|RegisterFee|HotelFee|LunchFee|*"</param>
         /// <returns></returns>
-        private string GetRetTrainClassUpdate(string RegisterTrainingClassIDAndShouldBalance)
+        private string GetRetTrainClassUpdate(string RegisterTrainingClassIDAndShouldBalance, ParameterList pl)
         {
             string strText = string.Empty;
             string[] strClass = RegisterTrainingClassIDAndShouldBalance.Split('§');
@@ -1481,9 +1515,11 @@ namespace RegisterManagerLib
                 string[] oneUpdate = str.Split('∝');
                 if (oneUpdate.Length == 5)
                 {
-                    strText = strText + "update Register_Meeting_MemberRegisterTrainingClass set RegisterFee = " + oneUpdate[1]
-                        + ", HotelFee = " + oneUpdate[2] + ",HotelMealsFee=" + oneUpdate[3] + ",LunchFee=" + oneUpdate[4] + " where ID = " + oneUpdate[0] + "\n";
-                    strText = strText + "update Register_Meeting_MemberRegisterTrainingClass set ShouldBalance=RegisterFee+HotelFee+HotelMealsFee+LunchFee  where ID = " + oneUpdate[0] + "\n";
+                    string n = "@c" + pl.ParametersCount + "_";
+                    for (int i = 0; i < 5; i++) pl.addParameter(n + i, oneUpdate[i]);
+                    strText = strText + "update Register_Meeting_MemberRegisterTrainingClass set RegisterFee = " + n + 1
+                        + ", HotelFee = " + n + 2 + ",HotelMealsFee=" + n + 3 + ",LunchFee=" + n + 4 + " where ID = " + n + 0 + "\n";
+                    strText = strText + "update Register_Meeting_MemberRegisterTrainingClass set ShouldBalance=RegisterFee+HotelFee+HotelMealsFee+LunchFee  where ID = " + n + 0 + "\n";
                 }
             }
             return strText;
@@ -1673,8 +1709,8 @@ namespace RegisterManagerLib
                 strSQL = strSQL + " and e.RegisterDate <=@EndRegisterDate + ' 23:59:59' \n";
                 pl.addParameter("@EndRegisterDate", SqlDbType.VarChar, 0, EndRegisterDate ?? "");
             }
-            if (TrainingClassIDs != "") strSQL = strSQL + " and d.ID in (" + TrainingClassIDs + " ) \n";
-            if (Status != "") strSQL = strSQL + " and e.Status in (" + Status + ")\n";
+            if (TrainingClassIDs != "") strSQL = strSQL + " and d.ID in (" + Ids(TrainingClassIDs) + " ) \n";
+            if (Status != "") strSQL = strSQL + " and e.Status in (" + Ids(Status) + ")\n";
             if (memberTypes != "")
             {
                 if (memberTypes == "1")
@@ -1687,11 +1723,11 @@ namespace RegisterManagerLib
                 }
             }
             if (isHotels != "")
-                strSQL = strSQL + " and a.IsHotel in(" + isHotels + ") \n";
+                strSQL = strSQL + " and a.IsHotel in(" + Ids(isHotels) + ") \n";
             if (IsSign != "")
-                strSQL = strSQL + " and a.IsSign in(" + IsSign + ") \n";
+                strSQL = strSQL + " and a.IsSign in(" + Ids(IsSign) + ") \n";
             if (IsCancel != "")
-                strSQL = strSQL + " and a.IsCancel in(" + IsCancel + ") \n";
+                strSQL = strSQL + " and a.IsCancel in(" + Ids(IsCancel) + ") \n";
             strSQL += " Order by e.RegisterID";
             DataTable dt = new DataTable();
             COSystemLib.DataSource.Query(strSQL, pl, dt);
@@ -1772,7 +1808,8 @@ namespace RegisterManagerLib
             pl.addParameter("@hotelName", SqlDbType.VarChar, 0, hotelName ?? "");
             string strSQL = string.Format(@"select SUM({0}) from Register_Meeting_MemberRegister a
                                                       inner join Register_Meeting_MemberRegisterTrainingClass b on b.MemberRegisterID=a.ID
-                                                      where 1=1 and a.Status in(2,3) and b.TrainingClassID={1} and a.HotelName=@hotelName  {3}", column, ID, hotelName,Condition);
+                                                      where 1=1 and a.Status in(2,3) and b.TrainingClassID=@ID and a.HotelName=@hotelName  {3}", "[" + column.Replace("]", "]]") + "]", ID, hotelName,Condition);
+            pl.addParameter("@ID", ID);
 
             DataTable dt = new DataTable();
             COSystemLib.DataSource.Query(strSQL, pl, dt);
@@ -1792,10 +1829,12 @@ namespace RegisterManagerLib
         {
             string strSQL = string.Format(@"select SUM({0}) from Register_Meeting_MemberRegister a
                                                       inner join Register_Meeting_MemberRegisterTrainingClass b on b.MemberRegisterID=a.ID
-                                                      where 1=1 and a.Status in(2,3) and b.TrainingClassID={1} and a.MeetPlaceID={2}  {3}", column, ID, MeetPlaceID, Condition);
+                                                      where 1=1 and a.Status in(2,3) and b.TrainingClassID=@ID and a.MeetPlaceID={2}  {3}", "[" + column.Replace("]", "]]") + "]", ID, MeetPlaceID, Condition);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", ID);
 
             DataTable dt = new DataTable();
-            COSystemLib.DataSource.Query(strSQL, null, dt);
+            COSystemLib.DataSource.Query(strSQL, pl, dt);
             return PublicFuction.CNullToInt(dt.Rows[0][0]);
         }
 
@@ -1843,9 +1882,11 @@ namespace RegisterManagerLib
             string strSQL = string.Format(@"select a.*,c.TrainingClassName from   Register_Meeting_MemberRegister a
                                                    left join Register_Meeting_MemberRegisterTrainingClass b on b.MemberRegisterID=a.ID
                                                    left join Register_Meeting_TrainingClass c on c.ID=b.TrainingClassID
-                                                   where b.TrainingClassID={0} and a.MemberID={1}", TrainingClassID, MemberID);
+                                                   where b.TrainingClassID=@TrainingClassID and a.MemberID={1}", TrainingClassID, MemberID);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@TrainingClassID", TrainingClassID);
             DataTable dt = new DataTable();
-            COSystemLib.DataSource.Query(strSQL, null, dt);
+            COSystemLib.DataSource.Query(strSQL, pl, dt);
             return dt;
         }
 
@@ -1880,7 +1921,7 @@ namespace RegisterManagerLib
         /// <returns></returns>
         public ReturnCode DelMeetPlaces(string ids)
         {
-            string strSQL = "delete Register_Resource_MeetPlaces where ID in (" + ids + ")";
+            string strSQL = "delete Register_Resource_MeetPlaces where ID in (" + Ids(ids) + ")";
 
             return COSystemLib.DataSource.Execute(strSQL, null);
         }
@@ -1896,11 +1937,14 @@ namespace RegisterManagerLib
                                 ,SUM(b.StandRoomSum)StandRoomSup,SUM(b.SingRoomSum)SingRoomSup      
                                 From   Register_Resource_MeetPlaces a
                                 left join Register_Meeting_MemberRegister b on b.MeetPlaceID=a.ID and b.Status in (1,2,3)   {1}
-                                where 1=1  and a.ID={0}
-                                group by a.ID ,a.HotelName,a.StandRoomSum,a.SingRoomSum,a.StandSup,a.SingSup", MeetPlaceID, MemberRegisterID != "" ? "and b.ID<>" + MemberRegisterID : "");
+                                where 1=1  and a.ID=@MeetPlaceID
+                                group by a.ID ,a.HotelName,a.StandRoomSum,a.SingRoomSum,a.StandSup,a.SingSup", MeetPlaceID, MemberRegisterID != "" ? "and b.ID<>@MemberRegisterID" : "");
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@MeetPlaceID", MeetPlaceID);
+            pl.addParameter("@MemberRegisterID", MemberRegisterID);
 
             DataTable dt = new DataTable();
-            COSystemLib.DataSource.Query(strSQL.ToString(), null, dt);
+            COSystemLib.DataSource.Query(strSQL.ToString(), pl, dt);
             return dt;
         }
 
@@ -1915,11 +1959,14 @@ namespace RegisterManagerLib
                                 ,(a.StandRoomSum-ISNULL(SUM(b.StandRoomSum),0))StandRoomSup,(a.SingRoomSum-ISNULL(SUM(b.SingRoomSum),0))SingRoomSup  
                                 From   Register_Resource_MeetPlaces a
                                 left join Register_Meeting_MemberRegister b on b.MeetPlaceID=a.ID and b.Status in (1,2,3)   {1}
-                                where 1=1  and a.TrainingClassID={0}
-                                group by a.ID ,a.HotelName,a.StandRoomSum,a.SingRoomSum,a.StandSup,a.SingSup", TrainingClassID, MemberRegisterID != "" ? "and b.ID<>" + MemberRegisterID : "");
+                                where 1=1  and a.TrainingClassID=@TrainingClassID
+                                group by a.ID ,a.HotelName,a.StandRoomSum,a.SingRoomSum,a.StandSup,a.SingSup", TrainingClassID, MemberRegisterID != "" ? "and b.ID<>@MemberRegisterID" : "");
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@TrainingClassID", TrainingClassID);
+            pl.addParameter("@MemberRegisterID", MemberRegisterID);
 
             DataTable dt = new DataTable();
-            COSystemLib.DataSource.Query(strSQL.ToString(), null, dt);
+            COSystemLib.DataSource.Query(strSQL.ToString(), pl, dt);
             return dt;
         }
 
@@ -2007,9 +2054,11 @@ namespace RegisterManagerLib
         {
 
             string strSQL = "";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", ID);
 
-            strSQL = "update Register_Resource_MeetPrompt set IsReceive=1 where ID =" + ID;
-            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
+            strSQL = "update Register_Resource_MeetPrompt set IsReceive=1 where ID =@ID";
+            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
             return rc;
@@ -2023,9 +2072,11 @@ namespace RegisterManagerLib
         {
 
             string strSQL = "";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", ID);
 
-            strSQL = "update Register_Resource_MeetPrompt set IsReceive=0 where ID =" + ID;
-            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, null);
+            strSQL = "update Register_Resource_MeetPrompt set IsReceive=0 where ID =@ID";
+            ReturnCode rc = COSystemLib.DataSource.Execute(strSQL, pl);
 
 
             return rc;
@@ -2121,7 +2172,8 @@ namespace RegisterManagerLib
             pl.addParameter("@hotelName", SqlDbType.VarChar, 0, hotelName ?? "");
             string strSQL = string.Format(@"select SUM({0}) from Register_Meeting_MemberRegister a
                                                       inner join Register_Meeting_MemberRegisterTrainingClass b on b.MemberRegisterID=a.ID
-                                                      where 1=1 and a.Status in(2,3,5) and b.TrainingClassID={1} and a.HotelName=@hotelName  {3}", column, ID, hotelName, Condition);
+                                                      where 1=1 and a.Status in(2,3,5) and b.TrainingClassID=@ID and a.HotelName=@hotelName  {3}", "[" + column.Replace("]", "]]") + "]", ID, hotelName, Condition);
+            pl.addParameter("@ID", ID);
 
             DataTable dt = new DataTable();
             COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Query(strSQL, pl, dt);
@@ -2139,12 +2191,20 @@ namespace RegisterManagerLib
             string strSQL = string.Format(@"select COUNT(1) 
                             from Register_Meeting_MemberRegisterTrainingClass a
                             inner join Register_Meeting_MemberRegister b on b.ID=a.MemberRegisterID
-                            where a.TrainingClassID in ({0}) and b.ID not in ({1})  and b.MemberID in ({2}) ", tid, rid, mid);
+                            where a.TrainingClassID in ({0}) and b.ID not in ({1})  and b.MemberID in ({2}) ", Ids(tid), Ids(rid), Ids(mid));
             DataTable dt = new DataTable();
             COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Query(strSQL.ToString(), null, dt);
             if (dt != null && dt.Rows.Count > 0)
                 dr = PublicFuction.CNullToInt(dt.Rows[0][0]);
             return dr;
+        }
+
+        /// <summary>
+        /// 逗号分隔的ID串，每项按数字（空串为 0）
+        /// </summary>
+        private static string Ids(string idList)
+        {
+            return string.Join(",", Array.ConvertAll((idList ?? "").Split(','), s => PublicFuction.CNullToInt64(s).ToString()));
         }
     }
 }
