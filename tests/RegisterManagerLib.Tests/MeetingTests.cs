@@ -74,9 +74,9 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("2", Val("select Amount from Register_Meeting_MemberRegisterTrainingClass"));
 
             // 没有场次则报该会议全部正常场次；没有参会人员则本人参会
-            long two = Register("MemberID", "5", "ResourceID", "1");
+            long two = Register("MemberID", "5", "ResourceID", "1", "MainLinkName", "O'Neil Li");
             Assert.Equal("1,2", Val("select TrainingClassID from Register_Meeting_MemberRegisterTrainingClass where MemberRegisterID=" + two + " order by 1"));
-            Assert.Equal("500", Val("select convert(int,ShouldBalance) from Register_Meeting_MemberRegister where ID=" + two));
+            Assert.Equal("500|O'Neil Li", Val("select convert(int,ShouldBalance),ContactName from Register_Meeting_MemberRegister where ID=" + two));
 
             // 规则：报名人、会议、停止报名、重复报名、参会人员
             Assert.Equal(-1, Register("", out dt, "MemberID", "99", "TrainingClassID", "1").Code);
@@ -214,6 +214,7 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("data:image/png;base64,AAA", Val("select SignImg from Register_Meeting_TrainingClassStudent where ID=" + s[1]));
             M.BatchSign(g[0] + "," + g[1]);
             Assert.Equal("1,1,1", Flags("IsSign"));
+            Assert.Equal(100, M.BatchSign("").Code); // 没有选中的报名
             M.BatchUnSign(g[1]);
             Assert.Equal("1,1,0", Flags("IsSign"));
             M.BatchNewUnSign(s[0] + "," + s[1]);
@@ -289,9 +290,10 @@ namespace RegisterManagerLib.Tests
             Assert.Equal("2|", Col(M.GetMeetHotel("1", ""), "StandRoomSup") + "|" + Col(M.GetMeetHotel("1", r1.ToString()), "StandRoomSup"));
             Assert.Equal("8,8", Col(M.GetSupMeetHotel("1", ""), "StandRoomSup"));
             Assert.Equal("主会场", Col(M.GetMemberHotel("1", 2), "TrainingClassName"));
+            Sql("insert into Register_Resource_MeetPlaces(HotelName,TrainingClassID,OrderID) values('国际饭店',1,'3')");
             DataSet page = M.SeachMeetPlacesList(1, 1, " and a.TrainingClassID=1");
-            Assert.Equal("锦江饭店|2", Col(page.Tables[0], "HotelName") + "|" + Col(page.Tables[1]));
-            Assert.Equal(100, M.DelMeetPlaces("2").Code);
+            Assert.Equal("和平饭店|3", Col(page.Tables[0], "HotelName") + "|" + Col(page.Tables[1]));
+            Assert.Equal(100, M.DelMeetPlaces("2,3").Code);
             Assert.Equal("1", Val("select ID from Register_Resource_MeetPlaces"));
 
             // 按日期的住宿（酒店、日期、房间数）与各报名的住宿记录
@@ -329,6 +331,10 @@ namespace RegisterManagerLib.Tests
             pl.addParameter("ID", inv.Rows[1]["ID"]);
             Assert.Equal(100, M.AddOrUpdInvoiceByID(pl).Code);
             Assert.Equal("甲物业公司|,乙有限公司|工行 001", Val("select BillCompanyName,BillBank from Register_Invoice order by ID"));
+            pl = new ParameterList();
+            pl.addParameter("BillCompanyName", "O'Neil 物业");
+            pl.addParameter("ID", inv.Rows[0]["ID"]);
+            Assert.Equal("100|O'Neil 物业", M.AddOrUpdInvoiceByID(pl).Code + "|" + Val("select BillCompanyName from Register_Invoice where ID=" + inv.Rows[0]["ID"]));
         }
 
         [Fact]
@@ -409,10 +415,12 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(100, tc.InsertUpdateMore("ResourceID∝1§TrainingClassName∝晚宴§Price∝50§Status∝0№ID∝2§TrainingClassName∝分会场B").Code);
             Assert.Equal("主会场,分会场B,闭幕式,晚宴", Val("select TrainingClassName from Register_Meeting_TrainingClass order by ID"));
             Assert.Equal("100#", tc.DeleteMore("3,4"));
+            Assert.Equal("100#", tc.DeleteMore("")); // 没有选中的场次
             Sql("insert into Register_Resource_MeetPlaces(HotelName,StandRoomSum,SingRoomSum,TrainingClassID) values('锦江饭店',10,5,1),('和平饭店',8,4,2)");
             Assert.Equal(2, tc.GetMeetHotel("1").Rows.Count);
             Assert.Equal("和平饭店", Col(tc.GetMeetHotel("1", "2"), "HotelName"));
             Sql("update WEB_Resource set FileID='F1' insert into System_File(FileID,FileName) values('F1','议程.pdf') insert into Register_ReportPrintMap(ResourceID,PrintPaged) values(700,1)");
+            Assert.Equal("100#", tc.DeleteResourceAndTraining(""));
             Assert.Equal("100#", tc.DeleteResourceAndTraining("1"));
             Assert.Equal("0", Val("select (select count(*) from Register_Meeting_TrainingClass)+(select count(*) from WEB_Resource)+(select count(*) from System_File)+(select count(*) from Register_ReportPrintMap)"));
         }
@@ -435,6 +443,8 @@ namespace RegisterManagerLib.Tests
             Assert.Equal(1, st.Delete(zhang).Code);
             Assert.Equal("孙八|1|0", Col(M.QueryByMemberRegisterID(r.ToString()), "MemberName") + "|" + Val("select Amount,(select count(*) from Register_Meeting_HotelList) from Register_Meeting_MemberRegisterTrainingClass"));
             Assert.Equal(-1, st.Delete(zhang).Code);
+            Assert.Equal(100, st.SaveStudents(g, "MemberName∝O'Neil№ID∝3§WorkCompany∝D'Arcy物业").Code);
+            Assert.Equal("D'Arcy物业|1", Val("select WorkCompany,(select count(*) from Register_Member where MemberName='O''Neil') from Register_Member where ID=3"));
         }
     }
 }
