@@ -113,11 +113,11 @@ where 1=1 ";
             string[] trainingClassArray = students.Split('№');
             foreach (string trainingClass in trainingClassArray)
             {
-                sqlResult += GetOneStudentUpdateInsert(MemberRegisterTrainingClassID, trainingClass, dbTableName, ps);
+                sqlResult += GetOneStudentUpdateInsert(trainingClass, dbTableName, ps);
             }
             return "begin try begin tran \n " + sqlResult + " commit tran end try begin catch rollback tran; declare @mess nvarchar(2000); set @mess = error_message(); raiserror(@mess,16,1) end catch";
         }
-        private string GetOneStudentUpdateInsert(string MemberRegisterTrainingClassID, string student, string dbTableName, ParameterList ps)
+        private string GetOneStudentUpdateInsert(string student, string dbTableName, ParameterList ps)
         {
             if (student.ToLower().IndexOf("id∝") == 0)
             {
@@ -125,11 +125,11 @@ where 1=1 ";
             }
             else
             {
-                return ConvertToOneInsertSql(MemberRegisterTrainingClassID, student, dbTableName, ps);
+                return ConvertToOneInsertSql(student, dbTableName, ps);
             }
         }
 
-        private string ConvertToOneInsertSql(string MemberRegisterTrainingClassID, string trainingClass, string dbTableName, ParameterList ps)
+        private string ConvertToOneInsertSql(string trainingClass, string dbTableName, ParameterList ps)
         {
             string[] kvArray = trainingClass.Split('§');
             string sqlFields = string.Empty;

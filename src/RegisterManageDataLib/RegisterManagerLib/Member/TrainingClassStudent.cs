@@ -34,7 +34,7 @@ where 1=1 ";
             COSystemLib.Base.ReturnCode rc = new COSystemLib.Base.ReturnCode();
             //1. 行 = 分隔后的每个学员
             //2. 列 = [字段名][∝][值]
-            string sqlTexts = GetAllStudentUpdateInsert(MemberRegisterTrainingClassID, students, "Register_Member");
+            string sqlTexts = GetAllStudentUpdateInsert(students, "Register_Member");
             try
             {
                 COSystemLib.Base.ParameterList parameterList = new COSystemLib.Base.ParameterList();
@@ -65,26 +65,26 @@ where 1=1 ";
         /// <summary>
         /// 学员Ajax提交 的解析方案
         /// </summary>
-        private string GetAllStudentUpdateInsert(string MemberRegisterTrainingClassID, string students, string dbTableName)
+        private string GetAllStudentUpdateInsert(string students, string dbTableName)
         {
             string toReturn = string.Empty;
             string[] studentSets = students.Split('№');
             foreach (string student in studentSets)
             {
-                toReturn += GetOneStudentUpdateInsert(MemberRegisterTrainingClassID, student, dbTableName);
+                toReturn += GetOneStudentUpdateInsert(student, dbTableName);
             }
             return "begin try begin tran \n " + toReturn + " commit tran end try begin catch rollback tran declare @mess nvarchar(4000) set @mess = error_message() raiserror(@mess,16,1) end catch";
         }
 
-        private string GetOneStudentUpdateInsert(string MemberRegisterTrainingClassID, string student, string dbTableName)
+        private string GetOneStudentUpdateInsert(string student, string dbTableName)
         {
             if (student.ToLower().IndexOf("id∝") == 0) return ConvertToOneUpdateSql(student, dbTableName);
-            else return ConvertToOneInsertSql(MemberRegisterTrainingClassID, student, dbTableName);
+            else return ConvertToOneInsertSql(student, dbTableName);
         }
         /// <summary>
         /// 集合转为行
         /// </summary>
-        private string ConvertToOneInsertSql(string MemberRegisterTrainingClassID, string trainingClass, string dbTableName)
+        private string ConvertToOneInsertSql(string trainingClass, string dbTableName)
         {
 
             string[] columns = trainingClass.Split('§');
