@@ -368,18 +368,20 @@ namespace RegisterManagerLib.Tests
             long id = Registered();
             long row = Id("select ID from Register_MemberRegisterTrainingClass where MemberRegisterID=" + id);
             var students = new TrainingClassStudent();
-            ReturnCode rc = students.SaveStudents(row.ToString(), "ID∝" + li + "§Mobile∝139999№MemberName∝王五§Sex∝男§CardID∝310101199303033456");
+            ReturnCode rc = students.SaveStudents(row.ToString(), "ID∝" + li + "§Mobile∝139999№MemberName∝王五§Sex∝男§CardID∝310101199303033456№MemberName∝孙丽§Sex∝女");
             Assert.Equal(100, rc.Code);
             Assert.Equal("139999", Value("select Mobile from Register_Member where ID=" + li));
             DataTable list = students.Query(" and c.ID=" + row + " order by a.ID");
-            Assert.Equal(new[] { "张三", "李四", "王五" }, list.Rows.Cast<DataRow>().Select(r => (string)r["memberName"]).ToArray());
+            Assert.Equal(new[] { "张三", "李四", "王五", "孙丽" }, list.Rows.Cast<DataRow>().Select(r => (string)r["memberName"]).ToArray());
             Assert.Equal("一期班", list.Rows[2]["trainingClassName"]);
-            Assert.Equal(3L, Id("select Amount from Register_MemberRegisterTrainingClass where ID=" + row));
-            Assert.Equal(-1, students.SaveStudents(row.ToString(), "MemberName∝赵六№NoSuchColumn∝x").Code);
+            Assert.Equal(4L, Id("select Amount from Register_MemberRegisterTrainingClass where ID=" + row));
+            rc = students.SaveStudents(row.ToString(), "MemberName∝赵六№NoSuchColumn∝x");
+            Assert.Equal(-1, rc.Code);
+            Assert.Contains("NoSuchColumn", rc.Summary);
             Assert.Empty(Rows("select * from Register_Member where MemberName='赵六'").Rows);
             long wang = Id("select ID from Register_Member where MemberName='王五'");
             Assert.Equal(1, students.Delete(wang.ToString(), row.ToString()).Code);
-            Assert.Equal(2L, Id("select Amount from Register_MemberRegisterTrainingClass where ID=" + row));
+            Assert.Equal(3L, Id("select Amount from Register_MemberRegisterTrainingClass where ID=" + row));
             Assert.Equal(0, students.Delete(wang.ToString(), row.ToString()).Code);
         }
 

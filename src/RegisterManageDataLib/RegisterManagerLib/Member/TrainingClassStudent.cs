@@ -114,7 +114,7 @@ where 1=1 ";
                 return "insert into " + dbTableName + " (" + toReturnFields + ") " +
                         "values(" + toReturnValues + ")  \n" +
                         "insert into Register_TrainingClassStudent(MemberRegisterTrainingClassID,MemberID) values( @MemberRegisterTrainingClassID,SCOPE_IDENTITY()) \n" +
-                        "\n update Register_MemberRegisterTrainingClass set Amount = (select count(*) from Register_TrainingClassStudent where MemberRegisterTrainingClassID=@MemberRegisterTrainingClassID)  where ID=@MemberRegisterTrainingClassID";
+                        "\n update Register_MemberRegisterTrainingClass set Amount = (select count(*) from Register_TrainingClassStudent where MemberRegisterTrainingClassID=@MemberRegisterTrainingClassID)  where ID=@MemberRegisterTrainingClassID ";
 
             }
             else
