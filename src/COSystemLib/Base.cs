@@ -150,10 +150,10 @@ namespace COSystemLib.Base
         /// <summary>
         /// 确认（占用）编码：流水号前进一位，返回实际占用的编码
         /// </summary>
-        public static string ConfirmRoleCode(string ruleId, string p0, string p1, string p2)
+        public static string ConfirmRoleCode(string ruleId, string prefix, string date, string serial)
         {
-            DataTable dt = RoleCodeRule(ruleId, "update System_CodeRule set CurrentSerial=case when SerialDate=@Date then CurrentSerial+1 else 1 end,SerialDate=@Date where RuleID=@RuleID\n", p1);
-            return p0 + "&" + p1 + "&" + CNullToStr(dt.Rows[0]["CurrentSerial"]).PadLeft(CNullToInt(dt.Rows[0]["SerialLength"]), '0');
+            DataTable dt = RoleCodeRule(ruleId, "update System_CodeRule set CurrentSerial=case when SerialDate=@Date then CurrentSerial+1 else 1 end,SerialDate=@Date where RuleID=@RuleID\n", date);
+            return prefix + "&" + date + "&" + CNullToStr(dt.Rows[0]["CurrentSerial"]).PadLeft(CNullToInt(dt.Rows[0]["SerialLength"]), '0');
         }
 
         private static DataTable RoleCodeRule(string ruleId, string update, string date = "")
