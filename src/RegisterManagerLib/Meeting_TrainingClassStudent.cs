@@ -110,10 +110,10 @@ where 1=1 ";
         {
             string sqlResult = string.Empty;
             ps.addParameter("@MemberRegisterTrainingClassID", MemberRegisterTrainingClassID);
-            string[] trainingClassArray = students.Split('№');
-            foreach (string trainingClass in trainingClassArray)
+            string[] studentArray = students.Split('№');
+            foreach (string student in studentArray)
             {
-                sqlResult += GetOneStudentUpdateInsert(trainingClass, dbTableName, ps);
+                sqlResult += GetOneStudentUpdateInsert(student, dbTableName, ps);
             }
             return "begin try begin tran \n " + sqlResult + " commit tran end try begin catch rollback tran; declare @mess nvarchar(2000); set @mess = error_message(); raiserror(@mess,16,1) end catch";
         }
@@ -129,9 +129,9 @@ where 1=1 ";
             }
         }
 
-        private string ConvertToOneInsertSql(string trainingClass, string dbTableName, ParameterList ps)
+        private string ConvertToOneInsertSql(string student, string dbTableName, ParameterList ps)
         {
-            string[] kvArray = trainingClass.Split('§');
+            string[] kvArray = student.Split('§');
             string sqlFields = string.Empty;
             string sqlFieldValues = string.Empty;
             int i = 0;
@@ -164,9 +164,9 @@ insert into Register_Meeting_TrainingClassStudent(MemberRegisterTrainingClassID,
             else { return ""; }
 
         }
-        private string ConvertToOneUpdateSql(string trainingClass, string dbTableName, ParameterList ps)
+        private string ConvertToOneUpdateSql(string student, string dbTableName, ParameterList ps)
         {
-            string[] kvArray = trainingClass.Split('§');
+            string[] kvArray = student.Split('§');
             StringBuilder updateFields = new StringBuilder("Update " + dbTableName + " set ");
             StringBuilder updateFieldValues = new StringBuilder();
             StringBuilder whereCondition = new StringBuilder();
