@@ -244,9 +244,9 @@ namespace RegisterManagerLib.Meeting
             XmlData.Append("<contentKey>");
 
 
-            string GetMD5 = MyAES.GetMD5(contentXml);
-            string Encrypt = MyAES.Encrypt(GetMD5, contentKey).Replace("\r\n", "").Replace("\n", "");
-            XmlData.Append(Encrypt);
+            string contentMD5 = MyAES.GetMD5(contentXml);
+            string encryptedMD5 = MyAES.Encrypt(contentMD5, contentKey).Replace("\r\n", "").Replace("\n", "");
+            XmlData.Append(encryptedMD5);
             XmlData.Append("</contentKey>");
             XmlData.Append("</Data>");
             XmlData.Append("</interface>");
