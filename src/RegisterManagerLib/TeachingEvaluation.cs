@@ -56,7 +56,7 @@ namespace RegisterManagerLib
                 oSqlComm.AppendLine("select SCOPE_IDENTITY()");
             }
             DataTable dsIdentity = new DataTable();
-            ReturnCode rc = DataSource.Query(oSqlComm.ToString(), (ParameterList)null, dsIdentity);
+            ReturnCode rc = DataSource.Query(oSqlComm.ToString(), null, dsIdentity);
             id = dsIdentity.Rows.Count > 0 ? PublicFuction.CNullToInt64(dsIdentity.Rows[0][0]) : 0;
             return rc;
         }
@@ -99,7 +99,7 @@ namespace RegisterManagerLib
             {
                 sqlText.AppendLine(" where ID=" + id);
             }
-            ReturnCode rc = DataSource.Execute(sqlText.ToString(), (ParameterList)null);
+            ReturnCode rc = DataSource.Execute(sqlText.ToString(), null);
             return rc;
         }
         /// <summary>
@@ -120,7 +120,7 @@ namespace RegisterManagerLib
             }
             string safeIds = string.Join(",", idList);
             ReturnCode result = new ReturnCode();
-            result = DataSource.Execute("Delete from Register_TeachingEvaluation where id in(" + safeIds + ")", (ParameterList)null);
+            result = DataSource.Execute("Delete from Register_TeachingEvaluation where id in(" + safeIds + ")", null);
             return result;
         }
         /// <summary>
@@ -131,7 +131,7 @@ namespace RegisterManagerLib
         public ReturnCode Delete(long id)
         {
             ReturnCode result = new ReturnCode();
-            result = DataSource.Execute("Delete from Register_TeachingEvaluation where id =" + id, (ParameterList)null);
+            result = DataSource.Execute("Delete from Register_TeachingEvaluation where id =" + id, null);
             return result;
         }
         /// <summary>
@@ -234,7 +234,7 @@ namespace RegisterManagerLib
         public DataTable Get(long id)
         {
             DataTable result = new DataTable();
-            DataSource.Query("select * from Register_TeachingEvaluation a where a.Id=" + id, (ParameterList)null, result);
+            DataSource.Query("select * from Register_TeachingEvaluation a where a.Id=" + id, null, result);
             return result;
         }
         /// <summary>

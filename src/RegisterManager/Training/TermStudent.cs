@@ -291,7 +291,7 @@ namespace RegisterManager.Training
                         left join Register_Member c on a.MemberID=c.ID 
                         where a.ID=" + ID;
             DataTable dt = new DataTable();
-            COSystemLib.DataSource.Query(commandText, (ParameterList)null, dt);
+            COSystemLib.DataSource.Query(commandText, null, dt);
 
 
             return dt;
