@@ -84,10 +84,10 @@ where 1=1 ";
         /// <summary>
         /// 集合转为行
         /// </summary>
-        private string ConvertToOneInsertSql(string trainingClass, string dbTableName)
+        private string ConvertToOneInsertSql(string student, string dbTableName)
         {
 
-            string[] columns = trainingClass.Split('§');
+            string[] columns = student.Split('§');
             string toReturnFields = string.Empty;
             string toReturnValues = string.Empty;
             int loopCount = 0;
@@ -121,10 +121,10 @@ where 1=1 ";
                 return "";
         }
 
-        private string ConvertToOneUpdateSql(string trainingClass, string dbTableName)
+        private string ConvertToOneUpdateSql(string student, string dbTableName)
         {
 
-            string[] columns = trainingClass.Split('§');
+            string[] columns = student.Split('§');
             StringBuilder toReturnFieldValue = new StringBuilder("Update " + dbTableName + " set ");
             StringBuilder toReturnFieldValue1 = new StringBuilder();
             StringBuilder toReturnIDWhere = new StringBuilder();

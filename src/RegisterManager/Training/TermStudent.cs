@@ -78,11 +78,11 @@ namespace RegisterManager.Training
         #endregion
 
         #region  导入班级学员
-        public ReturnCode LoadTermStudent(string IDs, long tempId, long UserID)
+        public ReturnCode LoadTermStudent(string IDs, long termId, long UserID)
         {
             ParameterList parameters = new ParameterList();
             parameters.addParameter("@TrainingClassStudentIDs", SqlDbType.NVarChar, 3000, IDs);
-            parameters.addParameter("@TermId", SqlDbType.BigInt, 64, tempId);
+            parameters.addParameter("@TermId", SqlDbType.BigInt, 64, termId);
             parameters.addParameter("@UserID", SqlDbType.BigInt, 64, UserID);
             ReturnCode rc = COSystemLib.DataSource.RunProc("Register_Training_TermStudentLoad", parameters);
             if (rc.Code == -1)
