@@ -105,13 +105,13 @@ e.ParamValueName ReceiveReceiptWayName ,H.AgencyName
             list.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
             list.addParameter("@Condition", SqlDbType.NVarChar, 1000, condition);
             list.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderBy);
-            DataSet table = new DataSet();
+            DataSet ds = new DataSet();
 
-            ReturnCode returncode = DataSource.RunProc("Register_MemberRegister_GetByQuery", list, table);
+            ReturnCode returncode = DataSource.RunProc("Register_MemberRegister_GetByQuery", list, ds);
 
-            count = PublicFuction.CNullToInt(table.Tables[1].Rows[0][0]);
+            count = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
-            return table.Tables[0];
+            return ds.Tables[0];
         }
 
         public DataTable GetByQuery_TrainingClass(int pageIndex, int pageSize, string condition, string orderBy, out int count)
@@ -121,12 +121,12 @@ e.ParamValueName ReceiveReceiptWayName ,H.AgencyName
             list.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
             list.addParameter("@Condition", SqlDbType.NVarChar, 1000, condition);
             list.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderBy);
-            DataSet table = new DataSet();
-            ReturnCode returncode = DataSource.RunProc("Register_MemberRegisterTrainingClass_GetByQuery", list, table);
+            DataSet ds = new DataSet();
+            ReturnCode returncode = DataSource.RunProc("Register_MemberRegisterTrainingClass_GetByQuery", list, ds);
 
-            count = PublicFuction.CNullToInt(table.Tables[1].Rows[0][0]);
+            count = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
-            return table.Tables[0];
+            return ds.Tables[0];
         }
 
 

@@ -170,10 +170,10 @@ namespace RegisterManagerLib
            strSql.AppendLine("     left join Register_Member e on e.id=b.MemberID");
            strSql.AppendLine("where 1=1 " + condition);
 
-           DataSet dt = new DataSet();
-           DataSource.Query(strSql.ToString(), dt);
-           totalCount = PublicFuction.CNullToInt(dt.Tables[1].Rows[0][0]);
-           return dt.Tables[0]; 
+           DataSet ds = new DataSet();
+           DataSource.Query(strSql.ToString(), ds);
+           totalCount = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
+           return ds.Tables[0]; 
        }
 
        /// <summary>
@@ -206,9 +206,9 @@ namespace RegisterManagerLib
            strSql.AppendLine("where mail.rowIndex between " + (pageSize * currentPage + 1) + " and  " + (pageSize * (currentPage + 1)));
            strSql.AppendLine("");
 
-           DataSet dt = new DataSet();
-           DataSource.Query(strSql.ToString(), dt);
-           return dt.Tables[0];
+           DataSet ds = new DataSet();
+           DataSource.Query(strSql.ToString(), ds);
+           return ds.Tables[0];
        }
 
        /// <summary>
@@ -226,10 +226,10 @@ namespace RegisterManagerLib
            strSql.AppendLine("     left join Register_Member e on e.id=b.MemberID");
            strSql.AppendLine("where 1=1 " + condition);
 
-           DataSet dt = new DataSet();
-           DataSource.Query(strSql.ToString(), dt);
+           DataSet ds = new DataSet();
+           DataSource.Query(strSql.ToString(), ds);
            
-           return PublicFuction.CNullToInt(dt.Tables[0].Rows[0][0]);
+           return PublicFuction.CNullToInt(ds.Tables[0].Rows[0][0]);
        }
 
        /// <summary>

@@ -15,16 +15,16 @@ namespace RegisterManagerLib
     {
         public ReturnCode Insert(Hashtable ht, out long id)
         {
-            IDictionaryEnumerator ht1 = ht.GetEnumerator();
+            IDictionaryEnumerator enumerator = ht.GetEnumerator();
             StringBuilder sb = new StringBuilder();
             StringBuilder sbKey = new StringBuilder();
             StringBuilder sbValue = new StringBuilder();
-            while (ht1.MoveNext())
+            while (enumerator.MoveNext())
             {
-                sbKey.Append("[" + COSystemLib.Base.PublicFuction.CStrToSqlStr(ht1.Key.ToString()).Replace(" ", "") + "],");
-                if (!ht1.Value.ToString().Equals(""))
+                sbKey.Append("[" + COSystemLib.Base.PublicFuction.CStrToSqlStr(enumerator.Key.ToString()).Replace(" ", "") + "],");
+                if (!enumerator.Value.ToString().Equals(""))
                 {
-                    sbValue.Append("'" + COSystemLib.Base.PublicFuction.CStrToSqlStr(ht1.Value.ToString()) + "',");
+                    sbValue.Append("'" + COSystemLib.Base.PublicFuction.CStrToSqlStr(enumerator.Value.ToString()) + "',");
                 }
                 else
                 {
@@ -52,11 +52,11 @@ namespace RegisterManagerLib
         public ReturnCode Update(Hashtable ht, long id)
         {
             StringBuilder sb = new StringBuilder();
-            IDictionaryEnumerator ht1 = ht.GetEnumerator();
+            IDictionaryEnumerator enumerator = ht.GetEnumerator();
 
             sb.AppendLine("Update Register_TrainingNotice Set");
             int j = 1;
-            while (ht1.MoveNext())
+            while (enumerator.MoveNext())
             {
                 if (j > 1)
                 {
@@ -64,10 +64,10 @@ namespace RegisterManagerLib
                 }
                 else
                 { j++; }
-                sb.Append("[" + ht1.Key.ToString() + "]=");
-                if (!ht1.Value.ToString().Trim().Equals(""))
+                sb.Append("[" + enumerator.Key.ToString() + "]=");
+                if (!enumerator.Value.ToString().Trim().Equals(""))
                 {
-                    sb.Append("'" + ht1.Value.ToString().Replace("'", "''") + "'");
+                    sb.Append("'" + enumerator.Value.ToString().Replace("'", "''") + "'");
                 }
                 else
                 {

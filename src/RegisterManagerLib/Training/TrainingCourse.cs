@@ -243,9 +243,9 @@ namespace RegisterManagerLib.Training
             }
 
             DataTable dt = new DataTable();
-            ReturnCode ReturnCode = DataSource.Query(strSql.ToString(), null, dt);
+            ReturnCode returnCode = DataSource.Query(strSql.ToString(), null, dt);
             id = PublicFuction.CNullToInt64(dt.Rows[0][0]);
-            return ReturnCode;
+            return returnCode;
         }
 
         /// <summary>
@@ -283,8 +283,8 @@ namespace RegisterManagerLib.Training
             {
                 strSql.AppendLine(" where ID=" + id);
             }
-            ReturnCode ReturnCode = DataSource.Execute(strSql.ToString(), null);
-            return ReturnCode;
+            ReturnCode returnCode = DataSource.Execute(strSql.ToString(), null);
+            return returnCode;
         }
 
         /// <summary>

@@ -35,10 +35,10 @@ namespace RegisterManagerLib.Training
             }
             string safeIds = idList.ToString();
 
-            ReturnCode rtnDs = new ReturnCode();
-            rtnDs = DataSource.Execute("delete from CRM_InvestResult  where TrainingEvalID IN("+safeIds+")  "
+            ReturnCode rtn = new ReturnCode();
+            rtn = DataSource.Execute("delete from CRM_InvestResult  where TrainingEvalID IN("+safeIds+")  "
                 + "Delete from Register_TrainingEval where id in("+safeIds+")", null);
-            return rtnDs;
+            return rtn;
         }
 
         /// <summary>

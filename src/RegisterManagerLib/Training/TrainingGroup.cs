@@ -158,13 +158,13 @@ namespace RegisterManagerLib.Training
         public List<TrainingGroupEntity> GetListByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
             DataTable dt = GetByQuery(pageSize, currentPage, condition, orderby, out totalCount);
-            List<TrainingGroupEntity> ht = new List<TrainingGroupEntity>();
+            List<TrainingGroupEntity> list = new List<TrainingGroupEntity>();
             foreach (DataRow dr in dt.Rows)
             {
                 TrainingGroupEntity trainingGroup = ConvertEntity(dr);
-                ht.Add(trainingGroup);
+                list.Add(trainingGroup);
             }
-            return ht;
+            return list;
         }
 
         /// <summary>
