@@ -916,17 +916,17 @@ update Register_MemberRegister set ShouldBalance = (select sum(ShouldBalance) fr
         {
             string ret = string.Empty;
 
-            string[] sArray = RegisterTrainingClassIDAndShouldBalance.Split('§');
+            string[] classFees = RegisterTrainingClassIDAndShouldBalance.Split('§');
             
 
-            foreach (string i in sArray)
+            foreach (string classFee in classFees)
             {
 
-                string[] sArray2 = i.Split('∝');
-                if (sArray2.Length == 5 && sArray2.All(IsSqlNumber))
+                string[] fees = classFee.Split('∝');
+                if (fees.Length == 5 && fees.All(IsSqlNumber))
                 {
-                    ret += @"update Register_MemberRegisterTrainingClass set RegisterFee = " + sArray2[1] + ", HotelFee = " + sArray2[2] + ",HotelMealsFee=" + sArray2[3] + ",LunchFee=" + sArray2[4] + " where ID = " + sArray2[0] + "\n";
-                    ret += @"update Register_MemberRegisterTrainingClass set ShouldBalance=RegisterFee+HotelFee+HotelMealsFee+LunchFee  where ID = " + sArray2[0] + "\n";
+                    ret += @"update Register_MemberRegisterTrainingClass set RegisterFee = " + fees[1] + ", HotelFee = " + fees[2] + ",HotelMealsFee=" + fees[3] + ",LunchFee=" + fees[4] + " where ID = " + fees[0] + "\n";
+                    ret += @"update Register_MemberRegisterTrainingClass set ShouldBalance=RegisterFee+HotelFee+HotelMealsFee+LunchFee  where ID = " + fees[0] + "\n";
                 }
                 
             }

@@ -126,7 +126,7 @@ where 1=1 ";
 
             string[] columns = student.Split('§');
             StringBuilder toReturnFieldValue = new StringBuilder("Update " + dbTableName + " set ");
-            StringBuilder toReturnFieldValue1 = new StringBuilder();
+            StringBuilder toReturnSetClause = new StringBuilder();
             StringBuilder toReturnIDWhere = new StringBuilder();
             int loopCount = 0;
             foreach (string column in columns)
@@ -141,17 +141,17 @@ where 1=1 ";
                     }
                     if (loopCount == 0)
                     {
-                        toReturnFieldValue1.Append("[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
+                        toReturnSetClause.Append("[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
                         loopCount++;
                     }
                     else
                     {
-                        toReturnFieldValue1.Append(",[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
+                        toReturnSetClause.Append(",[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
                     }
                 }
             }
 
-            toReturnFieldValue.Append(toReturnFieldValue1.ToString() + " where " + toReturnIDWhere.ToString());
+            toReturnFieldValue.Append(toReturnSetClause.ToString() + " where " + toReturnIDWhere.ToString());
             return toReturnFieldValue.ToString();
         }
     }

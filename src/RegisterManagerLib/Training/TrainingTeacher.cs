@@ -205,31 +205,31 @@ namespace RegisterManagerLib.Training{
         {
             IDictionaryEnumerator en = ht.GetEnumerator();
             StringBuilder strSql = new StringBuilder();
-            StringBuilder strSql1 = new StringBuilder();
-            StringBuilder strSql2 = new StringBuilder();
+            StringBuilder strFields = new StringBuilder();
+            StringBuilder strValues = new StringBuilder();
 
             while (en.MoveNext())
             {
-                strSql1.Append("[" + PublicFuction.CStrToSqlStr(en.Key.ToString()).Replace(" ", "") + "],");
+                strFields.Append("[" + PublicFuction.CStrToSqlStr(en.Key.ToString()).Replace(" ", "") + "],");
                 if (!en.Value.ToString().Equals(""))
                 {
-                    strSql2.Append("'" + PublicFuction.CStrToSqlStr(en.Value.ToString()) + "',");
+                    strValues.Append("'" + PublicFuction.CStrToSqlStr(en.Value.ToString()) + "',");
                 }
                 else
                 {
-                    strSql2.Append("Null,");
+                    strValues.Append("Null,");
                 }
 
             }
-            if (strSql1.Length > 0)
+            if (strFields.Length > 0)
             {
                 strSql.AppendLine("Insert into Register_TrainingTeacher ");
                 strSql.AppendLine("(");
-                strSql.AppendLine(strSql1.ToString().Substring(0, strSql1.ToString().Length - 1));
+                strSql.AppendLine(strFields.ToString().Substring(0, strFields.ToString().Length - 1));
                 strSql.AppendLine(")");
                 strSql.AppendLine("values");
                 strSql.AppendLine("(");
-                strSql.AppendLine(strSql2.ToString().Substring(0, strSql2.ToString().Length - 1));
+                strSql.AppendLine(strValues.ToString().Substring(0, strValues.ToString().Length - 1));
                 strSql.AppendLine(")");
 
                 strSql.AppendLine("select SCOPE_IDENTITY()");
