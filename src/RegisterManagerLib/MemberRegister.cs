@@ -105,13 +105,13 @@ e.ParamValueName ReceiveReceiptWayName ,H.AgencyName
             list.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
             list.addParameter("@Condition", SqlDbType.NVarChar, 1000, condition);
             list.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderBy);
-            DataSet table = new DataSet();
+            DataSet ds = new DataSet();
 
-            ReturnCode returncode = DataSource.RunProc("Register_MemberRegister_GetByQuery", list, table);
+            ReturnCode returncode = DataSource.RunProc("Register_MemberRegister_GetByQuery", list, ds);
 
-            count = PublicFuction.CNullToInt(table.Tables[1].Rows[0][0]);
+            count = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
-            return table.Tables[0];
+            return ds.Tables[0];
         }
 
         public DataTable GetByQuery_TrainingClass(int pageIndex, int pageSize, string condition, string orderBy, out int count)
@@ -121,12 +121,12 @@ e.ParamValueName ReceiveReceiptWayName ,H.AgencyName
             list.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
             list.addParameter("@Condition", SqlDbType.NVarChar, 1000, condition);
             list.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderBy);
-            DataSet table = new DataSet();
-            ReturnCode returncode = DataSource.RunProc("Register_MemberRegisterTrainingClass_GetByQuery", list, table);
+            DataSet ds = new DataSet();
+            ReturnCode returncode = DataSource.RunProc("Register_MemberRegisterTrainingClass_GetByQuery", list, ds);
 
-            count = PublicFuction.CNullToInt(table.Tables[1].Rows[0][0]);
+            count = PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]);
 
-            return table.Tables[0];
+            return ds.Tables[0];
         }
 
 
@@ -916,17 +916,17 @@ update Register_MemberRegister set ShouldBalance = (select sum(ShouldBalance) fr
         {
             string ret = string.Empty;
 
-            string[] sArray = RegisterTrainingClassIDAndShouldBalance.Split('§');
+            string[] classFees = RegisterTrainingClassIDAndShouldBalance.Split('§');
             
 
-            foreach (string i in sArray)
+            foreach (string classFee in classFees)
             {
 
-                string[] sArray2 = i.Split('∝');
-                if (sArray2.Length == 5 && sArray2.All(IsSqlNumber))
+                string[] fees = classFee.Split('∝');
+                if (fees.Length == 5 && fees.All(IsSqlNumber))
                 {
-                    ret += @"update Register_MemberRegisterTrainingClass set RegisterFee = " + sArray2[1] + ", HotelFee = " + sArray2[2] + ",HotelMealsFee=" + sArray2[3] + ",LunchFee=" + sArray2[4] + " where ID = " + sArray2[0] + "\n";
-                    ret += @"update Register_MemberRegisterTrainingClass set ShouldBalance=RegisterFee+HotelFee+HotelMealsFee+LunchFee  where ID = " + sArray2[0] + "\n";
+                    ret += @"update Register_MemberRegisterTrainingClass set RegisterFee = " + fees[1] + ", HotelFee = " + fees[2] + ",HotelMealsFee=" + fees[3] + ",LunchFee=" + fees[4] + " where ID = " + fees[0] + "\n";
+                    ret += @"update Register_MemberRegisterTrainingClass set ShouldBalance=RegisterFee+HotelFee+HotelMealsFee+LunchFee  where ID = " + fees[0] + "\n";
                 }
                 
             }

@@ -84,10 +84,10 @@ where 1=1 ";
         /// <summary>
         /// 集合转为行
         /// </summary>
-        private string ConvertToOneInsertSql(string trainingClass, string dbTableName)
+        private string ConvertToOneInsertSql(string student, string dbTableName)
         {
 
-            string[] columns = trainingClass.Split('§');
+            string[] columns = student.Split('§');
             string toReturnFields = string.Empty;
             string toReturnValues = string.Empty;
             int loopCount = 0;
@@ -121,12 +121,12 @@ where 1=1 ";
                 return "";
         }
 
-        private string ConvertToOneUpdateSql(string trainingClass, string dbTableName)
+        private string ConvertToOneUpdateSql(string student, string dbTableName)
         {
 
-            string[] columns = trainingClass.Split('§');
+            string[] columns = student.Split('§');
             StringBuilder toReturnFieldValue = new StringBuilder("Update " + dbTableName + " set ");
-            StringBuilder toReturnFieldValue1 = new StringBuilder();
+            StringBuilder toReturnSetClause = new StringBuilder();
             StringBuilder toReturnIDWhere = new StringBuilder();
             int loopCount = 0;
             foreach (string column in columns)
@@ -141,17 +141,17 @@ where 1=1 ";
                     }
                     if (loopCount == 0)
                     {
-                        toReturnFieldValue1.Append("[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
+                        toReturnSetClause.Append("[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
                         loopCount++;
                     }
                     else
                     {
-                        toReturnFieldValue1.Append(",[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
+                        toReturnSetClause.Append(",[" + fieldValue[0].Replace("]", "]]") + "] = '" + fieldValue[1].Replace("'", "''") + "'");
                     }
                 }
             }
 
-            toReturnFieldValue.Append(toReturnFieldValue1.ToString() + " where " + toReturnIDWhere.ToString());
+            toReturnFieldValue.Append(toReturnSetClause.ToString() + " where " + toReturnIDWhere.ToString());
             return toReturnFieldValue.ToString();
         }
     }

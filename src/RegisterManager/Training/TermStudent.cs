@@ -78,11 +78,11 @@ namespace RegisterManager.Training
         #endregion
 
         #region  导入班级学员
-        public ReturnCode LoadTermStudent(string IDs, long tempId, long UserID)
+        public ReturnCode LoadTermStudent(string IDs, long termId, long UserID)
         {
             ParameterList parameters = new ParameterList();
             parameters.addParameter("@TrainingClassStudentIDs", SqlDbType.NVarChar, 3000, IDs);
-            parameters.addParameter("@TermId", SqlDbType.BigInt, 64, tempId);
+            parameters.addParameter("@TermId", SqlDbType.BigInt, 64, termId);
             parameters.addParameter("@UserID", SqlDbType.BigInt, 64, UserID);
             ReturnCode rc = COSystemLib.DataSource.RunProc("Register_Training_TermStudentLoad", parameters);
             if (rc.Code == -1)
@@ -291,7 +291,7 @@ namespace RegisterManager.Training
                         left join Register_Member c on a.MemberID=c.ID 
                         where a.ID=" + ID;
             DataTable dt = new DataTable();
-            COSystemLib.DataSource.Query(commandText, (ParameterList)null, dt);
+            COSystemLib.DataSource.Query(commandText, null, dt);
 
 
             return dt;
