@@ -65,9 +65,8 @@ namespace RegisterManager
             if (bl)
             {
                 sqlStmt.Append("insert into Study_Centre(");
-                foreach (object keys in ht.Keys)
+                foreach (object key in ht.Keys)
                 {
-                    object key = keys;
                     if (key.ToString() == "ID")
                         continue;
                     sqlStmt.Append(key + ",");
@@ -82,9 +81,8 @@ namespace RegisterManager
             else
             {
                 sqlStmt.Append("update Study_Centre set ");
-                foreach (object keys in ht.Keys)
+                foreach (object key in ht.Keys)
                 {
-                    object key = keys;
                     if (key.ToString() == "ID")
                         continue;
                     sqlStmt.Append(key + "=@" + key + ",");

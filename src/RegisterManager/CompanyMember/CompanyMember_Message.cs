@@ -78,22 +78,20 @@ namespace RegisterManager.CompanyMember
             ParameterList parameterlist = new ParameterList();
             StringBuilder sb = new StringBuilder();
             StringBuilder sb2 = new StringBuilder();
-            object keyprefix;
             if (isInsert)
             {
                 //新增
                 sb.Append("insert into Register_CompanyMember_Message(");
                 foreach (object key in ht.Keys)
                 {
-                    keyprefix = key;
-                    if (keyprefix.ToString() == "ID")
+                    if (key.ToString() == "ID")
                     {
                         continue;
                     }
-                    sb.Append("[" + keyprefix.ToString().Replace("]", "]]") + "],");
+                    sb.Append("[" + key.ToString().Replace("]", "]]") + "],");
                     sb2.Append("@p" + parameterlist.ParametersCount + ",");
                     //赋值
-                    parameterlist.addParameter("@p" + parameterlist.ParametersCount, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
+                    parameterlist.addParameter("@p" + parameterlist.ParametersCount, PublicFuction.CNullToStr(ht[key]).Trim());
                 }
                 sb.Remove(sb.Length - 1, 1).Append(") values(").Append(sb2.Remove(sb2.Length - 1, 1)).Append(")");
             }
@@ -103,14 +101,13 @@ namespace RegisterManager.CompanyMember
                 sb.Append("update Register_CompanyMember_Message set ");
                 foreach (object key in ht.Keys)
                 {
-                    keyprefix = key;
-                    if (keyprefix.ToString() == "ID")
+                    if (key.ToString() == "ID")
                     {
                         continue;
                     }
-                    sb.Append("[" + keyprefix.ToString().Replace("]", "]]") + "]=@p" + parameterlist.ParametersCount + ",");
+                    sb.Append("[" + key.ToString().Replace("]", "]]") + "]=@p" + parameterlist.ParametersCount + ",");
                     //赋值
-                    parameterlist.addParameter("@p" + parameterlist.ParametersCount, PublicFuction.CNullToStr(ht[keyprefix]).Trim());
+                    parameterlist.addParameter("@p" + parameterlist.ParametersCount, PublicFuction.CNullToStr(ht[key]).Trim());
                 }
                 sb.Remove(sb.Length - 1, 1).Append(" where ID= @ID");
                 parameterlist.addParameter("@ID", ID.ToString());
