@@ -56,13 +56,13 @@ namespace RegisterManager
         public ReturnCode SaveStudyCenter(Hashtable ht)
         {
             object ID = ht["ID"];
-            bool bl = ID == null || string.IsNullOrEmpty(ID.ToString()) ? true : false;
+            bool isInsert = ID == null || string.IsNullOrEmpty(ID.ToString()) ? true : false;
             ParameterList parameters = new ParameterList();
             StringBuilder sqlStmt = new StringBuilder();
             StringBuilder tmpParamKeys = new StringBuilder();
             ReturnCode returncode;
             #region-------insert-----------
-            if (bl)
+            if (isInsert)
             {
                 sqlStmt.Append("insert into Study_Centre(");
                 foreach (object key in ht.Keys)
