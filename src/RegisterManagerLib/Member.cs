@@ -412,13 +412,13 @@ namespace RegisterManagerLib
                 sb.Append("Begin Transaction \nInsert Into Register_Member\n(");
                 ht.Add("IP",HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"].ToString());
                 ht.Add("MAC",GetMAC());
-                IDictionaryEnumerator id = ht.GetEnumerator();//转化成可枚举接口
-                while (id.MoveNext())
+                IDictionaryEnumerator enumerator = ht.GetEnumerator();//转化成可枚举接口
+                while (enumerator.MoveNext())
                 {
-                    sbField.Append("[" + PublicFuction.CStrToSqlStr(id.Key.ToString()).Replace(" ", "").Replace("]", "]]") + "],");
-                    if (!id.Value.ToString().Equals(""))
+                    sbField.Append("[" + PublicFuction.CStrToSqlStr(enumerator.Key.ToString()).Replace(" ", "").Replace("]", "]]") + "],");
+                    if (!enumerator.Value.ToString().Equals(""))
                     {
-                        sbValue.Append("'" + PublicFuction.CStrToSqlStr(id.Value.ToString()) + "',");
+                        sbValue.Append("'" + PublicFuction.CStrToSqlStr(enumerator.Value.ToString()) + "',");
                     }
                     else
                     {
@@ -476,13 +476,13 @@ namespace RegisterManagerLib
 
             StringBuilder sbField = new StringBuilder();
             string sql = "Begin Transaction \nUpdate Register_Member Set ";
-            IDictionaryEnumerator id= ht.GetEnumerator();//转化成可枚举接口
-            while (id.MoveNext())
+            IDictionaryEnumerator enumerator= ht.GetEnumerator();//转化成可枚举接口
+            while (enumerator.MoveNext())
             {
-                sbField.Append("\n [" + id.Key.ToString().Replace("]", "]]") + "]=");
-                if (!id.Value.ToString().Trim().Equals(""))
+                sbField.Append("\n [" + enumerator.Key.ToString().Replace("]", "]]") + "]=");
+                if (!enumerator.Value.ToString().Trim().Equals(""))
                 {
-                    sbField.Append("'" + id.Value.ToString().Replace("'", "''") + "',");
+                    sbField.Append("'" + enumerator.Value.ToString().Replace("'", "''") + "',");
                 }
                 else
                 {
@@ -526,19 +526,19 @@ namespace RegisterManagerLib
 
             StringBuilder sbField = new StringBuilder();
             string sql = "Begin Transaction \nUpdate Register_Member Set ";
-            IDictionaryEnumerator id = ht.GetEnumerator();//转化成可枚举接口
-            while (id.MoveNext())
+            IDictionaryEnumerator enumerator = ht.GetEnumerator();//转化成可枚举接口
+            while (enumerator.MoveNext())
             {
-                if (id.Key.ToString() == "IsLunch" || id.Key.ToString() == "IsDinner")
+                if (enumerator.Key.ToString() == "IsLunch" || enumerator.Key.ToString() == "IsDinner")
                 {
                     if (!sbField.ToString().Contains("[MealsStr]")) sbField.Append("\n [MealsStr]='" + PublicFuction.CNullToInt(ht["IsLunch"]).ToString() + PublicFuction.CNullToInt(ht["IsDinner"]).ToString() + "',"); //暂时中餐只针对培训班
                 }
                 else
                 {
-                    sbField.Append("\n [" + id.Key.ToString().Replace("]", "]]") + "]=");
-                    if (!id.Value.ToString().Trim().Equals(""))
+                    sbField.Append("\n [" + enumerator.Key.ToString().Replace("]", "]]") + "]=");
+                    if (!enumerator.Value.ToString().Trim().Equals(""))
                     {
-                        sbField.Append("'" + id.Value.ToString().Replace("'", "''") + "',");
+                        sbField.Append("'" + enumerator.Value.ToString().Replace("'", "''") + "',");
                     }
                     else
                     {
@@ -580,15 +580,15 @@ namespace RegisterManagerLib
             }
 
             StringBuilder sbField = new StringBuilder();
-            IDictionaryEnumerator id = ht.GetEnumerator();//转化成可枚举接口
+            IDictionaryEnumerator enumerator = ht.GetEnumerator();//转化成可枚举接口
             string sql = "";
             if (ID > 0)
             {
                 sql = "Begin Transaction \nUpdate Register_Member Set ";
-                while (id.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    if (id.Key.ToString() != "ID")
-                        sql += " [" + id.Key.ToString().Replace("]", "]]") + "]='" + id.Value.ToString().Replace("'", "''") + "',";
+                    if (enumerator.Key.ToString() != "ID")
+                        sql += " [" + enumerator.Key.ToString().Replace("]", "]]") + "]='" + enumerator.Value.ToString().Replace("'", "''") + "',";
                 }
                 sql = sql.TrimEnd(',') + " Where ID=" + ID + " \n";
                 sql += "Commit Transaction";
@@ -602,10 +602,10 @@ namespace RegisterManagerLib
                 if (cTable != null && cTable.Rows.Count > 0)
                 {
                     sql = "Begin Transaction \nUpdate Register_Member Set ";
-                    while (id.MoveNext())
+                    while (enumerator.MoveNext())
                     {
-                        if (id.Key.ToString() != "ID")
-                            sql += " [" + id.Key.ToString().Replace("]", "]]") + "]='" + id.Value.ToString().Replace("'", "''") + "',";
+                        if (enumerator.Key.ToString() != "ID")
+                            sql += " [" + enumerator.Key.ToString().Replace("]", "]]") + "]='" + enumerator.Value.ToString().Replace("'", "''") + "',";
                     }
                     sql = sql.TrimEnd(',') + " Where ID=" + PublicFuction.CNullToInt(cTable.Rows[0]["ID"]) + " \n";
                     sql += "Commit Transaction";
@@ -614,12 +614,12 @@ namespace RegisterManagerLib
                 else
                 {
                     string fieldStr = "", valStr = "";
-                    while (id.MoveNext())
+                    while (enumerator.MoveNext())
                     {
-                        if (id.Key.ToString() != "ID")
+                        if (enumerator.Key.ToString() != "ID")
                         {
-                            fieldStr += " [" + id.Key.ToString().Replace("]", "]]") + "],";
-                            valStr += "'" + id.Value.ToString().Replace("'", "''") + "',";
+                            fieldStr += " [" + enumerator.Key.ToString().Replace("]", "]]") + "],";
+                            valStr += "'" + enumerator.Value.ToString().Replace("'", "''") + "',";
                         }
                     }
                     sql = "Begin Transaction \n insert into Register_Member(" + fieldStr.TrimEnd(',') + ")  \n select " + valStr.TrimEnd(',') + " Select SCOPE_IDENTITY() \n Commit Transaction";
