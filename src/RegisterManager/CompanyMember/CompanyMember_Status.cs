@@ -295,15 +295,15 @@ namespace RegisterManager.CompanyMember
         /// <param name="ids">会员状态ID</param>
         public ReturnCode Delete(string ids, long userID)
         {
-            ReturnCode c = new ReturnCode();
+            ReturnCode rc = new ReturnCode();
             ParameterList pl = new ParameterList();
             pl.addParameter("@ErrMsg", SqlDbType.NVarChar, 100);
             pl.addParameter("@IDs", SqlDbType.NVarChar, 2000, ids);
             pl.addParameter("@UserID", SqlDbType.BigInt, 8, userID);
 
-            c = DataSource.RunProc("Register_CompanyMember_Status_Delete", pl);
+            rc = DataSource.RunProc("Register_CompanyMember_Status_Delete", pl);
 
-            return c;
+            return rc;
         }
 
         /// <summary>
