@@ -56,18 +56,17 @@ namespace RegisterManager
         public ReturnCode SaveStudyCenter(Hashtable ht)
         {
             object ID = ht["ID"];
-            bool bl = ID == null || string.IsNullOrEmpty(ID.ToString()) ? true : false;
+            bool isInsert = ID == null || string.IsNullOrEmpty(ID.ToString()) ? true : false;
             ParameterList parameters = new ParameterList();
             StringBuilder sqlStmt = new StringBuilder();
             StringBuilder tmpParamKeys = new StringBuilder();
             ReturnCode returncode;
             #region-------insert-----------
-            if (bl)
+            if (isInsert)
             {
                 sqlStmt.Append("insert into Study_Centre(");
-                foreach (object keys in ht.Keys)
+                foreach (object key in ht.Keys)
                 {
-                    object key = keys;
                     if (key.ToString() == "ID")
                         continue;
                     sqlStmt.Append(key + ",");
@@ -82,9 +81,8 @@ namespace RegisterManager
             else
             {
                 sqlStmt.Append("update Study_Centre set ");
-                foreach (object keys in ht.Keys)
+                foreach (object key in ht.Keys)
                 {
-                    object key = keys;
                     if (key.ToString() == "ID")
                         continue;
                     sqlStmt.Append(key + "=@" + key + ",");
