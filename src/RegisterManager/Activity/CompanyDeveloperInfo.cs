@@ -362,9 +362,9 @@ namespace RegisterManager.Activity
                 plSelect.addParameter("@developId", developId);
                 DataSet ds = new DataSet();
                 ReturnCode rcsame = COSystemLib.DataSource.Query(strSql, plSelect, ds);
-                int houseNum = 0;
-                int housenums = 0;
-                houseNum = ds.Tables[0].Rows.Count;
+                int projectCount = 0;
+                int managerProjectNum = 0;
+                projectCount = ds.Tables[0].Rows.Count;
                 if (ds != null && ds.Tables != null && ds.Tables.Count > 0)
                 {
                     DataTable dt = ds.Tables[0];
@@ -396,39 +396,39 @@ namespace RegisterManager.Activity
 
                 var qu = from i in ddata group i by new { i.proId, i.proType } into t select new { proId = t.Key.proId, proType = t.Key.proType, area = t.Sum(x => x.area), num = 1 };
                 StringBuilder sbsql = new StringBuilder(@"; update Register_CompanyDeveloperInfo set ");
-                int housenum = 0;
-                decimal houseArea = 0;
-                int managernum = 0;
-                decimal managerarea = 0;
-                decimal exmanagerarea = 0;
+                int houseProjectNum = 0;
+                decimal houseProjectArea = 0;
+                int otherProjectNum = 0;
+                decimal otherProjectArea = 0;
+                decimal managerProjectArea = 0;
 
                 #region 循环处理项目信息
                 var qunum = qu.ToList();
                 int repperroect = 0;
                 bool isFirst = false;
-                decimal mfa = 0;
-                decimal hfa = 0;
-                decimal ofa = 0;
-                int gfnum = 0;
-                decimal gfarea =0;
-                int bnum = 0;
-                decimal barea = 0;
+                decimal mutipleFloorArea = 0;
+                decimal highFloorArea = 0;
+                decimal oneFloorArea = 0;
+                int officeNum = 0;
+                decimal officeArea =0;
+                int industryNum = 0;
+                decimal industryArea = 0;
 
-                int snum = 0;
-                decimal sarea = 0;
+                int schoolNum = 0;
+                decimal schoolArea = 0;
 
-                int hnum = 0;
-                decimal harea = 0;
+                int hospitalNum = 0;
+                decimal hospitalArea = 0;
 
 
-                int xmannum = 0;
-                decimal mannum = 0;
-                int otnum = 0;
-                decimal narea = 0;
-                int othernum = 0;
-                decimal otherarea = 0;
-                int demcNum=ddata.Where(i=>i.RewardInfo=="全国").GroupBy(i=>i.proId).Count();
-                int demp=ddata.Where(i=>i.RewardInfo=="省级").GroupBy(i=>i.proId).Count();
+                int businessNum = 0;
+                decimal businessArea = 0;
+                int arenaNum = 0;
+                decimal arenaArea = 0;
+                int otherNum = 0;
+                decimal otherArea = 0;
+                int demonstrationCountryNum=ddata.Where(i=>i.RewardInfo=="全国").GroupBy(i=>i.proId).Count();
+                int demonstrationProvinceNum=ddata.Where(i=>i.RewardInfo=="省级").GroupBy(i=>i.proId).Count();
                 for (int i = 0; i < qunum.Count; i++)
                 {
                     var item = qunum[i];
@@ -437,73 +437,73 @@ namespace RegisterManager.Activity
                     switch (item.proType)
                     {
                         case 1:
-                            mfa += item.area;
+                            mutipleFloorArea += item.area;
                             if (isFirst)
                             {
-                                housenum += item.num;
+                                houseProjectNum += item.num;
                                 isFirst = false;
                             }
-                            houseArea += item.area;
+                            houseProjectArea += item.area;
                             break;
                         case 2:
-                            hfa += item.area;
+                            highFloorArea += item.area;
                             if (isFirst)
                             {
-                                housenum += item.num;
+                                houseProjectNum += item.num;
                                 isFirst = false;
                             }
-                            houseArea += item.area;
+                            houseProjectArea += item.area;
                             break;
                         case 3:
-                            ofa += item.area;
+                            oneFloorArea += item.area;
                             if (isFirst)
                             {
-                                housenum += item.num;
+                                houseProjectNum += item.num;
                                 isFirst = false;
                             }
-                            houseArea += item.area;
+                            houseProjectArea += item.area;
                             break;
                         case 4:
-                            gfnum += item.num;
-                            gfarea += item.area;
-                            housenums += item.num;
-                            exmanagerarea += item.area;
+                            officeNum += item.num;
+                            officeArea += item.area;
+                            managerProjectNum += item.num;
+                            managerProjectArea += item.area;
                             break;
                         case 5:
-                            bnum += item.num;
-                            barea += item.area;
-                            housenums += item.num;
-                            exmanagerarea += item.area;
+                            industryNum += item.num;
+                            industryArea += item.area;
+                            managerProjectNum += item.num;
+                            managerProjectArea += item.area;
                             break;
                         case 6:
-                            snum += item.num;
-                            sarea += item.area;
-                            managernum += item.num;
-                            managerarea += item.area;
+                            schoolNum += item.num;
+                            schoolArea += item.area;
+                            otherProjectNum += item.num;
+                            otherProjectArea += item.area;
                             break;
                         case 7:
-                            hnum += item.num;
-                            harea += item.area;
-                            managernum += item.num;
-                            managerarea += item.area;
+                            hospitalNum += item.num;
+                            hospitalArea += item.area;
+                            otherProjectNum += item.num;
+                            otherProjectArea += item.area;
                             break;
                         case 8:
-                            xmannum += item.num;
-                            mannum += item.area;
-                            managernum += item.num;
-                            managerarea += item.area;
+                            businessNum += item.num;
+                            businessArea += item.area;
+                            otherProjectNum += item.num;
+                            otherProjectArea += item.area;
                             break;
                         case 9:
-                            otnum += item.num;
-                            narea += item.area;
-                            managernum += item.num;
-                            managerarea += item.area;
+                            arenaNum += item.num;
+                            arenaArea += item.area;
+                            otherProjectNum += item.num;
+                            otherProjectArea += item.area;
                             break;
                         case 10:
-                            othernum += item.num;
-                            otherarea += item.area;
-                            managernum += item.num;
-                            managerarea += item.area;
+                            otherNum += item.num;
+                            otherArea += item.area;
+                            otherProjectNum += item.num;
+                            otherProjectArea += item.area;
                             break;
                         default: break;
 
@@ -515,20 +515,20 @@ namespace RegisterManager.Activity
 
                 string strsql = "update Register_CompanyDeveloperInfo set MutipleFloorArea=0,HighFloorArea=0,OneFloorArea=0,OfficeNum=0,OfficeArea=0,IndustryNum=0,\r\n              "+
                           "IndustryArea=0,SchoolNum=0,SchoolArea=0,HospitalNum=0,HospitalArea=0,BusinessNum=0,BusinessArea=0,ArenaNum=0,ArenaArea=0,OtherNum=0,OtherArea=0,DemonstrationCountryNum=0,DemonstrationProvinceNum=0 where id=@developId";
-                 housenums = housenums + housenum + managernum;
-                 exmanagerarea = exmanagerarea + houseArea + managerarea;
+                 managerProjectNum = managerProjectNum + houseProjectNum + otherProjectNum;
+                 managerProjectArea = managerProjectArea + houseProjectArea + otherProjectArea;
                  if (ComyTable.Rows.Count > 0 && ComyTable.Rows[0][0].ToString() == "81"){
-                     housenums = houseNum;
+                     managerProjectNum = projectCount;
    
                  }
-                sbsql.Append("ManagerProjectArea=" + exmanagerarea + ", ManagerProjectNum=" + housenums
-                    + ", HouseProjectNum=" + housenum + ",HouseProjectArea=" + houseArea
-                    + ",OtherProjectNum=" + managernum + ",OtherProjectArea=" + managerarea);
-                sbsql.Append(",MutipleFloorArea=" + mfa + ", HighFloorArea=" + hfa + ", OneFloorArea=" + ofa + ",OfficeNum=" + gfnum+ ",OfficeArea=" + gfarea+ ",IndustryNum=" + bnum + ",IndustryArea=" + barea);
+                sbsql.Append("ManagerProjectArea=" + managerProjectArea + ", ManagerProjectNum=" + managerProjectNum
+                    + ", HouseProjectNum=" + houseProjectNum + ",HouseProjectArea=" + houseProjectArea
+                    + ",OtherProjectNum=" + otherProjectNum + ",OtherProjectArea=" + otherProjectArea);
+                sbsql.Append(",MutipleFloorArea=" + mutipleFloorArea + ", HighFloorArea=" + highFloorArea + ", OneFloorArea=" + oneFloorArea + ",OfficeNum=" + officeNum+ ",OfficeArea=" + officeArea+ ",IndustryNum=" + industryNum + ",IndustryArea=" + industryArea);
 
-                sbsql.Append(",SchoolNum=" + snum + ",SchoolArea=" + sarea + ",HospitalNum=" + hnum + ",HospitalArea=" + harea + ",BusinessNum=" + xmannum + ",BusinessArea=" + mannum);
+                sbsql.Append(",SchoolNum=" + schoolNum + ",SchoolArea=" + schoolArea + ",HospitalNum=" + hospitalNum + ",HospitalArea=" + hospitalArea + ",BusinessNum=" + businessNum + ",BusinessArea=" + businessArea);
 
-                sbsql.Append(",ArenaNum=" + otnum + ", ArenaArea=" + narea + ", OtherNum=" + othernum + ",OtherArea=" + otherarea + ",DemonstrationCountryNum=" +demcNum + ",DemonstrationProvinceNum=" + demp+",DemonstrationNum="+(demcNum+demp+""));
+                sbsql.Append(",ArenaNum=" + arenaNum + ", ArenaArea=" + arenaArea + ", OtherNum=" + otherNum + ",OtherArea=" + otherArea + ",DemonstrationCountryNum=" +demonstrationCountryNum + ",DemonstrationProvinceNum=" + demonstrationProvinceNum+",DemonstrationNum="+(demonstrationCountryNum+demonstrationProvinceNum+""));
                 sbsql.Append(" where id=@developId");
 
                 ParameterList plUpdate = new ParameterList();
