@@ -232,13 +232,13 @@ namespace RegisterManager.Activity
                             }
                             else if (key == "MemberType")//企业性质
                             {
-                                string StaffNum = data["MemberType"];
-                                pl.addParameter("@MemberType", string.IsNullOrEmpty(StaffNum) ? "0" : StaffNum);
+                                string memberType = data["MemberType"];
+                                pl.addParameter("@MemberType", string.IsNullOrEmpty(memberType) ? "0" : memberType);
                             }
                             else if (key == "CompanyRange")//企业规模
                             {
-                                string StaffNum = data["CompanyRange"];
-                                pl.addParameter("@CompanyRange", string.IsNullOrEmpty(StaffNum) ? "0" : StaffNum);
+                                string companyRange = data["CompanyRange"];
+                                pl.addParameter("@CompanyRange", string.IsNullOrEmpty(companyRange) ? "0" : companyRange);
                             }
                             else if (key == "CompanyInfo" || key == "GoodReason") { pl.addParameter("@" + key, SqlDbType.NText, 5000, data[key]); }
                             else pl.addParameter("@" + key, data[key]);
