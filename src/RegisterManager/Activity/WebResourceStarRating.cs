@@ -214,13 +214,13 @@ namespace RegisterManager.Activity
         }
         public ReturnCode SRCSave(Hashtable ht, ref string id, string memberID, int status)
         {
-            bool boo = (string.IsNullOrEmpty(id.ToString()) || id.ToString() == "0") ? true : false;
+            bool isAdd = (string.IsNullOrEmpty(id.ToString()) || id.ToString() == "0") ? true : false;
             ParameterList _parameterList = new ParameterList();
             StringBuilder builder = new StringBuilder();
             StringBuilder builderValue = new StringBuilder();
             int length = ht.Count;
             string _status = (status == 1) ? "1" : "0";
-            if (boo)
+            if (isAdd)
             {
                 builder.AppendFormat(@"begin try
                                        begin tran    
@@ -237,12 +237,12 @@ namespace RegisterManager.Activity
                 _parameterList.addParameter("@resourceid", PublicFuction.CNullToStr(ht["resourceid"]));
                 _parameterList.addParameter("@status", _status);
                 _parameterList.addParameter("@InMemberID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(memberID));
-                string str = "";
+                string key = "";
                 foreach (object o in ht.Keys)
                 {
-                    str = o.ToString().ToLower();
+                    key = o.ToString().ToLower();
                     //全部循环
-                    if (str == "id" || str == "resourceid" || str == "status")
+                    if (key == "id" || key == "resourceid" || key == "status")
                     {
                         continue;
                     }
@@ -265,7 +265,7 @@ namespace RegisterManager.Activity
             }
             else
             {
-                string str = "";
+                string key = "";
                 builder.Append("update " + this.TableName + " set ");
                 if (status > 0)
                 {
@@ -274,9 +274,9 @@ namespace RegisterManager.Activity
                 }
                 foreach (object o in ht.Keys)
                 {
-                    str = o.ToString().ToLower();
+                    key = o.ToString().ToLower();
                     //全部循环
-                    if (str == "id" || str == "resourceid" || str == "status")
+                    if (key == "id" || key == "resourceid" || key == "status")
                     {
                         continue;
                     }
@@ -296,7 +296,7 @@ namespace RegisterManager.Activity
             }
             DataSet _ds = new DataSet();
             ReturnCode _rc = DataSource.Query(builder.ToString(), _parameterList, _ds);
-            if (id == "0" || boo)
+            if (id == "0" || isAdd)
             {
                 if (_ds != null && _ds.Tables != null && _ds.Tables.Count > 0 && _ds.Tables[0].Rows != null && _ds.Tables[0].Rows.Count > 0)
                 {
@@ -310,14 +310,14 @@ namespace RegisterManager.Activity
         //住宅保存
         public ReturnCode SRRSave(Hashtable ht, ref string id, string memberID, int status, int type)
         {
-            bool boo = (string.IsNullOrEmpty(id.ToString()) || id.ToString() == "0") ? true : false;
+            bool isAdd = (string.IsNullOrEmpty(id.ToString()) || id.ToString() == "0") ? true : false;
             ParameterList _parameterList = new ParameterList();
             StringBuilder builder = new StringBuilder();
             StringBuilder builderValue = new StringBuilder();
             int length = ht.Count;
             string _status = (status == 1) ? "1" : "0";
             string tableName = (type == 1) ? "StarRating_ResidentialHonor" : "StarRating_NonResidentialHonor";
-            if (boo)
+            if (isAdd)
             {
                 builder.AppendFormat(@"begin try
                                        begin tran    
@@ -334,12 +334,12 @@ namespace RegisterManager.Activity
                 _parameterList.addParameter("@resourceid", PublicFuction.CNullToStr(ht["resourceid"]));
                 _parameterList.addParameter("@status", _status);
                 _parameterList.addParameter("@InMemberID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(memberID));
-                string str = "";
+                string key = "";
                 foreach (object o in ht.Keys)
                 {
-                    str = o.ToString().ToLower();
+                    key = o.ToString().ToLower();
                     //全部循环
-                    if (str == "id" || str == "resourceid" || str == "status" || str == "residentialhonorlist1str" || str == "residentialhonorlist2str")
+                    if (key == "id" || key == "resourceid" || key == "status" || key == "residentialhonorlist1str" || key == "residentialhonorlist2str")
                     {
                         continue;
                     }
@@ -406,7 +406,7 @@ namespace RegisterManager.Activity
             }
             else
             {
-                string str = "";
+                string key = "";
                 builder.Append("update " + this.TableName + " set ");
                 if (status > 0)
                 {
@@ -415,9 +415,9 @@ namespace RegisterManager.Activity
                 }
                 foreach (object o in ht.Keys)
                 {
-                    str = o.ToString().ToLower();
+                    key = o.ToString().ToLower();
                     //全部循环
-                    if (str == "id" || str == "resourceid" || str == "status" || str == "residentialhonorlist1str" || str == "residentialhonorlist2str")
+                    if (key == "id" || key == "resourceid" || key == "status" || key == "residentialhonorlist1str" || key == "residentialhonorlist2str")
                     {
                         continue;
                     }
@@ -482,20 +482,20 @@ namespace RegisterManager.Activity
             }
             DataSet _ds = new DataSet();
             ReturnCode _rc = DataSource.Query(builder.ToString(), _parameterList, _ds);
-            if (boo && _ds.Tables.Count > 0 && _ds.Tables[0].Rows.Count > 0) id = PublicFuction.CNullToStr(_ds.Tables[0].Rows[0][0]);
+            if (isAdd && _ds.Tables.Count > 0 && _ds.Tables[0].Rows.Count > 0) id = PublicFuction.CNullToStr(_ds.Tables[0].Rows[0][0]);
             return _rc;
         }
         //3A时的保存
         public ReturnCode SRLSave(Hashtable ht, ref string id, string memberID, int status)
         {
-            bool boo = (string.IsNullOrEmpty(id.ToString()) || id.ToString() == "0") ? true : false;
+            bool isAdd = (string.IsNullOrEmpty(id.ToString()) || id.ToString() == "0") ? true : false;
             ParameterList _parameterList = new ParameterList();
             StringBuilder builder = new StringBuilder();
             StringBuilder builderValue = new StringBuilder();
             int length = ht.Count;
             string _status = (status == 1) ? "1" : "0";
             string tableName = "StarRating_LevelAssessmentHonor";
-            if (boo)
+            if (isAdd)
             {
                 builder.AppendFormat(@"begin try
                                        begin tran    
@@ -507,12 +507,12 @@ namespace RegisterManager.Activity
                 _parameterList.addParameter("@resourceid", PublicFuction.CNullToStr(ht["resourceid"]));
                 _parameterList.addParameter("@status", _status);
                 _parameterList.addParameter("@InMemberID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(memberID));
-                string str = "";
+                string key = "";
                 foreach (object o in ht.Keys)
                 {
-                    str = o.ToString().ToLower();
+                    key = o.ToString().ToLower();
                     //全部循环
-                    if (str == "id" || str == "resourceid" || str == "status" || str == "honorlist1str" || str == "honorlist2str")
+                    if (key == "id" || key == "resourceid" || key == "status" || key == "honorlist1str" || key == "honorlist2str")
                     {
                         continue;
                     }
@@ -587,15 +587,15 @@ namespace RegisterManager.Activity
             }
             else
             {
-                string str = "";
+                string key = "";
                 builder.Append("update " + this.TableName + " set ");
                 builder.Append("Status=@Status,");
                 _parameterList.addParameter("@Status", _status);
                 foreach (object o in ht.Keys)
                 {
-                    str = o.ToString().ToLower();
+                    key = o.ToString().ToLower();
                     //全部循环
-                    if (str == "id" || str == "resourceid" || str == "status" || str == "honorlist1str" || str == "honorlist2str")
+                    if (key == "id" || key == "resourceid" || key == "status" || key == "honorlist1str" || key == "honorlist2str")
                     {
                         continue;
                     }
@@ -668,7 +668,7 @@ namespace RegisterManager.Activity
             }
             DataSet _ds = new DataSet();
             ReturnCode _rc = DataSource.Query(builder.ToString(), _parameterList, _ds);
-            if (boo && _ds.Tables.Count > 0 && _ds.Tables[0].Rows.Count > 0) id = PublicFuction.CNullToStr(_ds.Tables[0].Rows[0][1]);
+            if (isAdd && _ds.Tables.Count > 0 && _ds.Tables[0].Rows.Count > 0) id = PublicFuction.CNullToStr(_ds.Tables[0].Rows[0][1]);
             return _rc;
         }
         public ReturnCode SubSRB(string resourceID, string type, string fileID, string memberID)
