@@ -801,18 +801,18 @@ namespace RegisterManager.Activity
             }
             //确定复核状态
             StringBuilder builder = new StringBuilder();
-            int _Status = PublicFuction.CNullToInt(dt.Rows[0]["Status"]);
+            int currentStatus = PublicFuction.CNullToInt(dt.Rows[0]["Status"]);
             long score_Total = PublicFuction.CNullToInt64(dt.Rows[0]["Score_Total"]);
             int auditStatus = 0;
             string userLableID = "FirstAuditUser";
             string remarkLableID = "FirstAuditReamrk";
             string dateLableID = "FirstAuditDate";
             string CreditRating = "";
-            if (_Status == 2)
+            if (currentStatus == 2)
             {
                 auditStatus = status == 1 ? 3 : 4;
             }
-            else if (_Status == 3)
+            else if (currentStatus == 3)
             {
                 auditStatus = status == 1 ? 5 : 6;
                 if (status == 1)
@@ -856,13 +856,13 @@ namespace RegisterManager.Activity
             }
             //确定复核状态
             StringBuilder builder = new StringBuilder();
-            int _Status = PublicFuction.CNullToInt(dt.Rows[0]["Status"]);
+            int currentStatus = PublicFuction.CNullToInt(dt.Rows[0]["Status"]);
             int auditStatus = 0;
-            if (_Status == 5)
+            if (currentStatus == 5)
             {
                 auditStatus = 3;
             }
-            else if (_Status == 3)
+            else if (currentStatus == 3)
             {
                 auditStatus = 2;
             }
