@@ -15,7 +15,7 @@ namespace RegisterManager.Activity
     {
         public ReturnCode Save(NameValueCollection data,ref string id,int saveType, string memberID, string userID) 
         {
-            StringBuilder sqlSelect = new StringBuilder();
+            StringBuilder sql = new StringBuilder();
             StringBuilder strSql1 = new StringBuilder();
             StringBuilder strSql2 = new StringBuilder();
             StringBuilder str1 = new StringBuilder();
@@ -28,9 +28,9 @@ namespace RegisterManager.Activity
                  selectParam.addParameter("@ResourceID", data["resourceID"].ToString());
                  param.addParameter("@MemberID", memberID);
                  param.addParameter("@ResourceID", data["resourceID"].ToString());
-                 sqlSelect.Append("select ID from Register_WebResourcePractitionersInfo with(nolock) where MemberID=@MemberID and ResourceID=@ResourceID");
+                 sql.Append("select ID from Register_WebResourcePractitionersInfo with(nolock) where MemberID=@MemberID and ResourceID=@ResourceID");
                  DataTable dt = new DataTable();
-                 DataSource.Query(sqlSelect.ToString(), selectParam, dt);
+                 DataSource.Query(sql.ToString(), selectParam, dt);
                  if (dt != null && dt.Rows != null && dt.Rows.Count > 0)
                  {
                      id = PublicFuction.CNullToStr(dt.Rows[0][0]);
@@ -90,7 +90,7 @@ namespace RegisterManager.Activity
                             break;
                     }
                 }
-                sqlSelect.Clear().AppendFormat("\r\nbegin try\r\n    begin tran\r\n\t    declare @PractitionersInfoID bigint;\r\n\t    select @PractitionersInfoID=ID from Register_WebResourcePractitionersInfo with(nolock) where ResourceID={0} and MemberID={1}\r\n\t    if(isnull(@PractitionersInfoID,0)=0)\r\n\t    begin \r\n\t    \tinsert into Register_WebResourcePractitionersInfo(ResourceID,MemberID,status,InfoContactName,JobTitle,ContactNumber,CompanyInfoFile) \r\n            values({0},{1},{2},@InfoContactName,@JobTitle,@ContactNumber,@CompanyInfoFile);\r\n\t    \tset @PractitionersInfoID = SCOPE_IDENTITY(); \r\n\t    end\r\n\t    insert into Register_WebResourcePractitionersInfoDetail(ResourceID,MemberID,{3},WebResourcePractitionersInfoID) values({0},{1},{4},@PractitionersInfoID);\r\n\t    insert into Register_WebResourcePractitionersInfoDetail(ResourceID,MemberID,{5},WebResourcePractitionersInfoID) values({0},{1},{6},@PractitionersInfoID);\r\n        select @PractitionersInfoID;\r\n\tcommit tran \r\nend try\r\nbegin catch\r\n\trollback tran\r\n\t    declare @mess nvarchar(200)\r\n\t    set @mess = error_message();\r\n\t    RAISERROR (@mess, 16, 1);\r\nend catch ", 
+                sql.Clear().AppendFormat("\r\nbegin try\r\n    begin tran\r\n\t    declare @PractitionersInfoID bigint;\r\n\t    select @PractitionersInfoID=ID from Register_WebResourcePractitionersInfo with(nolock) where ResourceID={0} and MemberID={1}\r\n\t    if(isnull(@PractitionersInfoID,0)=0)\r\n\t    begin \r\n\t    \tinsert into Register_WebResourcePractitionersInfo(ResourceID,MemberID,status,InfoContactName,JobTitle,ContactNumber,CompanyInfoFile) \r\n            values({0},{1},{2},@InfoContactName,@JobTitle,@ContactNumber,@CompanyInfoFile);\r\n\t    \tset @PractitionersInfoID = SCOPE_IDENTITY(); \r\n\t    end\r\n\t    insert into Register_WebResourcePractitionersInfoDetail(ResourceID,MemberID,{3},WebResourcePractitionersInfoID) values({0},{1},{4},@PractitionersInfoID);\r\n\t    insert into Register_WebResourcePractitionersInfoDetail(ResourceID,MemberID,{5},WebResourcePractitionersInfoID) values({0},{1},{6},@PractitionersInfoID);\r\n        select @PractitionersInfoID;\r\n\tcommit tran \r\nend try\r\nbegin catch\r\n\trollback tran\r\n\t    declare @mess nvarchar(200)\r\n\t    set @mess = error_message();\r\n\t    RAISERROR (@mess, 16, 1);\r\nend catch ", 
                     "@ResourceID", "@MemberID", saveType, strSql1.ToString().TrimEnd(','), str1.ToString().TrimEnd(','), strSql2.ToString().TrimEnd(','), str2.ToString().TrimEnd(','));
 
 
@@ -161,19 +161,19 @@ namespace RegisterManager.Activity
                 if (saveType >= 0)
                     unionUStatus = ",status=" + saveType;
                 param.addParameter("@ID", id);
-                sqlSelect.AppendFormat("\r\nupdate Register_WebResourcePractitionersInfo \r\nset InfoContactName=@InfoContactName,JobTitle=@JobTitle,ContactNumber=@ContactNumber,CompanyInfoFile=@CompanyInfoFile\r\n{0}{1}\r\nwhere id=@ID ", unionUStatus, unionUMemberID);
+                sql.AppendFormat("\r\nupdate Register_WebResourcePractitionersInfo \r\nset InfoContactName=@InfoContactName,JobTitle=@JobTitle,ContactNumber=@ContactNumber,CompanyInfoFile=@CompanyInfoFile\r\n{0}{1}\r\nwhere id=@ID ", unionUStatus, unionUMemberID);
 
 
-                sqlSelect.AppendFormat("\r\nupdate Register_WebResourcePractitionersInfoDetail set {0}{1} \r\nwhere WebResourcePractitionersInfoID=@ID and type={2}", strSql1.ToString().TrimEnd(','),unionUMemberID, type1);
-                sqlSelect.AppendFormat("\r\nupdate Register_WebResourcePractitionersInfoDetail set {0}{1} \r\nwhere WebResourcePractitionersInfoID=@ID and type={2}", strSql2.ToString().TrimEnd(','), unionUMemberID, type2);
+                sql.AppendFormat("\r\nupdate Register_WebResourcePractitionersInfoDetail set {0}{1} \r\nwhere WebResourcePractitionersInfoID=@ID and type={2}", strSql1.ToString().TrimEnd(','),unionUMemberID, type1);
+                sql.AppendFormat("\r\nupdate Register_WebResourcePractitionersInfoDetail set {0}{1} \r\nwhere WebResourcePractitionersInfoID=@ID and type={2}", strSql2.ToString().TrimEnd(','), unionUMemberID, type2);
             }
-            DataSet dt2 = new DataSet();
-            ReturnCode result = DataSource.Query(sqlSelect.ToString(), param, dt2);
+            DataSet ds = new DataSet();
+            ReturnCode result = DataSource.Query(sql.ToString(), param, ds);
             if (string.IsNullOrEmpty(id))
             {
-                if (dt2 != null && dt2.Tables != null && dt2.Tables.Count > 0 && dt2.Tables[0].Rows != null && dt2.Tables[0].Rows.Count >0)
+                if (ds != null && ds.Tables != null && ds.Tables.Count > 0 && ds.Tables[0].Rows != null && ds.Tables[0].Rows.Count >0)
                 {
-                    id = PublicFuction.CNullToStr(dt2.Tables[0].Rows[0][0]);
+                    id = PublicFuction.CNullToStr(ds.Tables[0].Rows[0][0]);
                 }
             }
             if (saveType == -1 || saveType == 1)
