@@ -824,8 +824,8 @@ namespace RegisterManager.Activity
             int businessNum = 0;             //商服物业项目总数
             int arenaNum = 0;                //体育娱乐场馆物业项目总数
             int otherNum = 0;                //其他物业项目总数
-            int IsAffordableHousing4 = 0;    //保障类住宅
-            int IsOldResidentialArea4 = 0;   //老旧小区
+            int affordableHousingNum = 0;    //保障类住宅
+            int oldResidentialAreaNum = 0;   //老旧小区
             float managerProjectArea = 0;    //管理物业项目总面积
             float houseProjectArea = 0;      //住宅物业项目管理总面积
             float mutipleFloorArea = 0;      //多层类住宅物业项目管理总面积
@@ -911,14 +911,14 @@ namespace RegisterManager.Activity
                     //如果保障类住宅不为否继续计算面积和项目数量(只计算项目数量和总面积)
                     if (PublicFuction.CNullToInt(dtM.Rows[i]["IsAffordableHousing"]).Equals(2))
                     {
-                        IsAffordableHousing4 += 1;
+                        affordableHousingNum += 1;
                         IsAffordableHousingArea += (SonPropertyItems.Sum(a => (float)PublicFuction.CNullToDec(a.Attribute("buildArea").Value)));
                     }
 
                     //如果老旧小区不为否继续计算面积和项目数量
                     if (PublicFuction.CNullToInt(dtM.Rows[i]["IsOldResidentialArea"]).Equals(2))
                     {
-                        IsOldResidentialArea4 += 1;
+                        oldResidentialAreaNum += 1;
                         IsOldResidentialAreaArea += (SonPropertyItems.Sum(a => (float)PublicFuction.CNullToDec(a.Attribute("buildArea").Value)));
                     }
 
@@ -984,9 +984,9 @@ namespace RegisterManager.Activity
             paraList.addParameter("@ArenaArea", SqlDbType.Decimal, 18, arenaArea);
             paraList.addParameter("@OtherNum", SqlDbType.Int, 10, otherNum);
             paraList.addParameter("@OtherArea", SqlDbType.Decimal, 18, otherArea);
-            paraList.addParameter("@SecurityNum", SqlDbType.Int, 10, IsAffordableHousing4);
+            paraList.addParameter("@SecurityNum", SqlDbType.Int, 10, affordableHousingNum);
             paraList.addParameter("@SecurityArea", SqlDbType.Decimal, 18, IsAffordableHousingArea);
-            paraList.addParameter("@OldProjNum", SqlDbType.Int, 10, IsOldResidentialArea4);
+            paraList.addParameter("@OldProjNum", SqlDbType.Int, 10, oldResidentialAreaNum);
             paraList.addParameter("@OldProjArea", SqlDbType.Decimal, 18, IsOldResidentialAreaArea);
             paraList.addParameter("@statistics_Area", SqlDbType.Decimal, 18, cCountArea);
             paraList.addParameter("@statistics_PropertyServiceFeesRate", SqlDbType.Decimal, 18, Avg);
