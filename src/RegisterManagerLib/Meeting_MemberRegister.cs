@@ -870,18 +870,18 @@ namespace RegisterManagerLib
         /// <summary>
         /// 设置信息是否发送
         /// </summary>
-        /// <param name="c"></param>
-        /// <param name="m"></param>
-        /// <param name="s"></param>
-        /// <param name="cid"></param>
+        /// <param name="isCertificate"></param>
+        /// <param name="isMeetingMaterial"></param>
+        /// <param name="isSouvenir"></param>
+        /// <param name="registerTrainingClassId"></param>
         /// <returns></returns>
-        public ReturnCode InfoSend(string c,string m,string s,string cid)
+        public ReturnCode InfoSend(string isCertificate,string isMeetingMaterial,string isSouvenir,string registerTrainingClassId)
         {
             ParameterList pl = new ParameterList();
-            pl.addParameter("@c", c);
-            pl.addParameter("@m", m);
-            pl.addParameter("@s", s);
-            pl.addParameter("@cid", cid);
+            pl.addParameter("@c", isCertificate);
+            pl.addParameter("@m", isMeetingMaterial);
+            pl.addParameter("@s", isSouvenir);
+            pl.addParameter("@cid", registerTrainingClassId);
             string strsql = "update Register_Meeting_MemberRegisterTrainingClass set IsCertificate=@c, IsMeetingMaterial=@m,IsSouvenir=@s where id=@cid";
             ReturnCode rt = COSystemLib.DataSource.Execute(strsql, pl);
             return rt;
